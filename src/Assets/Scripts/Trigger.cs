@@ -1,0 +1,139 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+
+namespace Assets.Scripts
+{
+    public class Trigger
+    {
+
+        private List<GameObject> linkedObjects = new List<GameObject>();
+
+        public int id;
+        public int type = -1;
+        private GameObject trigger;
+
+        public Trigger()
+        {
+
+        }
+
+        public Trigger(int id)
+        {
+            this.id = id;
+        }
+
+        public Trigger(int id, int type)
+        {
+            this.id = id;
+            this.type = type;
+        }
+
+        public Trigger(GameObject obj, int id)
+        {
+            this.trigger = obj;
+            this.id = id;
+        }
+
+        public void add(GameObject obj)
+        {
+            linkedObjects.Add(obj);
+        }
+
+        public void addtrigger(GameObject obj)
+        {
+            this.trigger = obj;
+        }
+
+        public List<GameObject> getList()
+        {
+            return this.linkedObjects;
+        }
+    }
+
+    public class TriggerMap
+    {
+        private List<Trigger> triggermap = new List<Trigger>();
+
+        public TriggerMap()
+        {
+
+        }
+
+        public Trigger getTrigger(int id)
+        {
+            Trigger temp = this.triggermap.Find(o => o.id == id);
+            return temp;
+        }
+
+        public Trigger getTriggerbyType(int type)
+        {
+            Trigger temp = this.triggermap.Find(o => o.type == type);
+            return temp;
+        }
+
+        public void add(GameObject obj, int trigger_id, bool isTrigger)
+        {
+            //if there is no trigger object, create new entry
+            //if there exists trigger object, add it to the trigger object
+
+            Trigger triggerobj = triggermap.Find(o => o.id == trigger_id);
+            if (isTrigger)
+            {
+                if (triggerobj == null)
+                {
+                    triggermap.Add(new Trigger(obj, trigger_id));
+                }
+                else
+                    triggerobj.addtrigger(obj);
+            }
+            else
+            {
+                if (triggerobj == null)
+                {
+                    triggerobj = new Trigger(trigger_id);
+                    triggerobj.add(obj);
+                    triggermap.Add(triggerobj);
+                }
+                else
+                {
+                    triggerobj.add(obj);
+                }
+            }
+        }
+
+        public void add(GameObject obj, int trigger_id, int trigger_type, bool isTrigger)
+        {
+            Trigger triggerobj = triggermap.Find(o => o.type == trigger_type);
+            if (isTrigger)
+            {
+                if (triggerobj == null)
+                {
+                    triggermap.Add(new Trigger(obj, -1));
+                }
+                else
+                {
+                    triggerobj.addtrigger(obj);
+                }
+            }
+            else
+            {
+                if (triggerobj == null)
+                {
+                    triggerobj = new Trigger(-1, trigger_type);
+                    triggerobj.add(obj);
+                    triggermap.Add(triggerobj);
+                }
+                else
+                {
+                    triggerobj.add(obj);
+                }
+            }
+        }
+
+        public void Clear()
+        {
+            this.triggermap.Clear();
+        }
+    }
+}
