@@ -68,7 +68,7 @@ public class AD_Popup : MonoBehaviour
 
     public void Shop()
     {
-        PopupManager.popupManager.BuySpecial(PerfactPakage); 
+        PopupManager.popupManager.BuySpecial(PerfactPakage, null, null); 
     }
 
     //광고 닫기

@@ -704,6 +704,7 @@ public class CustomNetwork : MonoBehaviour{
 
     private void Get_GetShopData(string data)
     {
+        Data.ResetShopData();
         ShopItem[] staminaList =
         {
             new ShopItem(

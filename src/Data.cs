@@ -266,12 +266,12 @@ public class Data
         if (Global.bLoaded)
         {
             long now = System.DateTime.Now.Ticks;
-            int timeDifference = (int)(now - timeSinceLastSave);
+            long timeDifference = now - timeSinceLastSave;
 
             if (timeDifference >= 10000000)
             {
                 timeSinceLastSave = now;
-                int timeFixed = timeDifference / 10000000;
+                int timeFixed = (int)(timeDifference / 10000000);
                 Data.pData.playData["TotalPlayed"] += timeFixed;
                 PlayerPrefs.SetInt("TotalPlayed", Data.pData.playData["TotalPlayed"]);
 
@@ -405,7 +405,7 @@ public class Data
         NotificationHelper.CancelAll();
     }
 
-    public static void UpdateStamina(int timesincelastframe)
+    public static void UpdateStamina(long timesincelastframe)
     {
         if (Data.pData.IsPermInfStamina())
             return;

@@ -4,6 +4,7 @@
  */
 using System;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 using Firebase.DynamicLinks;
 
@@ -32,7 +33,11 @@ public class DynamicLinkHelper : MonoBehaviour
 
         // Strips the literal "?id=" from the query, so "?id=abc" gives "abc".
         string mapid2 = mapid.Replace("?id=", string.Empty);
-
+        Global.mapid = mapid2;
+        Global.bDynamic = true;
+        // PreLoad checks bDynamic when it finishes; elsewhere the link is opened now.
+        if (SceneManager.GetActiveScene().name != "PreLoad")
+            StartPreLoad.FinishedLoading();
 
     }
 

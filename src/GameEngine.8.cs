@@ -664,8 +664,8 @@ public partial class GameEngine: MonoBehaviour
     Share_MapEditor.GetComponent<TweenAlpha>().enabled = true;
     Share_MapEditor.SetActive(true);
 
-    // Built from key, so it points at the map most recently published by SetCustomMapName.
-    PopupManager.popupManager.ShareURL.text = DynamicLinkHelper.MakeDynamicLink(key).ToString();
+    // Built from key when just published, else from the map being played.
+    PopupManager.popupManager.ShareURL.text = DynamicLinkHelper.MakeDynamicLink(key ?? Global.currentMapid).ToString();
 
     loadedObjects.Add(Share_MapEditor);
   }

@@ -1023,15 +1023,15 @@ public class LevelManager : MonoBehaviour
 
         CurrentMapData = data;
         GameEngine.CurrentCustomMapData = mapdata;
-        if(Level_IO.LoadLevel(mapdata.mapid) == null)
+        if(Level_IO.LoadLevel(mapdata.mapid + ".xml") == null)
         {
             StartLoading();
             StorageHelper.DownloadMap(mapdata.mapid);
         }
         else
         { 
-            Global.activeLevel = Assets.Scripts.Level_IO.LoadLevel(filename);
-            Global.sCurrentFile = filename;
+            Global.activeLevel = Assets.Scripts.Level_IO.LoadLevel(mapdata.mapid + ".xml");
+            Global.sCurrentFile = mapdata.mapid;
             ScenePreview();
         }
     }
@@ -1141,7 +1141,7 @@ public class LevelManager : MonoBehaviour
 
                 int val = (Data.staminaMax - Global.currentStamina);
 
-                for (int i = (Data.staminaMax - Data.pData.GetStamina()), j = val - 1; j == i; j--)
+                for (int i = (Data.staminaMax - Data.pData.GetStamina()), j = val - 1; j >= i; j--)
                 {
                     staminas[j].color = new Color(1, 1, 1, 1);
                     staminas[j].transform.FindChild("Glow").gameObject.SetActive(true);
@@ -1483,6 +1483,7 @@ public class LevelManager : MonoBehaviour
             Daily_Reward.transform.SetParent(TitlePanel_Daily.transform);
             Daily_Reward.transform.localScale = new Vector3(0.8f, 0.8f, 1.0f);
             Daily_Reward.transform.localPosition = new Vector3(300, -531, 0);
+            bCheckReset = true;
         }
 
         else

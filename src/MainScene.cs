@@ -155,7 +155,7 @@ public class MainScene : MonoBehaviour
 			if (!Data.pData.GetLevelAvailability(MAIN.ADVENTURE, CHAPTER.chapter1, 0))
 			{
 				startCollider.enabled = false;
-				StartCoroutine(StartCollider());
+				StartCoroutine("StartCollider");
 			}
 			else
 			{
@@ -200,7 +200,7 @@ public class MainScene : MonoBehaviour
 			Destroy(scene_1);
 			romoEffect.enabled = true;
 
-			StopCoroutine(StartCollider());
+			StopCoroutine("StartCollider");
             ChapterUI();
 			if (Data.pData.isRewardAvailable())
 			{   
@@ -563,7 +563,7 @@ public class MainScene : MonoBehaviour
 		UIcameraAnim.enabled = true;
 		romoEffect.enabled = true;
 
-		StopCoroutine(StartCollider());
+		StopCoroutine("StartCollider");
 
 		if(!Global.bDoNotAsk && mainState == 0)
 		{

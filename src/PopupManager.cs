@@ -11,6 +11,9 @@ using UnityEngine.UI;
 
 public class PopupManager : MonoBehaviour
 {
+    // Shop(int) pages
+    public enum ShopPage { Special = 0, Item = 1, Stamina = 2, Gem = 3, Donation = 4 }
+
     RequestNetwork checkNetwork;
 
     public static PopupManager popupManager = null;

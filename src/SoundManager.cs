@@ -5,6 +5,9 @@ using UnityEngine;
 
 public class SoundManager
 {
+	// Indexes into audioResource (load order)
+	public enum AudioEnum { Set_Menu_onOffSwitch = 18 }
+
 	public static string[] audioName;
 	public static int total;
 	public static List<AudioClip> audioResource = new List<AudioClip>();

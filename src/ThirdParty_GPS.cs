@@ -1,7 +1,6 @@
 using UnityEngine;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
-using CustomNetwork;
 
 public class ThirdParty_GPS : MonoBehaviour {
 

@@ -23,20 +23,20 @@ public class UnityIAP : MonoBehaviour, IStoreListener
 	private static IStoreController storeController;
 	private static IExtensionProvider extensionProvider;
 	
-	public const string productID1				= "lanraria_item_cash1";
-	public const string productID2				= "lanraria_item_cash2";
-	public const string productID3				= "lanraria_item_cash3";
-	public const string productID4				= "lanraria_item_cash4";
-	public const string productID5				= "lanraria_item_cash5";
-	public const string productIDStarter		= "lanraria_item_starter";
-	public const string productIDADRemove		= "lanraria_item_adremove";
-	public const string productIDInfinity_Oneday= "lanraria_item_infinity_energy_1day";
-	public const string productIDInfinity		= "lanraria_item_infinity_energy_permanent";
-	public const string productIDADRemoveInfinity = "lanraria_item_perfect_package";
-	public const string productIDADRemoveInfinitySale = "lanraria_item_perfect_package_sale";
-	public const string productIDDonation_1		= "lanraria_donation_1";
-	public const string productIDDonation_2		= "lanraria_donation_2";
-	public const string productIDDonation_3		= "lanraria_donation_3";
+	public const string productID1				= "stellarfox_item_cash1";
+	public const string productID2				= "stellarfox_item_cash2";
+	public const string productID3				= "stellarfox_item_cash3";
+	public const string productID4				= "stellarfox_item_cash4";
+	public const string productID5				= "stellarfox_item_cash5";
+	public const string productIDStarter		= "stellarfox_item_starter";
+	public const string productIDADRemove		= "stellarfox_item_adremove";
+	public const string productIDInfinity_Oneday= "stellarfox_item_infinity_energy_1day";
+	public const string productIDInfinity		= "stellarfox_item_infinity_energy_permanent";
+	public const string productIDADRemoveInfinity = "stellarfox_item_perfect_package";
+	public const string productIDADRemoveInfinitySale = "stellarfox_item_perfect_package_sale";
+	public const string productIDDonation_1		= "stellarfox_donation_1";
+	public const string productIDDonation_2		= "stellarfox_donation_2";
+	public const string productIDDonation_3		= "stellarfox_donation_3";
 
 	/// <summary>
 	/// Index into Data.gemShop or Data.specialShop for the purchase in progress; it is written

@@ -9,6 +9,9 @@ namespace Assets.Scripts
         public int type;
         public List<Link> linkedObjects;
 
+        // Map codes PlaceObject searches its own record by
+        public enum ObjectType { WarpIn = 14, WarpOut = 15 }
+
         public MapObject(){}
 
         public MapObject(int id, int type)

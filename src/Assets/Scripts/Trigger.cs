@@ -72,7 +72,7 @@ namespace Assets.Scripts
             return temp;
         }
 
-        public void add(GameObject obj, int trigger_id, bool isTrigger)
+        public void add(GameObject obj, int trigger_id, bool isTrigger = false)
         {
             //if there is no trigger object, create new entry
             //if there exists trigger object, add it to the trigger object
@@ -102,7 +102,7 @@ namespace Assets.Scripts
             }
         }
 
-        public void add(GameObject obj, int trigger_id, int trigger_type, bool isTrigger)
+        public void add(GameObject obj, int trigger_id, int trigger_type, bool isTrigger = false)
         {
             Trigger triggerobj = triggermap.Find(o => o.type == trigger_type);
             if (isTrigger)

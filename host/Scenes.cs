@@ -1,0 +1,102 @@
+// The scene table: what the scenes (made in Unity's editor, not in the repository) hold of the game's own
+// objects. For each scene, the root objects the code finds by name, with the scripts on them; everything
+// else in a scene is a placeholder that the engine stand-in makes when the code asks for it.
+using System;
+using System.Linq;
+using UnityEngine;
+
+public static class Scenes
+{
+    // Build order: the index LoadScene(int) and nPreviousScene use.
+    public static readonly string[] BuildOrder = {
+        "PreLoad", "Prologue", "Main", "LevelSelect", "Loading", "GameScene", "MapEditor",
+        "MapEditorLevel", "StoryScene", "Credit", "FoxRoom", "ADScene"
+    };
+
+    static readonly (string obj, string[] scripts) Camera = ("Main Camera", new[] { "UnityEngine.Camera" });
+    static readonly (string obj, string[] scripts) Popups = ("PopupManager", new[] { "PopupManager" });
+
+    public static readonly (string scene, (string obj, string[] scripts)[] objects)[] Table = {
+        ("PreLoad", new[] {
+            ("GameObject", new[] { "Global", "RequestNetwork", "ThirdParty_ADMob", "UnityEngine.AudioSource" }),
+            ("PreLoad", new[] { "StartPreLoad" }),
+            ("Fox", new[] { "Spine.Unity.SkeletonAnimation" }),
+            Popups, Camera }),
+        ("Prologue", new[] {
+            ("PrologueSound", new[] { "PrologueSound", "UnityEngine.AudioSource" }),
+            ("PrologueManager", new[] { "Prologue" }),
+            ("btn_Next", new[] { "ToggleNext" }),
+            Popups, Camera }),
+        ("Main", new[] {
+            ("MainSound", new[] { "MainSound", "UnityEngine.AudioSource" }),
+            ("MainScene", new[] { "MainScene", "StringManager" }),
+            ("ScrollView", new[] { "ScrollSnapping" }),
+            ("Logo", new[] { "LogoTitleSound" }),
+            ("BannerAD", new[] { "BannerAD" }),
+            Popups, Camera }),
+        ("LevelSelect", new[] {
+            ("LevelManager", new[] { "LevelManager" }),
+            ("BannerAD", new[] { "BannerAD" }),
+            Popups, Camera }),
+        ("Loading", new[] {
+            ("Loading", new[] { "Loading" }),
+            Camera }),
+        ("GameScene", new[] {
+            ("GameEngine", new[] { "GameEngine", "StringManager" }),
+            ("TutorialManager", new[] { "Tutorial" }),
+            ("StageBGM", new[] { "BGMPlayer", "UnityEngine.AudioSource" }),
+            Popups, Camera }),
+        ("MapEditor", new[] {
+            ("EditorEngine", new[] { "MapEditor" }),
+            ("StageBGM", new[] { "BGMPlayer", "UnityEngine.AudioSource" }),
+            Popups, Camera }),
+        ("MapEditorLevel", new[] {
+            ("LevelManager", new[] { "LevelManager" }),
+            Popups, Camera }),
+        ("StoryScene", new[] {
+            ("StoryScene", new[] { "StoryScene", "StoryStringManager" }),
+            Camera }),
+        ("Credit", new[] {
+            ("CreditManager", new[] { "CreditManager" }),
+            Camera }),
+        ("FoxRoom", new[] {
+            ("FoxRoom", new[] { "FoxRoom" }),
+            Popups, Camera }),
+        ("ADScene", new[] {
+            ("AD_Popup", new[] { "AD_Popup" }),
+            Popups, Camera }),
+    };
+
+    public static void Register()
+    {
+        var game = typeof(Engine).Assembly;
+        Engine.BuildOrder = BuildOrder.ToList();
+        foreach (var (scene, objects) in Table)
+        {
+            Engine.AddScene(scene, () =>
+            {
+                foreach (var (obj, scripts) in objects)
+                {
+                    Transform parent = null;
+                    foreach (var part in obj.Split('/'))
+                    {
+                        var child = parent != null ? parent.Find(part) : null;
+                        if (child == null)
+                        {
+                            child = new GameObject(part).transform;
+                            if (parent != null)
+                                child.SetParent(parent);
+                        }
+                        parent = child;
+                    }
+                    foreach (var name in scripts)
+                    {
+                        Type type = game.GetType(name);
+                        if (type != null)
+                            parent.gameObject.AddComponent(type);
+                    }
+                }
+            });
+        }
+    }
+}

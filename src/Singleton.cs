@@ -1,0 +1,17 @@
+/*
+ * One shared instance per type, made on first use (DBHelper.Instance).
+ */
+public class Singleton<T> where T : class, new()
+{
+    private static T instance;
+
+    public static T Instance
+    {
+        get
+        {
+            if (instance == null)
+                instance = new T();
+            return instance;
+        }
+    }
+}

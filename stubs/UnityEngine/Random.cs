@@ -1,0 +1,16 @@
+// Stand-in for Unity's Random (UnityEngine): pseudo-random numbers.
+namespace UnityEngine
+{
+    public static class Random
+    {
+        static System.Random rng = new System.Random();
+
+        public static void InitState(int seed) { rng = new System.Random(seed); }
+
+        // min and max inclusive
+        public static float Range(float min, float max) => min + (max - min) * (float)rng.NextDouble();
+
+        // max exclusive; min when max <= min
+        public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
+    }
+}
