@@ -61,15 +61,24 @@ public static class Scenes
             Camera }),
         ("FoxRoom", new[] {
             ("FoxRoom", new[] { "FoxRoom" }),
+            ("Skins/Skin0", new[] { "SkinData SkinNum=0" }),
+            ("Skins/Skin1", new[] { "SkinData SkinNum=1" }),
+            ("Skins/Skin2", new[] { "SkinData SkinNum=2 bSelling=true" }),
+            ("Skins/Skin3", new[] { "SkinData SkinNum=3 bSelling=true" }),
+            ("CenterCollider", new string[0]),
             Popups, Camera }),
         ("ADScene", new[] {
             ("AD_Popup", new[] { "AD_Popup" }),
             Popups, Camera }),
     };
 
+    // Prefabs (from Resources, by the path's last part) -> the scripts on them.
+    public static readonly (string prefab, string[] scripts)[] Prefabs = {
+        ("DailyRewardPopup", new[] { "DailyReward" }),
+    };
+
     public static void Register()
     {
-        var game = typeof(Engine).Assembly;
         Engine.BuildOrder = BuildOrder.ToList();
         foreach (var (scene, objects) in Table)
         {
@@ -89,14 +98,29 @@ public static class Scenes
                         }
                         parent = child;
                     }
-                    foreach (var name in scripts)
-                    {
-                        Type type = game.GetType(name);
-                        if (type != null)
-                            parent.gameObject.AddComponent(type);
-                    }
+                    AddScripts(parent.gameObject, scripts);
                 }
             });
+        }
+        foreach (var (prefab, scripts) in Prefabs)
+            Engine.AddPrefab(prefab, go => AddScripts(go, scripts));
+    }
+
+    // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields.
+    static void AddScripts(GameObject go, string[] scripts)
+    {
+        foreach (var script in scripts)
+        {
+            string[] parts = script.Split(' ');
+            Type type = typeof(Engine).Assembly.GetType(parts[0]);
+            if (type == null)
+                continue;
+            Component c = go.AddComponent(type);
+            foreach (var value in parts.Skip(1).Select(p => p.Split('=')))
+            {
+                var field = type.GetField(value[0]);
+                field.SetValue(c, Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+            }
         }
     }
 }

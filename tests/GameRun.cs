@@ -1,8 +1,15 @@
 // Runs the game as its README starts it (the host), in a process of its own, on a data folder of the test's
-// own, and gives back what it printed.
+// own, and gives back what it printed. Player and Pref read what the game saved there; Save writes a player
+// for a test to start from.
 using System;
 using System.Diagnostics;
 using System.IO;
+using Assets.Scripts;
+using UnityEngine;
+using Xunit;
+
+// Tests share the game's static state (Data, PlayerPrefs) in this process: one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public sealed class GameRun : IDisposable
 {
@@ -28,6 +35,31 @@ public sealed class GameRun : IDisposable
         if (!process.WaitForExit(120000))
             process.Kill();
         return output + error.Result;
+    }
+
+    public PlayerData Player()
+    {
+        Use();
+        Player_IO.Load();
+        return Data.pData;
+    }
+
+    public void Save(PlayerData player)
+    {
+        Use();
+        Data.pData = player;
+        Player_IO.Save();
+    }
+
+    public string Pref(string key)
+    {
+        Use();
+        return PlayerPrefs.HasKey(key) ? PlayerPrefs.GetString(key, PlayerPrefs.GetInt(key).ToString()) : null;
+    }
+
+    void Use()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA", DataFolder);
     }
 
     public void Dispose()

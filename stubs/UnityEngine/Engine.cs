@@ -35,6 +35,10 @@ namespace UnityEngine
 
         public static void AddScene(string name, Action build) { scenes[name] = build; }
 
+        // The prefab table: a prefab placeholder of that name gets what build puts on it (its scripts).
+        public static void AddPrefab(string name, Action<GameObject> build) { prefabs[name] = build; }
+        internal static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>();
+
         public static void Boot(string firstScene) { Run(() => LoadNow(firstScene, false)); }
 
         // Host code (commands) runs as a task on the frame scheduler, like game code.
@@ -116,9 +120,12 @@ namespace UnityEngine
                 foreach (GameObject go in roots.Where(r => !r.keepOnLoad).ToArray()) DestroyNow(go);
                 sceneName = name;
             }
+            var kept = roots.ToList();
             building = true;
             Guard(build, "scene " + name);
             building = false;
+            foreach (Component c in roots.Except(kept).SelectMany(r => r.GetComponentsInChildren<Component>()).ToArray())
+                if (c.gameObject.sceneObject) FillFields(c);
             foreach (GameObject go in roots.ToArray()) Activate(go);
         }
 

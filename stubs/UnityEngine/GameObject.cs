@@ -55,7 +55,8 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             components.Add(c);
-            if ((placeholder || sceneObject) && depth < Engine.PlaceholderDepth) Engine.FillFields(c);
+            // A scene's own objects get theirs once the whole scene is built (Engine.LoadNow).
+            if ((placeholder || sceneObject && !Engine.building) && depth < Engine.PlaceholderDepth) Engine.FillFields(c);
             if (c is MonoBehaviour m && activeInHierarchy && !Engine.building) Engine.Awaken(m);
             return c;
         }

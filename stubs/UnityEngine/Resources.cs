@@ -43,6 +43,7 @@ namespace UnityEngine
                 {
                     var go = new GameObject(name) { placeholder = true, asset = true };
                     Engine.roots.Remove(go);
+                    if (Engine.prefabs.TryGetValue(name, out Action<GameObject> build)) build(go);
                     o = go;
                 }
                 else o = Engine.NewAsset(type, name);
