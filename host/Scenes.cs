@@ -42,7 +42,11 @@ public static class Scenes
             ("Loading", new[] { "Loading" }),
             Camera }),
         ("GameScene", new[] {
-            ("GameEngine", new[] { "GameEngine", "StringManager" }),
+            // the retry-mode toggles sit in their menus (GameEngine hides the menus at the start)
+            ("GameEngine", new[] { "GameEngine retryModeCheck_Clear=ClearMenu/RetryMode retryModeCheck_Fail=FailMenu/RetryMode"
+                + " retryModeCheck_Menu=PauseMenu/RetryMode retryModeCheck_Clear_MapEditor=ClearMenu_MapEditor/RetryMode"
+                + " retryModeCheck_Fail_MapEditor=FailMenu_MapEditor/RetryMode retryModeCheck_Menu_MapEditor=PauseMenu_MapEditor/RetryMode",
+                "StringManager", "ReplayVideo" }),
             ("TutorialManager", new[] { "Tutorial" }),
             ("StageBGM", new[] { "BGMPlayer", "UnityEngine.AudioSource" }),
             Popups, Camera }),
@@ -85,28 +89,33 @@ public static class Scenes
             Engine.AddScene(scene, () =>
             {
                 foreach (var (obj, scripts) in objects)
-                {
-                    Transform parent = null;
-                    foreach (var part in obj.Split('/'))
-                    {
-                        var child = parent != null ? parent.Find(part) : null;
-                        if (child == null)
-                        {
-                            child = new GameObject(part).transform;
-                            if (parent != null)
-                                child.SetParent(parent);
-                        }
-                        parent = child;
-                    }
-                    AddScripts(parent.gameObject, scripts);
-                }
+                    AddScripts(Place(obj).gameObject, scripts);
             });
         }
         foreach (var (prefab, scripts) in Prefabs)
             Engine.AddPrefab(prefab, go => AddScripts(go, scripts));
     }
 
-    // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields.
+    // The object at the path "Root/Child/...", made where missing.
+    static Transform Place(string path)
+    {
+        Transform parent = null;
+        foreach (var part in path.Split('/'))
+        {
+            var child = parent != null ? parent.Find(part) : null;
+            if (child == null)
+            {
+                child = new GameObject(part).transform;
+                if (parent != null)
+                    child.SetParent(parent);
+            }
+            parent = child;
+        }
+        return parent;
+    }
+
+    // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields
+    // (for a GameObject field, the path of the scene object it refers to).
     static void AddScripts(GameObject go, string[] scripts)
     {
         foreach (var script in scripts)
@@ -119,7 +128,8 @@ public static class Scenes
             foreach (var value in parts.Skip(1).Select(p => p.Split('=')))
             {
                 var field = type.GetField(value[0]);
-                field.SetValue(c, Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                field.SetValue(c, field.FieldType == typeof(GameObject) ? Place(value[1]).gameObject
+                    : Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
             }
         }
     }
