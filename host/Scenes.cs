@@ -29,6 +29,8 @@ public static class Scenes
             Popups, Camera }),
         ("Main", new[] {
             ("MainSound", new[] { "MainSound", "UnityEngine.AudioSource" }),
+            // the title music (kept from the prologue when that ran; a returning player starts here)
+            ("PrologueSound", new[] { "PrologueSound", "UnityEngine.AudioSource", "TweenVolume" }),
             ("MainScene", new[] { "MainScene", "StringManager" }),
             ("ScrollView", new[] { "ScrollSnapping" }),
             ("Logo", new[] { "LogoTitleSound" }),
@@ -45,9 +47,15 @@ public static class Scenes
             // the retry-mode toggles sit in their menus (GameEngine hides the menus at the start)
             ("GameEngine", new[] { "GameEngine retryModeCheck_Clear=ClearMenu/RetryMode retryModeCheck_Fail=FailMenu/RetryMode"
                 + " retryModeCheck_Menu=PauseMenu/RetryMode retryModeCheck_Clear_MapEditor=ClearMenu_MapEditor/RetryMode"
-                + " retryModeCheck_Fail_MapEditor=FailMenu_MapEditor/RetryMode retryModeCheck_Menu_MapEditor=PauseMenu_MapEditor/RetryMode",
+                + " retryModeCheck_Fail_MapEditor=FailMenu_MapEditor/RetryMode retryModeCheck_Menu_MapEditor=PauseMenu_MapEditor/RetryMode"
+                + " ObjectTutorial=ObjectTutorial",
                 "StringManager", "ReplayVideo" }),
             ("TutorialManager", new[] { "Tutorial" }),
+            // the object help pages, a button per object or ink (the names ObjectTutorial knows)
+            ("ObjectTutorial", new[] { "ObjectTutorial Buttons=" + string.Join(",", new[] { "Spike", "StarKey", "Marimo",
+                "Wormhole", "Magnet", "Shield", "Gravity", "Blackhole", "WaterJet", "BlueWaterOrb", "GreenWaterOrb",
+                "SuperChargedStar", "LightOrb", "WhiteBar", "YellowBar", "MagicStone", "White", "Blue", "Red", "Yellow",
+                "Green", "Orange" }.Select(b => "ObjectTutorial/Buttons/" + b)), "TweenAlpha" }),
             ("StageBGM", new[] { "BGMPlayer", "UnityEngine.AudioSource" }),
             Popups, Camera }),
         ("MapEditor", new[] {
@@ -58,7 +66,7 @@ public static class Scenes
             ("LevelManager", new[] { "LevelManager" }),
             Popups, Camera }),
         ("StoryScene", new[] {
-            ("StoryScene", new[] { "StoryScene", "StoryStringManager" }),
+            ("StoryScene", new[] { "StoryScene", "StoryStringManager", "UnityEngine.AudioSource" }),
             Camera }),
         ("Credit", new[] {
             ("CreditManager", new[] { "CreditManager" }),
@@ -76,9 +84,19 @@ public static class Scenes
             Popups, Camera }),
     };
 
-    // Prefabs (from Resources, by the path's last part) -> the scripts on them.
+    // Prefabs (from Resources, by the path's last part) -> the scripts on them; "Prefab/Child/..." puts them on a child.
     public static readonly (string prefab, string[] scripts)[] Prefabs = {
         ("DailyRewardPopup", new[] { "DailyReward" }),
+        ("ChallengeTutorial", new[] { "ChallengeTutorial" }),
+        ("UpdateNoticePopup", new[] { "UpdateNoticePopup" }),
+        // the settings' story panel (SettingMenu[5]): the prologue, the stories of chapters 2-5, the epilogue
+        ("SettingPopup", new[] { "PopupInformation" }),
+        ("SettingPopup/SettingMenu5/Story1", new[] { "StoryChapter num=1" }),
+        ("SettingPopup/SettingMenu5/Story2", new[] { "StoryChapter num=2" }),
+        ("SettingPopup/SettingMenu5/Story3", new[] { "StoryChapter num=3" }),
+        ("SettingPopup/SettingMenu5/Story4", new[] { "StoryChapter num=4" }),
+        ("SettingPopup/SettingMenu5/Story5", new[] { "StoryChapter num=5" }),
+        ("SettingPopup/SettingMenu5/Story6", new[] { "StoryChapter num=6" }),
     };
 
     public static void Register()
@@ -88,26 +106,34 @@ public static class Scenes
         {
             Engine.AddScene(scene, () =>
             {
+                built.Clear();
                 foreach (var (obj, scripts) in objects)
                     AddScripts(Place(obj).gameObject, scripts);
             });
         }
-        foreach (var (prefab, scripts) in Prefabs)
-            Engine.AddPrefab(prefab, go => AddScripts(go, scripts));
+        foreach (var group in Prefabs.GroupBy(p => p.prefab.Split('/')[0]))
+            Engine.AddPrefab(group.Key, go =>
+            {
+                foreach (var (prefab, scripts) in group)
+                    AddScripts(prefab.Split('/').Skip(1).Aggregate(go.transform, (t, part) => t.Find(part)).gameObject, scripts);
+            });
     }
 
-    // The object at the path "Root/Child/...", made where missing.
+    // The object at the path "Root/Child/...", made where missing (roots: of the scene being built).
+    static readonly System.Collections.Generic.List<Transform> built = new System.Collections.Generic.List<Transform>();
     static Transform Place(string path)
     {
         Transform parent = null;
         foreach (var part in path.Split('/'))
         {
-            var child = parent != null ? parent.Find(part) : null;
+            var child = parent != null ? parent.Find(part) : built.Find(r => r.name == part);
             if (child == null)
             {
                 child = new GameObject(part).transform;
                 if (parent != null)
                     child.SetParent(parent);
+                else
+                    built.Add(child);
             }
             parent = child;
         }
@@ -115,7 +141,7 @@ public static class Scenes
     }
 
     // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields
-    // (for a GameObject field, the path of the scene object it refers to).
+    // (for a GameObject field, the path of the scene object it refers to; for a GameObject[], paths with commas).
     static void AddScripts(GameObject go, string[] scripts)
     {
         foreach (var script in scripts)
@@ -129,6 +155,7 @@ public static class Scenes
             {
                 var field = type.GetField(value[0]);
                 field.SetValue(c, field.FieldType == typeof(GameObject) ? Place(value[1]).gameObject
+                    : field.FieldType == typeof(GameObject[]) ? value[1].Split(',').Select(v => Place(v).gameObject).ToArray()
                     : Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
             }
         }

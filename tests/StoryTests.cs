@@ -1,0 +1,193 @@
+// Jobs 11 (tutorials), 12 (stories and credits) and 26 (replay and share), run through the host.
+using Xunit;
+
+public class StoryTests
+{
+    // A first run: the prologue skipped, then Main.
+    static readonly string[] ToMain = { "frames 400", "send PrologueManager Skip", "wait 4" };
+
+    // The first tap in Main goes to tutorial 1-1; tapping the title starts its tutorial.
+    static readonly string[] ToTutorial = { "frames 400", "send PrologueManager Skip", "wait 4",
+        "send MainScene TouchStart", "wait 6", "scene", "send GameEngine FadeoutTitle LoadingPanel", "frames 30" };
+
+    static string[] With(string[] start, params string[] more)
+    {
+        var all = new System.Collections.Generic.List<string>(start);
+        all.AddRange(more);
+        return all.ToArray();
+    }
+
+    // What `show` printed for the object: its line and the indented lines under it.
+    static string Shown(string output, string header, bool last = false)
+    {
+        int start = last ? output.LastIndexOf(header + " (") : output.IndexOf(header + " (");
+        Assert.True(start >= 0, "not shown: " + header);
+        int end = output.IndexOf("\n", start);
+        while (end >= 0 && end + 1 < output.Length && output[end + 1] == ' ')
+            end = output.IndexOf("\n", end + 1);
+        return end < 0 ? output.Substring(start) : output.Substring(start, end - start);
+    }
+
+    // A player that has played once, changed by the test.
+    static void Seed(GameRun game, System.Action<Assets.Scripts.PlayerData> change)
+    {
+        game.Run("frames 400");
+        var player = game.Player();
+        change(player);
+        game.Save(player);
+    }
+
+    // The prefs this process read before the game ran again, dropped (they are read again from the folder).
+    static GameRun Reread(GameRun game)
+    {
+        System.Environment.SetEnvironmentVariable("GAME_DATA", game.DataFolder + "-none");
+        UnityEngine.PlayerPrefs.HasKey("");
+        System.IO.Directory.Delete(game.DataFolder + "-none", true);
+        return game;
+    }
+
+    [Fact]
+    public void FirstTapPlaysTutorial11AndItsPanelOpensTheButtonsStepByStep()
+    {
+        using var game = new GameRun();
+        string output = game.Run(With(ToTutorial,
+            "show PopupTutorial", "show buttons5", "click PopupTutorial/btn_Close", "frames 30",
+            "send Tutorial_1-1(Clone) NextTutorial", "send Tutorial_1-1(Clone) NextTutorial",
+            "send Tutorial_1-1(Clone) NextTutorial", "frames 2",
+            "show Tutorial_1-1(Clone)/Tutorial_text0", "show Tutorial_1-1(Clone)/Tutorials2", "show buttons5",
+            "show PopupTutorial"));
+        Assert.Contains("scene: GameScene", output);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("UI_Camera/PopupTutorial (active)", output);
+        // the play buttons are dimmed until the panel's step 3 opens the ink button
+        Assert.Contains("UIButton.defaultColor = (1, 1, 1, 0.25)\n  UIButton.enabled = False", Shown(output, "buttons5"));
+        Assert.Contains("UIButton.defaultColor = (1, 1, 1, 1)\n  UIButton.enabled = True", Shown(output, "buttons5", true));
+        Assert.Contains("UILabel.text = T16_R1", Shown(output, "Tutorial_1-1(Clone)/Tutorial_text0"));
+        Assert.Contains("Tutorial_1-1(Clone)/Tutorials2 (inactive)", output);
+        Assert.Contains("UI_Camera/PopupTutorial (inactive)", output);
+    }
+
+    [Fact]
+    public void HintTutorialShowsOnceAndItsFlagIsSaved()
+    {
+        using var game = new GameRun();
+        string output = game.Run(With(ToTutorial,
+            "click PopupTutorial/btn_Close", "frames 30", "send GameEngine HintPopup", "frames 5",
+            "show HintTutorial(Clone)", "show Tutorial_1-1(Clone)", "click HintTutorial(Clone)/btn_Close", "frames 30",
+            "send GameEngine HintPopup", "frames 5", "show HintTutorial(Clone)"));
+        Assert.DoesNotContain("Exception", output);
+        // the first press ends the panel and shows the hint tutorial instead of the hint popup
+        Assert.Contains("UI_Camera/HintTutorial(Clone) (active)", output);
+        Assert.Contains("TutorialPanel.bTutorialEnd = True", output);
+        Assert.Equal("True", game.Pref("HintTutorial"));
+        // the second press does not open it again
+        Assert.StartsWith("UI_Camera/HintTutorial(Clone) (inactive)", output.Substring(output.LastIndexOf("UI_Camera/HintTutorial(Clone)")));
+    }
+
+    [Fact]
+    public void ObjectHelpPagesTurnAndClose()
+    {
+        using var game = new GameRun();
+        string output = game.Run(With(ToTutorial,
+            "click PopupTutorial/btn_Close", "frames 30", "send GameEngine OpenObjectTutorial", "frames 20",
+            "show ObjectTutorial/TutorialText0", "send ObjectTutorial Tutorial Spike", "frames 2",
+            "show ObjectTutorial/TutorialImage0", "show ObjectTutorial/nextButton_Right", "show ObjectTutorial/nextButton_Left",
+            "send ObjectTutorial NextButton", "frames 2", "show ObjectTutorial/TutorialImage1", "show ObjectTutorial/nextButton_Right",
+            "key Escape", "frames 30", "show ObjectTutorial"));
+        Assert.DoesNotContain("Exception", output);
+        // opens on the white ink's page
+        Assert.Contains("UILabel.text = T19_R109", Shown(output, "ObjectTutorial/TutorialText0"));
+        // the spike has two pages: the arrow to the right, then the one to the left
+        Assert.Contains("UISprite.spriteName = Tuto_Thorn1", Shown(output, "ObjectTutorial/TutorialImage0"));
+        Assert.Contains("ObjectTutorial/nextButton_Right (active)", output);
+        Assert.Contains("ObjectTutorial/nextButton_Left (inactive)", output);
+        Assert.Contains("UISprite.spriteName = Tuto_Thorn2", Shown(output, "ObjectTutorial/TutorialImage1"));
+        Assert.Contains("ObjectTutorial/nextButton_Right (inactive)", output);
+        // the back key closes the help
+        Assert.Contains("ObjectTutorial (inactive)", output);
+    }
+
+    [Fact]
+    public void ChallengeTutorialShowsOnceChapter1IsAllClear()
+    {
+        using var game = new GameRun();
+        Seed(game, p => { for (int l = 0; l < 18; l++) p.SetLevelClear(0, l, 3, 0); });
+        string output = game.Run("frames 400", "send MainScene TouchStart",
+            "frames 2", "click UpdateNoticePopup(Clone)/CloseButton", "frames 5", "show ChallengeTutorial(Clone)/Tuto_1",
+            "send ChallengeTutorial(Clone) Next", "frames 2", "show ChallengeTutorial(Clone)/Tuto_2",
+            "send ChallengeTutorial(Clone) Next", "frames 2", "show ChallengeTutorial(Clone)");
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("ChallengeTutorial(Clone)/Tuto_1 (active)", output);
+        Assert.Contains("ChallengeTutorial(Clone)/Tuto_2 (active)", output);
+        Assert.Contains("no object ChallengeTutorial(Clone)", output);
+        Assert.Equal("True", Reread(game).Pref("ChallengeTutorial"));
+    }
+
+    [Fact]
+    public void StoryReplaysFromSettingsAndIsMarkedSeen()
+    {
+        using var game = new GameRun();
+        Seed(game, p => p.UnlockChapter(1, 0));
+        string output = game.Run(With(ToMain,
+            "send PopupManager Settings", "frames 5", "click Setting_btn_Prologue", "frames 5",
+            "click Story2", "wait 1", "scene", "show StoryScene/ChapterName", "wait 3", "show StoryScene/Dialogue",
+            "send StoryScene Skip", "wait 2", "scene"));
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("scene: StoryScene", output);
+        // chapter 2's title and its first line
+        Assert.Contains("UILabel.text = T3_R6", Shown(output, "StoryScene/ChapterName"));
+        Assert.Contains("UILabel.text = T15_R1", Shown(output, "StoryScene/Dialogue"));
+        Assert.EndsWith("scene: Main\n", output);
+        Assert.Equal("1", Reread(game).Pref("ChapterStory_1"));
+    }
+
+    [Fact]
+    public void LockedChapterStoryDoesNotPlay()
+    {
+        using var game = new GameRun();
+        string output = game.Run(With(ToMain,
+            "send PopupManager Settings", "frames 5", "click Setting_btn_Prologue", "frames 5", "show Story3",
+            "click Story3", "wait 1", "scene"));
+        Assert.Contains("StoryChapter.Unlock = False", output);
+        Assert.Contains("UISprite.spriteName = Btn_Area3_Locked", output);
+        Assert.Contains("scene: Main", output);
+        Assert.Null(game.Pref("ChapterStory_2"));
+    }
+
+    [Fact]
+    public void CreditsRollAndTheBackKeyReturnsToMain()
+    {
+        using var game = new GameRun();
+        string output = game.Run(With(ToMain,
+            "send PopupManager Settings", "frames 5", "click Setting_btn_Credit", "wait 1", "scene",
+            "show CreditManager/Credits0", "key Escape", "wait 1", "scene"));
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("scene: Credit", output);
+        Assert.Contains("UILabel.text = T9_R1", Shown(output, "CreditManager/Credits0"));
+        Assert.EndsWith("scene: Main\n", output);
+    }
+
+    [Fact]
+    public void RecordingToggleIsSavedAndARecordedRoundSharesItsThumbnail()
+    {
+        using var game = new GameRun();
+        string output = game.Run("frames 400", "send PrologueManager Skip", "wait 4", "send PopupManager Settings", "frames 5",
+            "click Setting_btn_Record", "frames 2", "show Setting_btn_Record", "send MainScene TouchStart", "wait 6",
+            "send GameEngine FadeoutTitle LoadingPanel", "frames 30", "send GameEngine TogglePlay", "wait 2",
+            "send GameEngine ShareScreenshot", "frames 2");
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("UISprite.spriteName = Btn_Setting_On", output);
+        Assert.Equal("True", game.Pref("Recording"));
+        Assert.Contains("Recording Started", output);
+        Assert.Contains("Share: media: Share Your Solution!: #StellarFox", output);
+    }
+
+    [Fact]
+    public void RecordingOffRecordsNothing()
+    {
+        using var game = new GameRun();
+        string output = game.Run(With(ToTutorial, "send GameEngine TogglePlay", "wait 2"));
+        Assert.Equal("False", game.Pref("Recording"));
+        Assert.DoesNotContain("Recording Started", output);
+    }
+}
