@@ -142,6 +142,24 @@ public class StoryTests
     }
 
     [Fact]
+    public void EpilogueReplaysOnceChapter5IsAllClear()
+    {
+        using var game = new GameRun();
+        Seed(game, p => { for (int l = 0; l < 18; l++) p.SetLevelClear(4, l, 3, 0); });
+        string output = game.Run(With(ToMain, "send PopupManager Settings", "frames 5", "click Setting_btn_Prologue",
+            "frames 5", "click Story6", "wait 1", "scene", "show StoryScene/StoryInfo", "show StoryScene/Stories4",
+            "show StoryScene/Dialogue", "key Escape", "wait 2", "scene"));
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("scene: StoryScene", output);
+        // no chapter title; the last story shows at once, with its first line
+        Assert.Contains("StoryScene/StoryInfo (inactive)", output);
+        Assert.Contains("StoryScene/Stories4 (active)", output);
+        Assert.Contains("UILabel.text = T15_R21", Shown(output, "StoryScene/Dialogue"));
+        Assert.EndsWith("scene: Main\n", output);
+        Assert.Equal("1", Reread(game).Pref("ChapterStory_5"));
+    }
+
+    [Fact]
     public void LockedChapterStoryDoesNotPlay()
     {
         using var game = new GameRun();
