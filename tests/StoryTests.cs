@@ -37,15 +37,6 @@ public class StoryTests
         game.Save(player);
     }
 
-    // The prefs this process read before the game ran again, dropped (they are read again from the folder).
-    static GameRun Reread(GameRun game)
-    {
-        System.Environment.SetEnvironmentVariable("GAME_DATA", game.DataFolder + "-none");
-        UnityEngine.PlayerPrefs.HasKey("");
-        System.IO.Directory.Delete(game.DataFolder + "-none", true);
-        return game;
-    }
-
     [Fact]
     public void FirstTapPlaysTutorial11AndItsPanelOpensTheButtonsStepByStep()
     {
@@ -120,7 +111,7 @@ public class StoryTests
         Assert.Contains("ChallengeTutorial(Clone)/Tuto_1 (active)", output);
         Assert.Contains("ChallengeTutorial(Clone)/Tuto_2 (active)", output);
         Assert.Contains("no object ChallengeTutorial(Clone)", output);
-        Assert.Equal("True", Reread(game).Pref("ChallengeTutorial"));
+        Assert.Equal("True", game.Pref("ChallengeTutorial"));
     }
 
     [Fact]
@@ -138,7 +129,7 @@ public class StoryTests
         Assert.Contains("UILabel.text = T3_R6", Shown(output, "StoryScene/ChapterName"));
         Assert.Contains("UILabel.text = T15_R1", Shown(output, "StoryScene/Dialogue"));
         Assert.EndsWith("scene: Main\n", output);
-        Assert.Equal("1", Reread(game).Pref("ChapterStory_1"));
+        Assert.Equal("1", game.Pref("ChapterStory_1"));
     }
 
     [Fact]
@@ -156,7 +147,7 @@ public class StoryTests
         Assert.Contains("StoryScene/Stories4 (active)", output);
         Assert.Contains("UILabel.text = T15_R21", Shown(output, "StoryScene/Dialogue"));
         Assert.EndsWith("scene: Main\n", output);
-        Assert.Equal("1", Reread(game).Pref("ChapterStory_5"));
+        Assert.Equal("1", game.Pref("ChapterStory_5"));
     }
 
     [Fact]

@@ -17,17 +17,19 @@ namespace UnityEngine
 
         static Store store;
         static string storeFile;
+        static System.DateTime storeTime;
 
         static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
 
-        // Read again when the data folder changed (tests switch it).
+        // Read again when the data folder changed (tests switch it) or another process wrote the file.
         static Store Data
         {
             get
             {
-                if (storeFile != FilePath)
+                if (storeFile != FilePath || File.GetLastWriteTimeUtc(FilePath) != storeTime)
                 {
                     storeFile = FilePath;
+                    storeTime = File.GetLastWriteTimeUtc(storeFile);
                     store = File.Exists(storeFile) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(storeFile)) : new Store();
                 }
                 return store;
@@ -69,6 +71,10 @@ namespace UnityEngine
             Save();
         }
 
-        public static void Save() { File.WriteAllText(storeFile ?? FilePath, JsonSerializer.Serialize(Data)); }
+        public static void Save()
+        {
+            File.WriteAllText(storeFile ?? FilePath, JsonSerializer.Serialize(Data));
+            storeTime = File.GetLastWriteTimeUtc(storeFile);
+        }
     }
 }
