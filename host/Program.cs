@@ -1,7 +1,7 @@
 // The start: does Unity's part for the game. Loads the first scene, then reads commands from standard
 // input, one a line, until `quit` or the end of input (or Application.Quit):
 //   frames N | wait S | send OBJECT METHOD [ARG] | click OBJECT | mouse X Y down|drag|up | key KEY
-//   hit A B | link URL | show OBJECT | scene | quit
+//   hit A B | link URL | pause true|false | show OBJECT | scene | quit
 // Objects are named as GameObject.Find names them (or by a path "A/B"); a name with spaces is quoted.
 using System;
 using System.Globalization;
@@ -66,6 +66,11 @@ static class Program
                 break;
             case "link":
                 Engine.Run(() => Firebase.DynamicLinks.DynamicLinks.Receive(a[1]));
+                break;
+            case "pause":
+                // the app is left (true) or comes back (false): every script hears it, as in Unity
+                bool pause = bool.Parse(a[1]);
+                Engine.Run(() => { Engine.Broadcast("OnApplicationFocus", !pause); Engine.Broadcast("OnApplicationPause", pause); });
                 break;
             case "show":
                 With(a[1], go => Show(go, Path(go)));

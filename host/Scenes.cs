@@ -21,9 +21,10 @@ public static class Scenes
             ("GameObject", new[] { "Global", "RequestNetwork", "ThirdParty_ADMob", "UnityEngine.AudioSource" }),
             ("PreLoad", new[] { "StartPreLoad" }),
             ("Fox", new[] { "Spine.Unity.SkeletonAnimation" }),
+            // kept from the start (DontDestroyOnLoad): Main and Credit use it also when the prologue is not shown
+            ("PrologueSound", new[] { "PrologueSound", "UnityEngine.AudioSource", "TweenVolume" }),
             Popups, Camera }),
         ("Prologue", new[] {
-            ("PrologueSound", new[] { "PrologueSound", "UnityEngine.AudioSource" }),
             ("PrologueManager", new[] { "Prologue" }),
             ("btn_Next", new[] { "ToggleNext" }),
             Popups, Camera }),
@@ -54,7 +55,7 @@ public static class Scenes
             ("LevelManager", new[] { "LevelManager" }),
             Popups, Camera }),
         ("StoryScene", new[] {
-            ("StoryScene", new[] { "StoryScene", "StoryStringManager" }),
+            ("StoryScene", new[] { "StoryScene", "StoryStringManager", "UnityEngine.AudioSource" }),
             Camera }),
         ("Credit", new[] {
             ("CreditManager", new[] { "CreditManager" }),
@@ -72,9 +73,16 @@ public static class Scenes
             Popups, Camera }),
     };
 
-    // Prefabs (from Resources, by the path's last part) -> the scripts on them.
+    // Prefabs (from Resources, by the path's last part; "Prefab/Child" for a child) -> the scripts on them.
+    // "Child=Name" names a placeholder child (made for the object field or array element of that name) as the
+    // prefab names it, where the code goes by the name.
     public static readonly (string prefab, string[] scripts)[] Prefabs = {
         ("DailyRewardPopup", new[] { "DailyReward" }),
+        ("SettingPopup", new[] { "PopupInformation Setting_btn_ShareFacebook=btn_ShareFacebook Setting_btn_ShareTwitter=btn_ShareTwitter "
+            + "Setting_btn_ShareInstagram=btn_ShareInstagram Setting_btn_ShareEtc=btn_ShareEtc Setting_btn_Quality_High=Resolution_High "
+            + "Setting_btn_Quality_Medium=Resolution_Medium Setting_btn_Quality_Low=Resolution_Low SettingMenu5=StoryChapters" }),
+        ("SettingPopup/SettingMenu6/kr", new[] { "SelectCountry" }),
+        ("SettingPopup/SettingMenu6/fr", new[] { "SelectCountry" }),
     };
 
     public static void Register()
@@ -102,8 +110,12 @@ public static class Scenes
                 }
             });
         }
-        foreach (var (prefab, scripts) in Prefabs)
-            Engine.AddPrefab(prefab, go => AddScripts(go, scripts));
+        foreach (var entries in Prefabs.GroupBy(p => p.prefab.Split('/')[0]))
+            Engine.AddPrefab(entries.Key, go =>
+            {
+                foreach (var (prefab, scripts) in entries)
+                    AddScripts(prefab.Contains('/') ? go.transform.Find(prefab.Substring(prefab.IndexOf('/') + 1)).gameObject : go, scripts);
+            });
     }
 
     // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields.
@@ -119,7 +131,10 @@ public static class Scenes
             foreach (var value in parts.Skip(1).Select(p => p.Split('=')))
             {
                 var field = type.GetField(value[0]);
-                field.SetValue(c, Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                if (field == null || !field.FieldType.IsValueType && field.FieldType != typeof(string))
+                    go.transform.Find(value[0]).name = value[1];
+                else
+                    field.SetValue(c, Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
             }
         }
     }

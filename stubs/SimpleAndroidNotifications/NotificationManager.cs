@@ -1,6 +1,6 @@
 // Stand-in for Simple Android Notifications' NotificationManager and NotificationIcon (the plugin's
 // NotificationParams is the game's own src/Assets/SimpleAndroidNotifications/NotificationParams.cs):
-// scheduled notifications are kept in NotificationManager.scheduled; nothing is shown.
+// scheduled notifications are kept in NotificationManager.scheduled and logged; nothing is shown.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -31,9 +31,14 @@ namespace Assets.SimpleAndroidNotifications
                 SmallIconColor = smallIconColor
             };
             scheduled.Add(p);
+            Debug.Log("Notification " + p.Id + " in " + delay.ToString(@"d\.hh\:mm\:ss") + ": " + title + " / " + message);
             return p.Id;
         }
 
-        public static void CancelAll() { scheduled.Clear(); }
+        public static void CancelAll()
+        {
+            scheduled.Clear();
+            Debug.Log("Notifications cancelled");
+        }
     }
 }

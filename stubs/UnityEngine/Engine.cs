@@ -49,6 +49,12 @@ namespace UnityEngine
 
         public static void Frame() { Run(FrameBody); }
 
+        // For the host: a message to every active script, as Unity sends OnApplicationPause/Focus.
+        public static void Broadcast(string name, object arg)
+        {
+            foreach (MonoBehaviour m in Scripts()) if (Live(m)) Call(m, name, arg);
+        }
+
         static void FrameBody()
         {
             Time.Advance();

@@ -1,6 +1,7 @@
 // Stand-in for Unity's Social API (UnityEngine, UnityEngine.SocialPlatforms): a local platform whose user
-// signs in at once (id and name from social.json in the data folder, else "local-player"/"Player") and
-// which keeps reported scores and achievement progress in memory.
+// signs in at once (id and name from social.json in the data folder, else "local-player"/"Player"; its
+// "declines": n makes a user's first n sign-ins fail, as a player who dismisses the prompt) and which
+// keeps reported scores and achievement progress in memory.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,20 +50,23 @@ namespace UnityEngine.SocialPlatforms
         public string userName { get; private set; }
         public string id { get; private set; }
         public bool authenticated { get; private set; }
+        int tries;
 
         public void Authenticate(Action<bool> callback)
         {
             id = "local-player";
             userName = "Player";
+            int declines = 0;
             string file = Path.Combine(Application.persistentDataPath, "social.json");
             if (File.Exists(file))
             {
                 JsonElement root = JsonDocument.Parse(File.ReadAllText(file)).RootElement;
                 if (root.TryGetProperty("id", out JsonElement v)) id = v.GetString();
                 if (root.TryGetProperty("name", out v)) userName = v.GetString();
+                if (root.TryGetProperty("declines", out v)) declines = v.GetInt32();
             }
-            authenticated = true;
-            callback(true);
+            authenticated = ++tries > declines;
+            callback(authenticated);
         }
     }
 
