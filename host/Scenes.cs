@@ -21,16 +21,15 @@ public static class Scenes
             ("GameObject", new[] { "Global", "RequestNetwork", "ThirdParty_ADMob", "UnityEngine.AudioSource" }),
             ("PreLoad", new[] { "StartPreLoad" }),
             ("Fox", new[] { "Spine.Unity.SkeletonAnimation" }),
+            // kept from the start (DontDestroyOnLoad): Main and Credit use it also when the prologue is not shown
+            ("PrologueSound", new[] { "PrologueSound", "UnityEngine.AudioSource", "TweenVolume" }),
             Popups, Camera }),
         ("Prologue", new[] {
-            ("PrologueSound", new[] { "PrologueSound", "UnityEngine.AudioSource" }),
             ("PrologueManager", new[] { "Prologue" }),
             ("btn_Next", new[] { "ToggleNext" }),
             Popups, Camera }),
         ("Main", new[] {
             ("MainSound", new[] { "MainSound", "UnityEngine.AudioSource" }),
-            // the title music (kept from the prologue when that ran; a returning player starts here)
-            ("PrologueSound", new[] { "PrologueSound", "UnityEngine.AudioSource", "TweenVolume" }),
             ("MainScene", new[] { "MainScene", "StringManager" }),
             ("ScrollView", new[] { "ScrollSnapping" }),
             ("Logo", new[] { "LogoTitleSound" }),
@@ -84,19 +83,25 @@ public static class Scenes
             Popups, Camera }),
     };
 
-    // Prefabs (from Resources, by the path's last part) -> the scripts on them; "Prefab/Child/..." puts them on a child.
+    // Prefabs (from Resources, by the path's last part; "Prefab/Child" for a child) -> the scripts on them.
+    // "Child=Name" names a placeholder child (made for the object field or array element of that name) as the
+    // prefab names it, where the code goes by the name.
     public static readonly (string prefab, string[] scripts)[] Prefabs = {
         ("DailyRewardPopup", new[] { "DailyReward" }),
         ("ChallengeTutorial", new[] { "ChallengeTutorial" }),
         ("UpdateNoticePopup", new[] { "UpdateNoticePopup" }),
+        ("SettingPopup", new[] { "PopupInformation Setting_btn_ShareFacebook=btn_ShareFacebook Setting_btn_ShareTwitter=btn_ShareTwitter "
+            + "Setting_btn_ShareInstagram=btn_ShareInstagram Setting_btn_ShareEtc=btn_ShareEtc Setting_btn_Quality_High=Resolution_High "
+            + "Setting_btn_Quality_Medium=Resolution_Medium Setting_btn_Quality_Low=Resolution_Low SettingMenu5=StoryChapters" }),
+        ("SettingPopup/SettingMenu6/kr", new[] { "SelectCountry" }),
+        ("SettingPopup/SettingMenu6/fr", new[] { "SelectCountry" }),
         // the settings' story panel (SettingMenu[5]): the prologue, the stories of chapters 2-5, the epilogue
-        ("SettingPopup", new[] { "PopupInformation" }),
-        ("SettingPopup/SettingMenu5/Story1", new[] { "StoryChapter num=1" }),
-        ("SettingPopup/SettingMenu5/Story2", new[] { "StoryChapter num=2" }),
-        ("SettingPopup/SettingMenu5/Story3", new[] { "StoryChapter num=3" }),
-        ("SettingPopup/SettingMenu5/Story4", new[] { "StoryChapter num=4" }),
-        ("SettingPopup/SettingMenu5/Story5", new[] { "StoryChapter num=5" }),
-        ("SettingPopup/SettingMenu5/Story6", new[] { "StoryChapter num=6" }),
+        ("SettingPopup/StoryChapters/Story1", new[] { "StoryChapter num=1" }),
+        ("SettingPopup/StoryChapters/Story2", new[] { "StoryChapter num=2" }),
+        ("SettingPopup/StoryChapters/Story3", new[] { "StoryChapter num=3" }),
+        ("SettingPopup/StoryChapters/Story4", new[] { "StoryChapter num=4" }),
+        ("SettingPopup/StoryChapters/Story5", new[] { "StoryChapter num=5" }),
+        ("SettingPopup/StoryChapters/Story6", new[] { "StoryChapter num=6" }),
     };
 
     public static void Register()
@@ -154,9 +159,13 @@ public static class Scenes
             foreach (var value in parts.Skip(1).Select(p => p.Split('=')))
             {
                 var field = type.GetField(value[0]);
-                field.SetValue(c, field.FieldType == typeof(GameObject) ? Place(value[1]).gameObject
-                    : field.FieldType == typeof(GameObject[]) ? value[1].Split(',').Select(v => Place(v).gameObject).ToArray()
-                    : Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                if (field == null || !field.FieldType.IsValueType && field.FieldType != typeof(string)
+                    && field.FieldType != typeof(GameObject) && field.FieldType != typeof(GameObject[]))
+                    go.transform.Find(value[0]).name = value[1];
+                else
+                    field.SetValue(c, field.FieldType == typeof(GameObject) ? Place(value[1]).gameObject
+                        : field.FieldType == typeof(GameObject[]) ? value[1].Split(',').Select(v => Place(v).gameObject).ToArray()
+                        : Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
             }
         }
     }
