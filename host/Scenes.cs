@@ -75,6 +75,8 @@ public static class Scenes
     // Prefabs (from Resources, by the path's last part) -> the scripts on them.
     public static readonly (string prefab, string[] scripts)[] Prefabs = {
         ("DailyRewardPopup", new[] { "DailyReward" }),
+        ("ShopPopup", new[] { "SpecialItems", "ShopInformationUpdate" }),
+        ("StaminaPopup", new[] { "StaminaTimer" }),
     };
 
     public static void Register()
