@@ -33,10 +33,12 @@ public static class Scenes
             ("ScrollView", new[] { "ScrollSnapping" }),
             ("Logo", new[] { "LogoTitleSound" }),
             ("BannerAD", new[] { "BannerAD" }),
+            ("btn_ShowAD", new[] { "ADButtonAlarm" }),
             Popups, Camera }),
         ("LevelSelect", new[] {
             ("LevelManager", new[] { "LevelManager" }),
             ("BannerAD", new[] { "BannerAD" }),
+            ("btn_ShowAD", new[] { "ADButtonAlarm" }),
             Popups, Camera }),
         ("Loading", new[] {
             ("Loading", new[] { "Loading" }),
@@ -61,10 +63,10 @@ public static class Scenes
             Camera }),
         ("FoxRoom", new[] {
             ("FoxRoom", new[] { "FoxRoom" }),
-            ("Skins/Skin0", new[] { "SkinData SkinNum=0" }),
-            ("Skins/Skin1", new[] { "SkinData SkinNum=1" }),
-            ("Skins/Skin2", new[] { "SkinData SkinNum=2 bSelling=true" }),
-            ("Skins/Skin3", new[] { "SkinData SkinNum=3 bSelling=true" }),
+            ("Skins/Skin0", new[] { "SkinData SkinNum=0", "TweenScale" }),
+            ("Skins/Skin1", new[] { "SkinData SkinNum=1", "TweenScale" }),
+            ("Skins/Skin2", new[] { "SkinData SkinNum=2 bSelling=true", "TweenScale" }),
+            ("Skins/Skin3", new[] { "SkinData SkinNum=3 bSelling=true", "TweenScale" }),
             ("CenterCollider", new string[0]),
             Popups, Camera }),
         ("ADScene", new[] {
@@ -86,17 +88,22 @@ public static class Scenes
         {
             Engine.AddScene(scene, () =>
             {
+                var roots = new System.Collections.Generic.Dictionary<string, Transform>();
                 foreach (var (obj, scripts) in objects)
                 {
                     Transform parent = null;
                     foreach (var part in obj.Split('/'))
                     {
-                        var child = parent != null ? parent.Find(part) : null;
+                        Transform child = null;
+                        if (parent != null) child = parent.Find(part);
+                        else roots.TryGetValue(part, out child);
                         if (child == null)
                         {
                             child = new GameObject(part).transform;
                             if (parent != null)
                                 child.SetParent(parent);
+                            else
+                                roots[part] = child;
                         }
                         parent = child;
                     }

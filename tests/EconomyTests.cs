@@ -77,4 +77,140 @@ public class EconomyTests
         Assert.Equal(price - 1, Saved(game).GetCash());
         Assert.Equal(1, Saved(game).GetItemCount(0));
     }
+
+    [Fact]
+    public void RealMoneyGoodsShowStorePricesAndTheStoreAnswersUnpaid()
+    {
+        using var game = new GameRun();
+        string output = game.Run(Boot, "send PopupManager Shop 3", "frames 5",
+            "show \"ShopPopup(Clone)/ShopGemGrid/GoodsPanel(Clone)/txt_Goods_Price\"",
+            "click \"ShopPopup(Clone)/ShopGemGrid/GoodsPanel(Clone)/Goods_BuyButton\"", "frames 5",
+            "show \"NoticePopup(Clone)/txt_Description\"",
+            "click \"ShopPopup(Clone)/Goods_BuyButton\"", "frames 5");
+        Assert.StartsWith("$", Label(output, "txt_Goods_Price"));
+        Assert.Contains("Purchasing product asychronously : 'stellarfox_item_cash1'", output);
+        Assert.Contains("Purchasing product asychronously : 'stellarfox_item_infinity_energy_1day'", output);
+        Assert.Equal("T0_R21", Label(output, "txt_Description"));
+        PlayerData player = Saved(game);
+        Assert.Equal(0, player.GetCash());
+        Assert.False(player.IsInfStamina());
+    }
+
+    [Fact]
+    public void InfiniteStaminaOnlyWhenBought()
+    {
+        using var game = new GameRun();
+        Seed(game, p => { p.AddCash(500); p.UseStamina(); });
+        string stamina = "click \"ShopPopup(Clone)/ShopStaminaGrid/GoodsPanel(Clone)/Goods_BuyButton\"";
+        string output = game.Run(Boot, "send PopupManager Shop 2", "frames 5", stamina, "frames 2",
+            "click \"QuestionPopup(Clone)/btn_Yes\"", "frames 2", "show \"ShopPopup(Clone)/stamina\"");
+        Assert.True(Saved(game).GetStamina() > 4);
+        Assert.Equal(Saved(game).GetStamina().ToString(), Label(output, "stamina"));
+
+        Seed(game, p => p.SIPurchaseSpcItem("stellarfox_item_infinity_energy_permanent"));
+        int cash = Saved(game).GetCash();
+        output = game.Run(Boot, "send PopupManager Shop 2", "frames 5", stamina, "frames 2",
+            "show \"NoticePopup(Clone)/txt_Description\"", "show \"ShopPopup(Clone)/Infinity\"");
+        Assert.Equal("T0_R69", Label(output, "txt_Description"));
+        Assert.Contains("ShopPopup(Clone)/Infinity (active)", output);
+        Assert.Equal(cash, Saved(game).GetCash());
+    }
+
+    [Fact]
+    public void ShopCatalogueIsNotAppendedAgainAfterAnAccountChange()
+    {
+        using var game = new GameRun();
+        string output = game.Run(Boot, "send PopupManager Shop 1", "frames 5", "show \"ShopPopup(Clone)/ShopSolutionGrid\"",
+            "scene", "send CustomNetwork CHANGE_LOGIN", "frames 60",
+            "send PopupManager Shop 1", "frames 5", "show \"ShopPopup(Clone)/ShopSolutionGrid\"");
+        string[] shops = output.Split("scene: ");
+        int goods = Count(shops[0], "- GoodsPanel(Clone)");
+        Assert.True(goods > 0);
+        Assert.Equal(2, Count(shops[1], "ShopDataLoadComplete") + Count(shops[0], "ShopDataLoadComplete"));
+        Assert.Equal(goods, Count(shops[1], "- GoodsPanel(Clone)"));
+    }
+
+    [Fact]
+    public void StaminaComesBackEveryTenMinutesWhileAwayUpToFive()
+    {
+        using var game = new GameRun();
+        Seed(game, p => { for (int i = 0; i < 4; i++) p.UseStamina(); StaminaTime(p, TimeSpan.FromMinutes(25)); });
+        game.Run(Boot);
+        Assert.Equal(3, Saved(game).GetStamina());
+
+        Seed(game, p => StaminaTime(p, TimeSpan.FromHours(3)));
+        game.Run(Boot);
+        Assert.Equal(5, Saved(game).GetStamina());
+    }
+
+    [Fact]
+    public void PlayTimeAndStaminaCountOnAfterALongFrame()
+    {
+        using var game = new GameRun();
+        Seed(game, p => { p.UseStamina(); p.playData["TotalPlayed"] = 0; });
+        PlayerData player = Saved(game);
+        // five minutes since the last count (past int ticks), with four left on the stamina timer
+        Data.timeSinceLastSave = DateTime.Now.Ticks - TimeSpan.FromMinutes(5).Ticks;
+        Data.staminaCooltime = TimeSpan.FromMinutes(4).Ticks;
+        Global.bLoaded = true;
+        try { Data.UpdateTime(); }
+        finally { Global.bLoaded = false; }
+        Assert.Equal(300, player.playData["TotalPlayed"]);
+        Assert.Equal(5, Saved(game).GetStamina());
+        Assert.True(Data.staminaCooltime > TimeSpan.FromMinutes(8).Ticks);
+    }
+
+    [Fact]
+    public void RewardedVideosGiveGemsWithinTheDailyCapAndRefillStamina()
+    {
+        using var game = new GameRun();
+        Seed(game, p => { p.UseStamina(); p.UseStamina(); p.SetStaminaUpdateTime(); }, lobby: true);
+        string output = game.Run(Boot, "send PopupManager StaminaStatus", "frames 2",
+            "show \"StaminaPopup(Clone)/txt_Timer\"",
+            "click \"StaminaPopup(Clone)/Stamina_btn_WatchAd\"", "frames 5",
+            "send PopupManager ADPopup", "frames 2", "click \"ShowADPopup(Clone)/ShowAD_GemADButton\"", "frames 5");
+        Assert.Matches("^0?9:5[0-9]$", Label(output, "txt_Timer"));
+        PlayerData player = Saved(game);
+        Assert.Equal(5, player.GetStamina());
+        Assert.Equal(50, player.GetCash());
+        Assert.Equal("4", game.Pref("RewardCap"));
+    }
+
+    [Fact]
+    public void SkinsAreBoughtWithGemsAndChosen()
+    {
+        using var game = new GameRun();
+        Seed(game, p => p.AddCash(350), lobby: true);
+        string skin3 = "hit Skins/Skin3 CenterCollider";
+        string output = game.Run(Boot, "send MainScene FoxRoom", "frames 60", "scene",
+            "hit Skins/Skin2 CenterCollider", "frames 2", "show FoxRoom/SkinName",
+            "click FoxRoom/btn_Buy", "frames 2", "click FoxRoom/btn_Select", "frames 2",
+            skin3, "frames 2", "click FoxRoom/btn_Buy", "frames 2", "show \"InfficientPopup(Clone)/txt_Description\"");
+        Assert.Contains("scene: FoxRoom", output);
+        Assert.Equal("T18_R3", Label(output, "SkinName"));
+        Assert.Equal("T0_R20", Label(output, "txt_Description"));
+        PlayerData player = Saved(game);
+        Assert.True(player.isSkinPurchased(2));
+        Assert.False(player.isSkinPurchased(3));
+        Assert.Equal(50, player.GetCash());
+        Assert.Equal("2", game.Pref("Skin"));
+    }
+
+    [Fact]
+    public void SavedPlayerLoadsBackAlsoFromAServerCopyWithZeroPadding()
+    {
+        using var game = new GameRun();
+        Seed(game, p => { p.AddCash(42); p.AddItem(0, 3); p.UseStamina(); p.AddSkin(300, 2); p.PurchaseSkin(2); p.SIPurchaseSpcItem("stellarfox_item_adremove"); });
+        PlayerData player = Saved(game);
+        Assert.Equal(42, player.GetCash());
+        Assert.Equal(3, player.GetItemCount(0));
+        Assert.Equal(4, player.GetStamina());
+        Assert.True(player.isSkinPurchased(2));
+        Assert.True(player.SICheckPurchased("stellarfox_item_adremove"));
+
+        PlayerPrefs.SetString("PlayerData", game.Pref("PlayerData") + "\0\0\0\0");
+        Player_IO.Load();
+        Assert.Equal(42, Data.pData.GetCash());
+        Assert.Equal(player.GetDataVersion(), Data.pData.GetDataVersion());
+    }
 }
