@@ -213,4 +213,20 @@ public class EconomyTests
         Assert.Equal(42, Data.pData.GetCash());
         Assert.Equal(player.GetDataVersion(), Data.pData.GetDataVersion());
     }
+
+    [Fact]
+    public void StaminaRefilledByAdLightsEveryGemInLevelSelect()
+    {
+        using var game = new GameRun();
+        Seed(game, p => { for (int i = 0; i < 4; i++) p.UseStamina(); p.SetStaminaUpdateTime(); }, lobby: true);
+        string output = game.Run(Boot, "send MainScene CustomMapLevelSelect MainScene", "frames 60", "scene",
+            "show LevelManager/staminas0", "send PopupManager StaminaStatus", "frames 2",
+            "click \"StaminaPopup(Clone)/Stamina_btn_WatchAd\"", "frames 5", "show LevelManager/staminas0", "show LevelManager/staminas3");
+        Assert.Contains("scene: LevelSelect", output);
+        string[] shows = output.Split("LevelManager/staminas");
+        Assert.Contains("UISprite.color = (1, 1, 1, 0.5)", shows[1]);
+        Assert.Contains("UISprite.color = (1, 1, 1, 1)", shows[2]);
+        Assert.Contains("UISprite.color = (1, 1, 1, 1)", shows[3]);
+        Assert.Equal(5, Saved(game).GetStamina());
+    }
 }
