@@ -34,10 +34,12 @@ public static class Scenes
             ("ScrollView", new[] { "ScrollSnapping" }),
             ("Logo", new[] { "LogoTitleSound" }),
             ("BannerAD", new[] { "BannerAD" }),
+            ("btn_ShowAD", new[] { "ADButtonAlarm" }),
             Popups, Camera }),
         ("LevelSelect", new[] {
             ("LevelManager", new[] { "LevelManager" }),
             ("BannerAD", new[] { "BannerAD" }),
+            ("btn_ShowAD", new[] { "ADButtonAlarm" }),
             Popups, Camera }),
         ("Loading", new[] {
             ("Loading", new[] { "Loading" }),
@@ -72,10 +74,10 @@ public static class Scenes
             Camera }),
         ("FoxRoom", new[] {
             ("FoxRoom", new[] { "FoxRoom" }),
-            ("Skins/Skin0", new[] { "SkinData SkinNum=0" }),
-            ("Skins/Skin1", new[] { "SkinData SkinNum=1" }),
-            ("Skins/Skin2", new[] { "SkinData SkinNum=2 bSelling=true" }),
-            ("Skins/Skin3", new[] { "SkinData SkinNum=3 bSelling=true" }),
+            ("Skins/Skin0", new[] { "SkinData SkinNum=0", "TweenScale" }),
+            ("Skins/Skin1", new[] { "SkinData SkinNum=1", "TweenScale" }),
+            ("Skins/Skin2", new[] { "SkinData SkinNum=2 bSelling=true", "TweenScale" }),
+            ("Skins/Skin3", new[] { "SkinData SkinNum=3 bSelling=true", "TweenScale" }),
             ("CenterCollider", new string[0]),
             Popups, Camera }),
         ("ADScene", new[] {
@@ -102,6 +104,8 @@ public static class Scenes
         ("SettingPopup/StoryChapters/Story4", new[] { "StoryChapter num=4" }),
         ("SettingPopup/StoryChapters/Story5", new[] { "StoryChapter num=5" }),
         ("SettingPopup/StoryChapters/Story6", new[] { "StoryChapter num=6" }),
+        ("ShopPopup", new[] { "SpecialItems", "ShopInformationUpdate" }),
+        ("StaminaPopup", new[] { "StaminaTimer" }),
     };
 
     public static void Register()
