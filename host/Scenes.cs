@@ -81,7 +81,7 @@ public static class Scenes
             ("CenterCollider", new string[0]),
             Popups, Camera }),
         ("ADScene", new[] {
-            ("AD_Popup", new[] { "AD_Popup" }),
+            ("AD_BuyPopup", new[] { "AD_Popup" }),
             Popups, Camera }),
     };
 
