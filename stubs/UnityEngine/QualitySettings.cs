@@ -6,6 +6,5 @@ namespace UnityEngine
         static int level;
 
         public static void SetQualityLevel(int index) { level = index; }
-        public static int GetQualityLevel() { return level; }
     }
 }

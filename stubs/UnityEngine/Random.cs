@@ -3,9 +3,7 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static System.Random rng = new System.Random();
-
-        public static void InitState(int seed) { rng = new System.Random(seed); }
+        static readonly System.Random rng = new System.Random();
 
         // min and max inclusive
         public static float Range(float min, float max) => min + (max - min) * (float)rng.NextDouble();
