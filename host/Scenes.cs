@@ -29,7 +29,17 @@ public static class Scenes
             Popups, Camera }),
         ("Main", new[] {
             ("MainSound", new[] { "MainSound", "UnityEngine.AudioSource" }),
-            ("MainScene", new[] { "MainScene", "StringManager" }),
+            // the chapter cards (placeholders; the first's ChapterNum is 0), their stars in a box each
+            ("MainScene", new[] { "MainScene chapters=" + Cards("Chapter_{0}") + " chapterRating=" + Cards("Chapter_{0}/Stars/Rating")
+                + " challengeChapters=" + Cards("Challenge_{0}") + " challengeChapterRating=" + Cards("Challenge_{0}/Stars/Rating"), "StringManager" }),
+            ("Chapter_2", new[] { "ChapterInformation ChapterNum=1" }),
+            ("Chapter_3", new[] { "ChapterInformation ChapterNum=2" }),
+            ("Chapter_4", new[] { "ChapterInformation ChapterNum=3" }),
+            ("Chapter_5", new[] { "ChapterInformation ChapterNum=4" }),
+            ("Challenge_2", new[] { "ChapterInformation ChapterNum=1 isChallenge=true" }),
+            ("Challenge_3", new[] { "ChapterInformation ChapterNum=2 isChallenge=true" }),
+            ("Challenge_4", new[] { "ChapterInformation ChapterNum=3 isChallenge=true" }),
+            ("Challenge_5", new[] { "ChapterInformation ChapterNum=4 isChallenge=true" }),
             ("ScrollView", new[] { "ScrollSnapping" }),
             ("Logo", new[] { "LogoTitleSound" }),
             ("BannerAD", new[] { "BannerAD" }),
@@ -77,6 +87,12 @@ public static class Scenes
         ("DailyRewardPopup", new[] { "DailyReward" }),
     };
 
+    // The five chapters' paths, for a list of placeholders (a card, or something on it).
+    static string Cards(string path)
+    {
+        return string.Join(",", Enumerable.Range(1, 5).Select(i => string.Format(path, i)));
+    }
+
     public static void Register()
     {
         Engine.BuildOrder = BuildOrder.ToList();
@@ -84,17 +100,20 @@ public static class Scenes
         {
             Engine.AddScene(scene, () =>
             {
+                built.Clear();
                 foreach (var (obj, scripts) in objects)
                 {
                     Transform parent = null;
                     foreach (var part in obj.Split('/'))
                     {
-                        var child = parent != null ? parent.Find(part) : null;
+                        var child = parent != null ? parent.Find(part) : built.Find(r => r.name == part);
                         if (child == null)
                         {
                             child = new GameObject(part).transform;
                             if (parent != null)
                                 child.SetParent(parent);
+                            else
+                                built.Add(child);
                         }
                         parent = child;
                     }
@@ -106,7 +125,21 @@ public static class Scenes
             Engine.AddPrefab(prefab, go => AddScripts(go, scripts));
     }
 
-    // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields.
+    // The roots made for the scene being built (a later entry of the same name adds to the first).
+    static readonly System.Collections.Generic.List<Transform> built = new System.Collections.Generic.List<Transform>();
+
+    // A scene object of the path "Root/Child/...", a placeholder where missing.
+    static GameObject Ref(string path)
+    {
+        string[] parts = path.Split('/');
+        Transform t = built.Find(r => r.name == parts[0]);
+        if (t == null)
+            built.Add(t = GameObject.Find(parts[0]).transform);
+        return parts.Skip(1).Aggregate(t, (p, part) => p.Find(part)).gameObject;
+    }
+
+    // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields
+    // (for a list of components, the paths of the objects that carry them, with commas).
     static void AddScripts(GameObject go, string[] scripts)
     {
         foreach (var script in scripts)
@@ -119,7 +152,16 @@ public static class Scenes
             foreach (var value in parts.Skip(1).Select(p => p.Split('=')))
             {
                 var field = type.GetField(value[0]);
-                field.SetValue(c, Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                Type elem = field.FieldType.GetElementType();
+                if (elem != null && typeof(Component).IsAssignableFrom(elem))
+                {
+                    Array list = Array.CreateInstance(elem, value[1].Split(',').Length);
+                    foreach (var (path, i) in value[1].Split(',').Select((p, i) => (p, i)))
+                        list.SetValue(Ref(path).GetComponent(elem), i);
+                    field.SetValue(c, list);
+                }
+                else
+                    field.SetValue(c, Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
             }
         }
     }
