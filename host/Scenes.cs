@@ -24,14 +24,19 @@ public static class Scenes
             Popups, Camera }),
         ("Prologue", new[] {
             ("PrologueSound", new[] { "PrologueSound", "UnityEngine.AudioSource" }),
-            ("PrologueManager", new[] { "Prologue" }),
+            // six panels, a fade between each two
+            ("PrologueManager", new[] { "Prologue Scenes=" + string.Join(",", Enumerable.Range(1, 6).Select(i => "Panels/Scene" + i))
+                + " ChangeScenes=" + string.Join(",", Enumerable.Range(1, 5).Select(i => "Panels/Change" + i)) }),
             ("btn_Next", new[] { "ToggleNext" }),
             Popups, Camera }),
         ("Main", new[] {
             ("MainSound", new[] { "MainSound", "UnityEngine.AudioSource" }),
-            // the chapter cards (placeholders; the first's ChapterNum is 0), their stars in a box each
+            // the title music (kept from the prologue when that ran; a returning player starts here)
+            ("PrologueSound", new[] { "PrologueSound", "UnityEngine.AudioSource", "TweenVolume" }),
+            // the chapter cards (placeholders; the first's ChapterNum is 0), their stars in a box each; the map cards; the tabs
             ("MainScene", new[] { "MainScene chapters=" + Cards("Chapter_{0}") + " chapterRating=" + Cards("Chapter_{0}/Stars/Rating")
-                + " challengeChapters=" + Cards("Challenge_{0}") + " challengeChapterRating=" + Cards("Challenge_{0}/Stars/Rating"), "StringManager" }),
+                + " challengeChapters=" + Cards("Challenge_{0}") + " challengeChapterRating=" + Cards("Challenge_{0}/Stars/Rating")
+                + " MapEditorButtons=Btn_MapEditor,MyMap,DailyMap,GloryHall,RandomLevel,Favorites btn_Mapeditor=btn_MapEditor", "StringManager" }),
             ("Chapter_2", new[] { "ChapterInformation ChapterNum=1" }),
             ("Chapter_3", new[] { "ChapterInformation ChapterNum=2" }),
             ("Chapter_4", new[] { "ChapterInformation ChapterNum=3" }),
@@ -139,7 +144,7 @@ public static class Scenes
     }
 
     // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields
-    // (for a list of components, the paths of the objects that carry them, with commas).
+    // (for an object or component, the path of the object; for a list, the paths with commas).
     static void AddScripts(GameObject go, string[] scripts)
     {
         foreach (var script in scripts)
@@ -152,13 +157,13 @@ public static class Scenes
             foreach (var value in parts.Skip(1).Select(p => p.Split('=')))
             {
                 var field = type.GetField(value[0]);
-                Type elem = field.FieldType.GetElementType();
-                if (elem != null && typeof(Component).IsAssignableFrom(elem))
+                Type elem = field.FieldType.GetElementType() ?? field.FieldType;
+                if (elem == typeof(GameObject) || typeof(Component).IsAssignableFrom(elem))
                 {
                     Array list = Array.CreateInstance(elem, value[1].Split(',').Length);
                     foreach (var (path, i) in value[1].Split(',').Select((p, i) => (p, i)))
-                        list.SetValue(Ref(path).GetComponent(elem), i);
-                    field.SetValue(c, list);
+                        list.SetValue(elem == typeof(GameObject) ? Ref(path) : (object)Ref(path).GetComponent(elem), i);
+                    field.SetValue(c, field.FieldType.IsArray ? list : list.GetValue(0));
                 }
                 else
                     field.SetValue(c, Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));

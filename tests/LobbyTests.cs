@@ -1,0 +1,191 @@
+// Boot, prologue, lobby (Main), the daily login reward and the back key, run through the host from the start.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Assets.Scripts;
+using UnityEngine;
+using Xunit;
+
+public class LobbyTests
+{
+    const string Boot = "frames 400";
+
+    // A saved player to start from, with 1-1 cleared (3 stars) so that the game opens on Main.
+    static void Seed(GameRun game, Action<PlayerData> change = null)
+    {
+        PlayerData player = Saved(game);
+        player.AddChapter(new[] { 18, 0 }, 0);
+        player.SetLevelClear(0, 0, 3, 0);
+        change?.Invoke(player);
+        game.Save(player);
+    }
+
+    // The saved player. PlayerPrefs keeps the file it read last, so it is made to read the game's file again.
+    static PlayerData Saved(GameRun game)
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA", Path.GetTempPath());
+        PlayerPrefs.HasKey("PlayerData");
+        return game.Player();
+    }
+
+    static string Pref(GameRun game, string key)
+    {
+        Saved(game);
+        return game.Pref(key);
+    }
+
+    // What `show PATH` printed of a component's value (the last such show in the output).
+    static string Value(string output, string path, string member)
+    {
+        int at = output.LastIndexOf(path + " (");
+        Assert.True(at >= 0, "not shown: " + path + "\n" + output);
+        return Regex.Match(output.Substring(at), Regex.Escape(member) + @" = (.*)").Groups[1].Value;
+    }
+
+    static void NoExceptions(string output)
+    {
+        File.WriteAllText("/tmp/lobby-out.txt", output);
+        Assert.Equal("", string.Join("\n", Regex.Matches(output, "Exception.*").Select(m => m.Value)));
+    }
+
+    static string Scenes(string output)
+    {
+        return string.Join(",", Regex.Matches(output, "scene: (\\w+)").Select(m => m.Groups[1].Value));
+    }
+
+    [Fact]
+    public void BootLoadsTheSoundsAndOpensMainOnceTheTutorialIsCleared()
+    {
+        using var game = new GameRun();
+        Seed(game);
+        string output = game.Run(Boot, "scene", "show MainScene/txt_tapToStart");
+        NoExceptions(output);
+        Assert.Contains("ShopDataLoadComplete", output);
+        Assert.Equal("Main", Scenes(output));
+        // Main's start plays sound 68 of the 68, then writes "tap to start"
+        Assert.Equal("T0_R34", Value(output, "txt_tapToStart", "UILabel.text"));
+        Assert.Equal("1", Pref(game, "bFinishPrologue"));
+    }
+
+    [Fact]
+    public void OfflineBootShowsTheNoticeWhoseYesQuits()
+    {
+        using var game = new GameRun { Offline = true };
+        string output = game.Run("frames 5", "show \"NoticePopup(Clone)/txt_Description\"",
+            "click \"NoticePopup(Clone)/btn_Yes\"", "scene");
+        Assert.Equal("T19_R95", Value(output, "NoticePopup(Clone)/txt_Description", "UILabel.text"));
+        Assert.DoesNotContain("Login ID", output);
+        Assert.Equal("", Scenes(output));
+    }
+
+    [Fact]
+    public void TextTablesHoldEveryRowTheCodeReadsAndTheSixtyEightSounds()
+    {
+        string root = AppContext.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(root, "src")))
+            root = Path.GetDirectoryName(root);
+        string text = Path.Combine(root, "src", "Assets", "Resources", "Text");
+        var reads = Directory.GetFiles(Path.Combine(root, "src"), "*.cs", SearchOption.AllDirectories)
+            .SelectMany(f => Regex.Matches(File.ReadAllText(f), @"Strings\s*\[\s*(\d+)\s*\]\s*\[\s*(\d+)\s*\]"))
+            .Select(m => (t: int.Parse(m.Groups[1].Value), r: int.Parse(m.Groups[2].Value))).Distinct().ToList();
+        Assert.True(reads.Count > 200);
+        foreach (var (t, r) in reads)
+        {
+            string[] rows = File.ReadAllLines(Path.Combine(text, "Strings_" + t + ".csv"));
+            Assert.True(r < rows.Length && rows[r].Split(',').Length == 4, "Strings[" + t + "][" + r + "]");
+        }
+        string[] sounds = File.ReadAllLines(Path.Combine(text, "AudioStrings.csv")).Where(l => l != "").ToArray();
+        Assert.Equal(68, sounds.Length);
+    }
+
+    [Fact]
+    public void PrologueShowsSixPanelsOneNextAtATimeThenMain()
+    {
+        using var game = new GameRun();
+        string output = game.Run(Boot, "scene", "show PrologueManager/prologueText",
+            "send btn_Next UnHideToggle", "wait 14", "show Panels/Scene2", "show PrologueManager/prologueText",
+            "send btn_Next UnHideToggle", "wait 9", "send btn_Next UnHideToggle", "wait 4", "send btn_Next UnHideToggle", "wait 4",
+            "send btn_Next UnHideToggle", "wait 4", "show Panels/Scene6", "show PrologueManager/prologueText", "scene",
+            "send btn_Next UnHideToggle", "wait 5", "scene");
+        NoExceptions(output);
+        Assert.Contains("T2_R1", output);
+        Assert.Contains("Panels/Scene2 (active)", output);
+        Assert.Contains("T2_R2", output);
+        Assert.Contains("Panels/Scene6 (active)", output);
+        Assert.Equal("T2_R6", Value(output, "prologueText", "UILabel.text"));
+        Assert.Equal("Prologue,Prologue,Main", Scenes(output));
+    }
+
+    [Fact]
+    public void EscapeSkipsThePrologueAndAFirstTapStartsTutorialOneOne()
+    {
+        using var game = new GameRun();
+        string output = game.Run(Boot, "key Escape", "wait 2", "scene", "send MainScene TouchStart", "wait 1", "scene",
+            "show Loading/stageNum");
+        NoExceptions(output);
+        Assert.Equal("Main,Loading", Scenes(output));
+        Assert.Equal("1 - 1", Value(output, "stageNum", "UILabel.text"));
+    }
+
+    [Fact]
+    public void LobbyShowsTheChaptersAndTheirStarsAndOpensOnlyUnlockedOnes()
+    {
+        using var game = new GameRun();
+        Seed(game);
+        string output = game.Run(Boot, "scene", "send MainScene TouchStart", "frames 2", "show MainScene/totalRating",
+            "show Chapter_1/Stars/Rating", "show Chapter_2", "send MainScene OnClickChapter Chapter_2", "frames 2",
+            "show UI_Camera", "send MainScene ChangeGameMode btn_Challenge", "frames 2", "show \"NoticePopup(Clone)/txt_Description\"",
+            "send MainScene OnClickChapter Chapter_1", "wait 1", "scene");
+        NoExceptions(output);
+        Assert.Equal("3", Value(output, "totalRating", "UILabel.text"));
+        Assert.Equal("3/54", Value(output, "Chapter_1/Stars/Rating", "UILabel.text"));
+        Assert.Equal("True", Value(output, "Chapter_2", "ChapterInformation.isLock"));
+        Assert.Equal("Btn_Area2_Locked", Value(output, "Chapter_2", "UISprite.spriteName"));
+        Assert.Contains("AreaLockPopup(Clone)", output);
+        Assert.Equal("T0_R58", Value(output, "NoticePopup(Clone)/txt_Description", "UILabel.text"));
+        Assert.Equal("Main,LevelSelect", Scenes(output));
+    }
+
+    [Fact]
+    public void LobbyTabsChallengeOnceChapterOneIsClearAndMapsAndExit()
+    {
+        using var game = new GameRun();
+        Seed(game, p => { for (int l = 1; l < 18; l++) p.SetLevelClear(0, l, 2, 0); });
+        string output = game.Run(Boot, "send MainScene TouchStart", "frames 2",
+            "send MainScene ChangeGameMode btn_Challenge", "frames 2", "show Challenge_1", "show MainScene/Challenge_TotalStar",
+            "send MainScene ChangeGameMode btn_MapEditor", "frames 2", "show MainScene/btn_Leaderboard",
+            "send MainScene OpenLeaderBoard", "send MainScene OpenYoutubeTutorial",
+            "send MainScene CustomMapLevelSelect MyMap", "wait 1", "scene", "send LevelManager Back", "wait 2", "scene",
+            "send MainScene LoadEditor", "wait 3", "scene", "send EditorEngine Exit", "wait 2", "scene",
+            "send MainScene ExitGame", "scene");
+        NoExceptions(output);
+        Assert.DoesNotContain("NoticePopup(Clone)", output);
+        Assert.Equal("False", Value(output, "Challenge_1", "ChapterInformation.isLock"));
+        Assert.Contains("MainScene/Challenge_TotalStar (active)", output);
+        Assert.Contains("MainScene/btn_Leaderboard (active)", output);
+        Assert.Contains("Application.OpenURL: https://youtu.be/", output);
+        Assert.Equal("LevelSelect,Main,MapEditor,Main", Scenes(output));
+        Assert.Equal("2", Pref(game, "LatestCustomType"));
+        Assert.Equal("1", Pref(game, "LevelType"));
+    }
+
+    [Fact]
+    public void DailyRewardComesOnceADayAndAnAdDoublesIt()
+    {
+        using var game = new GameRun();
+        Seed(game);
+        string output = game.Run(Boot, "send MainScene TouchStart", "wait 1.5",
+            "click \"DailyRewardPopup(Clone)/ADButton\"", "frames 5", "show \"DailyRewardPopup(Clone)/Reward/txt_EA\"",
+            "click \"DailyRewardPopup(Clone)/Confirm\"", "frames 2", "show UI_Camera");
+        NoExceptions(output);
+        Assert.Equal("x2", Value(output, "txt_EA", "UILabel.text"));
+        Assert.DoesNotContain("- DailyRewardPopup(Clone)", output.Substring(output.LastIndexOf("UI_Camera (")));
+        Assert.Equal(2, Saved(game).GetItemCount(0));
+        Assert.False(Saved(game).isRewardAvailable());
+
+        // the same day: no popup
+        output = game.Run(Boot, "send MainScene TouchStart", "wait 1.5", "show UI_Camera");
+        Assert.DoesNotContain("DailyRewardPopup(Clone)", output);
+    }
+}
