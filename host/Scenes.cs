@@ -21,18 +21,18 @@ public static class Scenes
             ("GameObject", new[] { "Global", "RequestNetwork", "ThirdParty_ADMob", "UnityEngine.AudioSource" }),
             ("PreLoad", new[] { "StartPreLoad" }),
             ("Fox", new[] { "Spine.Unity.SkeletonAnimation" }),
+            // kept from the start (DontDestroyOnLoad): Main and Credit use it also when the prologue is not shown
+            ("PrologueSound", new[] { "PrologueSound", "UnityEngine.AudioSource", "TweenVolume" }),
             Popups, Camera }),
         ("Prologue", new[] {
-            ("PrologueSound", new[] { "PrologueSound", "UnityEngine.AudioSource" }),
             // six panels, a fade between each two
             ("PrologueManager", new[] { "Prologue Scenes=" + string.Join(",", Enumerable.Range(1, 6).Select(i => "Panels/Scene" + i))
                 + " ChangeScenes=" + string.Join(",", Enumerable.Range(1, 5).Select(i => "Panels/Change" + i)) }),
+            ("Panels/Scene6", new[] { "UnityEngine.Animator" }),
             ("btn_Next", new[] { "ToggleNext" }),
             Popups, Camera }),
         ("Main", new[] {
             ("MainSound", new[] { "MainSound", "UnityEngine.AudioSource" }),
-            // the title music (kept from the prologue when that ran; a returning player starts here)
-            ("PrologueSound", new[] { "PrologueSound", "UnityEngine.AudioSource", "TweenVolume" }),
             // the chapter cards (placeholders; the first's ChapterNum is 0), their stars in a box each; the map cards; the tabs
             ("MainScene", new[] { "MainScene chapters=" + Cards("Chapter_{0}") + " chapterRating=" + Cards("Chapter_{0}/Stars/Rating")
                 + " challengeChapters=" + Cards("Challenge_{0}") + " challengeChapterRating=" + Cards("Challenge_{0}/Stars/Rating")
@@ -57,8 +57,18 @@ public static class Scenes
             ("Loading", new[] { "Loading" }),
             Camera }),
         ("GameScene", new[] {
-            ("GameEngine", new[] { "GameEngine", "StringManager" }),
+            // the retry-mode toggles sit in their menus (GameEngine hides the menus at the start)
+            ("GameEngine", new[] { "GameEngine retryModeCheck_Clear=ClearMenu/RetryMode retryModeCheck_Fail=FailMenu/RetryMode"
+                + " retryModeCheck_Menu=PauseMenu/RetryMode retryModeCheck_Clear_MapEditor=ClearMenu_MapEditor/RetryMode"
+                + " retryModeCheck_Fail_MapEditor=FailMenu_MapEditor/RetryMode retryModeCheck_Menu_MapEditor=PauseMenu_MapEditor/RetryMode"
+                + " ObjectTutorial=ObjectTutorial",
+                "StringManager", "ReplayVideo" }),
             ("TutorialManager", new[] { "Tutorial" }),
+            // the object help pages, a button per object or ink (the names ObjectTutorial knows)
+            ("ObjectTutorial", new[] { "ObjectTutorial Buttons=" + string.Join(",", new[] { "Spike", "StarKey", "Marimo",
+                "Wormhole", "Magnet", "Shield", "Gravity", "Blackhole", "WaterJet", "BlueWaterOrb", "GreenWaterOrb",
+                "SuperChargedStar", "LightOrb", "WhiteBar", "YellowBar", "MagicStone", "White", "Blue", "Red", "Yellow",
+                "Green", "Orange" }.Select(b => "ObjectTutorial/Buttons/" + b)), "TweenAlpha" }),
             ("StageBGM", new[] { "BGMPlayer", "UnityEngine.AudioSource" }),
             Popups, Camera }),
         ("MapEditor", new[] {
@@ -69,7 +79,7 @@ public static class Scenes
             ("LevelManager", new[] { "LevelManager" }),
             Popups, Camera }),
         ("StoryScene", new[] {
-            ("StoryScene", new[] { "StoryScene", "StoryStringManager" }),
+            ("StoryScene", new[] { "StoryScene", "StoryStringManager", "UnityEngine.AudioSource" }),
             Camera }),
         ("Credit", new[] {
             ("CreditManager", new[] { "CreditManager" }),
@@ -87,9 +97,25 @@ public static class Scenes
             Popups, Camera }),
     };
 
-    // Prefabs (from Resources, by the path's last part) -> the scripts on them.
+    // Prefabs (from Resources, by the path's last part; "Prefab/Child" for a child) -> the scripts on them.
+    // "Child=Name" names a placeholder child (made for the object field or array element of that name) as the
+    // prefab names it, where the code goes by the name.
     public static readonly (string prefab, string[] scripts)[] Prefabs = {
         ("DailyRewardPopup", new[] { "DailyReward" }),
+        ("ChallengeTutorial", new[] { "ChallengeTutorial" }),
+        ("UpdateNoticePopup", new[] { "UpdateNoticePopup" }),
+        ("SettingPopup", new[] { "PopupInformation Setting_btn_ShareFacebook=btn_ShareFacebook Setting_btn_ShareTwitter=btn_ShareTwitter "
+            + "Setting_btn_ShareInstagram=btn_ShareInstagram Setting_btn_ShareEtc=btn_ShareEtc Setting_btn_Quality_High=Resolution_High "
+            + "Setting_btn_Quality_Medium=Resolution_Medium Setting_btn_Quality_Low=Resolution_Low SettingMenu5=StoryChapters" }),
+        ("SettingPopup/SettingMenu6/kr", new[] { "SelectCountry" }),
+        ("SettingPopup/SettingMenu6/fr", new[] { "SelectCountry" }),
+        // the settings' story panel (SettingMenu[5]): the prologue, the stories of chapters 2-5, the epilogue
+        ("SettingPopup/StoryChapters/Story1", new[] { "StoryChapter num=1" }),
+        ("SettingPopup/StoryChapters/Story2", new[] { "StoryChapter num=2" }),
+        ("SettingPopup/StoryChapters/Story3", new[] { "StoryChapter num=3" }),
+        ("SettingPopup/StoryChapters/Story4", new[] { "StoryChapter num=4" }),
+        ("SettingPopup/StoryChapters/Story5", new[] { "StoryChapter num=5" }),
+        ("SettingPopup/StoryChapters/Story6", new[] { "StoryChapter num=6" }),
     };
 
     // The five chapters' paths, for a list of placeholders (a card, or something on it).
@@ -107,31 +133,37 @@ public static class Scenes
             {
                 built.Clear();
                 foreach (var (obj, scripts) in objects)
-                {
-                    Transform parent = null;
-                    foreach (var part in obj.Split('/'))
-                    {
-                        var child = parent != null ? parent.Find(part) : built.Find(r => r.name == part);
-                        if (child == null)
-                        {
-                            child = new GameObject(part).transform;
-                            if (parent != null)
-                                child.SetParent(parent);
-                            else
-                                built.Add(child);
-                        }
-                        parent = child;
-                    }
-                    AddScripts(parent.gameObject, scripts);
-                }
+                    AddScripts(Place(obj).gameObject, scripts);
             });
         }
-        foreach (var (prefab, scripts) in Prefabs)
-            Engine.AddPrefab(prefab, go => AddScripts(go, scripts));
+        foreach (var group in Prefabs.GroupBy(p => p.prefab.Split('/')[0]))
+            Engine.AddPrefab(group.Key, go =>
+            {
+                foreach (var (prefab, scripts) in group)
+                    AddScripts(prefab.Split('/').Skip(1).Aggregate(go.transform, (t, part) => t.Find(part)).gameObject, scripts);
+            });
     }
 
-    // The roots made for the scene being built (a later entry of the same name adds to the first).
+    // The object at the path "Root/Child/...", made where missing (roots: of the scene being built).
     static readonly System.Collections.Generic.List<Transform> built = new System.Collections.Generic.List<Transform>();
+    static Transform Place(string path)
+    {
+        Transform parent = null;
+        foreach (var part in path.Split('/'))
+        {
+            var child = parent != null ? parent.Find(part) : built.Find(r => r.name == part);
+            if (child == null)
+            {
+                child = new GameObject(part).transform;
+                if (parent != null)
+                    child.SetParent(parent);
+                else
+                    built.Add(child);
+            }
+            parent = child;
+        }
+        return parent;
+    }
 
     // A scene object of the path "Root/Child/...", a placeholder where missing.
     static GameObject Ref(string path)
@@ -144,7 +176,8 @@ public static class Scenes
     }
 
     // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields
-    // (for an object or component, the path of the object; for a list, the paths with commas).
+    // (for a GameObject field, the path of the scene object it refers to; for a GameObject[], paths with commas;
+    // for a component field or list of a scene object, the paths of the placeholders that carry them).
     static void AddScripts(GameObject go, string[] scripts)
     {
         foreach (var script in scripts)
@@ -157,16 +190,21 @@ public static class Scenes
             foreach (var value in parts.Skip(1).Select(p => p.Split('=')))
             {
                 var field = type.GetField(value[0]);
-                Type elem = field.FieldType.GetElementType() ?? field.FieldType;
-                if (elem == typeof(GameObject) || typeof(Component).IsAssignableFrom(elem))
+                Type elem = field?.FieldType.GetElementType() ?? field?.FieldType;
+                if (field != null && field.GetValue(c) == null && typeof(Component).IsAssignableFrom(elem))
                 {
                     Array list = Array.CreateInstance(elem, value[1].Split(',').Length);
                     foreach (var (path, i) in value[1].Split(',').Select((p, i) => (p, i)))
-                        list.SetValue(elem == typeof(GameObject) ? Ref(path) : (object)Ref(path).GetComponent(elem), i);
+                        list.SetValue(Ref(path).GetComponent(elem), i);
                     field.SetValue(c, field.FieldType.IsArray ? list : list.GetValue(0));
                 }
+                else if (field == null || !field.FieldType.IsValueType && field.FieldType != typeof(string)
+                    && field.FieldType != typeof(GameObject) && field.FieldType != typeof(GameObject[]))
+                    go.transform.Find(value[0]).name = value[1];
                 else
-                    field.SetValue(c, Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                    field.SetValue(c, field.FieldType == typeof(GameObject) ? Place(value[1]).gameObject
+                        : field.FieldType == typeof(GameObject[]) ? value[1].Split(',').Select(v => Place(v).gameObject).ToArray()
+                        : Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
             }
         }
     }
