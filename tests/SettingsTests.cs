@@ -23,17 +23,6 @@ public class SettingsTests
             .Substring(member.Length + 5).TrimEnd('\r');
     }
 
-    // PlayerPrefs in this process keeps what it read of a data folder until the folder changes: after a
-    // run, read the host's writes afresh (GameRun's Player and Pref go through it).
-    static GameRun Reread(GameRun game)
-    {
-        string folder = Environment.GetEnvironmentVariable("GAME_DATA");
-        Environment.SetEnvironmentVariable("GAME_DATA", Path.GetTempPath());
-        UnityEngine.PlayerPrefs.HasKey("");
-        Environment.SetEnvironmentVariable("GAME_DATA", folder);
-        return game;
-    }
-
     static PlayerData NewPlayer(string id)
     {
         var p = new PlayerData();
@@ -71,8 +60,8 @@ public class SettingsTests
             "wait 1", "scene", "show " + P("Setting_txt_Language"), "show " + P("LanguageCountryFlag") }));
 
         Assert.Equal(new[] { "False", "False", "True", "False", "2" },
-            new[] { "BGM", "SFX", "Recording", "Notification", "Resolution" }.Select(Reread(game).Pref));
-        Assert.Equal("3", Reread(game).Pref("Language"));
+            new[] { "BGM", "SFX", "Recording", "Notification", "Resolution" }.Select(game.Pref));
+        Assert.Equal("3", game.Pref("Language"));
         int reload = output.IndexOf("scene: Main");
         Assert.Equal("English", Shown(output.Substring(0, reload), "Setting_txt_Language", "UILabel.text"));
         // the scene is loaded again with the new texts, and the options page open again
@@ -93,7 +82,7 @@ public class SettingsTests
         Assert.Contains("Share: twitter: ", output);
         Assert.Contains("Application.OpenURL: https://www.facebook.com/", output);
         Assert.Contains("Application.OpenURL: mailto:", output);
-        PlayerData player = Reread(game).Player();
+        PlayerData player = game.Player();
         Assert.Equal(60, player.GetCash());
         Assert.True(player.CheckShared() && player.CheckLiked());
         Assert.Contains("SettingPopup(Clone)/ShareReward (inactive)", output);
@@ -117,7 +106,7 @@ public class SettingsTests
 
         Assert.Equal(new[] { "StoryScene", "Main", "Credit", "Main" },
             output.Split('\n').Where(l => l.StartsWith("scene: ")).Select(l => l.Substring(7).Trim()));
-        Assert.Equal("1", Reread(game).Pref("ChapterStory_2"));
+        Assert.Equal("1", game.Pref("ChapterStory_2"));
         Assert.Contains("SettingPopup(Clone)/StoryChapters (active)", output);
         Assert.Equal(2, output.Split("SettingPopup(Clone)/SettingMenu2 (active)").Length - 1);
     }
@@ -135,15 +124,15 @@ public class SettingsTests
 
         string prefs = Path.Combine(game.DataFolder, "PlayerPrefs.json"), older = prefs + ".old";
         File.Copy(prefs, older);
-        player = Reread(game).Player();
+        player = game.Player();
         player.AddCash(300);
         game.Save(player);
         game.Run("frames 300");                           // newer here: uploaded
         File.Copy(older, prefs, true);
-        Assert.Equal(500, Reread(game).Player().GetCash());
+        Assert.Equal(500, game.Player().GetCash());
 
         game.Run("frames 300");                           // newer on the server: it comes back
-        Assert.Equal(800, Reread(game).Player().GetCash());
+        Assert.Equal(800, game.Player().GetCash());
     }
 
     // Job 24 and Settings' Google login: a second device signing in to the same Google account gets its player.
@@ -167,10 +156,10 @@ public class SettingsTests
         output = game.Run(Cmds(OpenSettings, new[] { "click " + P("Setting_btn_Setting"), "click " + P("Resolution_Low"), link, "wait 1",
             "click UI_Camera/LinkAccountPopup(Clone)/LinkAccount_btn_Yes", "wait 2", "scene" }));
         Assert.Contains("receive Change Player Data", output);
-        player = Reread(game).Player();
+        player = game.Player();
         Assert.Equal(500, player.GetCash());
         Assert.Equal(1, player.GetUUID());
-        Assert.Equal("1", Reread(game).Pref("Resolution"));   // Global.DataReset: low quality forgotten
+        Assert.Equal("1", game.Pref("Resolution"));   // Global.DataReset: low quality forgotten
         Assert.EndsWith("scene: Main", output.TrimEnd());
     }
 
@@ -195,6 +184,6 @@ public class SettingsTests
         Assert.Contains("in 7.00:00:00: T0_R101", parts[^4]);
         Assert.Contains("Notifications cancelled", parts[^3]);
         Assert.DoesNotContain("Notification ", parts[^2]);
-        Assert.Equal("False", Reread(game).Pref("Notification"));
+        Assert.Equal("False", game.Pref("Notification"));
     }
 }
