@@ -33,10 +33,11 @@ public static class Scenes
             Popups, Camera }),
         ("Main", new[] {
             ("MainSound", new[] { "MainSound", "UnityEngine.AudioSource" }),
-            // the chapter cards (placeholders; the first's ChapterNum is 0), their stars in a box each; the map cards; the tabs
+            // the chapter cards (placeholders; the first's ChapterNum is 0), their stars in a box each; the map cards; the tabs on a panel
             ("MainScene", new[] { "MainScene chapters=" + Cards("Chapter_{0}") + " chapterRating=" + Cards("Chapter_{0}/Stars/Rating")
                 + " challengeChapters=" + Cards("Challenge_{0}") + " challengeChapterRating=" + Cards("Challenge_{0}/Stars/Rating")
-                + " MapEditorButtons=Btn_MapEditor,MyMap,DailyMap,GloryHall,RandomLevel,Favorites btn_Mapeditor=btn_MapEditor", "StringManager" }),
+                + " MapEditorButtons=Btn_MapEditor,MyMap,DailyMap,GloryHall,RandomLevel,Favorites btn_Challenge=Tabs/btn_Challenge"
+                + " btn_Adventure=Tabs/btn_Adventure btn_Mapeditor=Tabs/btn_MapEditor", "StringManager" }),
             ("Chapter_2", new[] { "ChapterInformation ChapterNum=1" }),
             ("Chapter_3", new[] { "ChapterInformation ChapterNum=2" }),
             ("Chapter_4", new[] { "ChapterInformation ChapterNum=3" }),

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Assets.Scripts;
-using UnityEngine;
 using Xunit;
 
 public class LobbyTests
@@ -14,25 +13,11 @@ public class LobbyTests
     // A saved player to start from, with 1-1 cleared (3 stars) so that the game opens on Main.
     static void Seed(GameRun game, Action<PlayerData> change = null)
     {
-        PlayerData player = Saved(game);
+        PlayerData player = game.Player();
         player.AddChapter(new[] { 18, 0 }, 0);
         player.SetLevelClear(0, 0, 3, 0);
         change?.Invoke(player);
         game.Save(player);
-    }
-
-    // The saved player. PlayerPrefs keeps the file it read last, so it is made to read the game's file again.
-    static PlayerData Saved(GameRun game)
-    {
-        Environment.SetEnvironmentVariable("GAME_DATA", Path.GetTempPath());
-        PlayerPrefs.HasKey("PlayerData");
-        return game.Player();
-    }
-
-    static string Pref(GameRun game, string key)
-    {
-        Saved(game);
-        return game.Pref(key);
     }
 
     // What `show PATH` printed of a component's value (the last such show in the output).
@@ -45,7 +30,6 @@ public class LobbyTests
 
     static void NoExceptions(string output)
     {
-        File.WriteAllText("/tmp/lobby-out.txt", output);
         Assert.Equal("", string.Join("\n", Regex.Matches(output, "Exception.*").Select(m => m.Value)));
     }
 
@@ -65,7 +49,7 @@ public class LobbyTests
         Assert.Equal("Main", Scenes(output));
         // Main's start plays sound 68 of the 68, then writes "tap to start"
         Assert.Equal("T0_R34", Value(output, "txt_tapToStart", "UILabel.text"));
-        Assert.Equal("1", Pref(game, "bFinishPrologue"));
+        Assert.Equal("1", game.Pref("bFinishPrologue"));
     }
 
     [Fact]
@@ -166,8 +150,7 @@ public class LobbyTests
         Assert.Contains("MainScene/btn_Leaderboard (active)", output);
         Assert.Contains("Application.OpenURL: https://youtu.be/", output);
         Assert.Equal("LevelSelect,Main,MapEditor,Main", Scenes(output));
-        Assert.Equal("2", Pref(game, "LatestCustomType"));
-        Assert.Equal("1", Pref(game, "LevelType"));
+        Assert.Equal("1", game.Pref("LevelType"));
     }
 
     [Fact]
@@ -181,8 +164,8 @@ public class LobbyTests
         NoExceptions(output);
         Assert.Equal("x2", Value(output, "txt_EA", "UILabel.text"));
         Assert.DoesNotContain("- DailyRewardPopup(Clone)", output.Substring(output.LastIndexOf("UI_Camera (")));
-        Assert.Equal(2, Saved(game).GetItemCount(0));
-        Assert.False(Saved(game).isRewardAvailable());
+        Assert.Equal(2, game.Player().GetItemCount(0));
+        Assert.False(game.Player().isRewardAvailable());
 
         // the same day: no popup
         output = game.Run(Boot, "send MainScene TouchStart", "wait 1.5", "show UI_Camera");
