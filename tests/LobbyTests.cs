@@ -171,4 +171,17 @@ public class LobbyTests
         output = game.Run(Boot, "send MainScene TouchStart", "wait 1.5", "show UI_Camera");
         Assert.DoesNotContain("DailyRewardPopup(Clone)", output);
     }
+
+    // GAPS 20 i: back on Main from another screen before 1-1 is cleared, the tap-to-start collider stays off
+    // (the old StopCoroutine(StartCollider()) left the coroutine to switch it on after 11 s).
+    [Fact]
+    public void TapToStartColliderStaysOffBackOnMainBeforeTheTutorialIsCleared()
+    {
+        using var game = new GameRun();
+        string output = game.Run(Boot, "key Escape", "wait 2", "send MainScene FoxRoom", "wait 1", "send FoxRoom Exit",
+            "wait 12", "scene", "show MainScene/startCollider");
+        NoExceptions(output);
+        Assert.Equal("Main", Scenes(output));
+        Assert.Equal("False", Value(output, "startCollider", "BoxCollider2D.enabled"));
+    }
 }
