@@ -25,12 +25,27 @@ public static class Scenes
             ("PrologueSound", new[] { "PrologueSound", "UnityEngine.AudioSource", "TweenVolume" }),
             Popups, Camera }),
         ("Prologue", new[] {
-            ("PrologueManager", new[] { "Prologue" }),
+            // six panels, a fade between each two
+            ("PrologueManager", new[] { "Prologue Scenes=" + string.Join(",", Enumerable.Range(1, 6).Select(i => "Panels/Scene" + i))
+                + " ChangeScenes=" + string.Join(",", Enumerable.Range(1, 5).Select(i => "Panels/Change" + i)) }),
+            ("Panels/Scene6", new[] { "UnityEngine.Animator" }),
             ("btn_Next", new[] { "ToggleNext" }),
             Popups, Camera }),
         ("Main", new[] {
             ("MainSound", new[] { "MainSound", "UnityEngine.AudioSource" }),
-            ("MainScene", new[] { "MainScene", "StringManager" }),
+            // the chapter cards (placeholders; the first's ChapterNum is 0), their stars in a box each; the map cards; the tabs on a panel
+            ("MainScene", new[] { "MainScene chapters=" + Cards("Chapter_{0}") + " chapterRating=" + Cards("Chapter_{0}/Stars/Rating")
+                + " challengeChapters=" + Cards("Challenge_{0}") + " challengeChapterRating=" + Cards("Challenge_{0}/Stars/Rating")
+                + " MapEditorButtons=Btn_MapEditor,MyMap,DailyMap,GloryHall,RandomLevel,Favorites btn_Challenge=Tabs/btn_Challenge"
+                + " btn_Adventure=Tabs/btn_Adventure btn_Mapeditor=Tabs/btn_MapEditor", "StringManager" }),
+            ("Chapter_2", new[] { "ChapterInformation ChapterNum=1" }),
+            ("Chapter_3", new[] { "ChapterInformation ChapterNum=2" }),
+            ("Chapter_4", new[] { "ChapterInformation ChapterNum=3" }),
+            ("Chapter_5", new[] { "ChapterInformation ChapterNum=4" }),
+            ("Challenge_2", new[] { "ChapterInformation ChapterNum=1 isChallenge=true" }),
+            ("Challenge_3", new[] { "ChapterInformation ChapterNum=2 isChallenge=true" }),
+            ("Challenge_4", new[] { "ChapterInformation ChapterNum=3 isChallenge=true" }),
+            ("Challenge_5", new[] { "ChapterInformation ChapterNum=4 isChallenge=true" }),
             ("ScrollView", new[] { "ScrollSnapping" }),
             ("Logo", new[] { "LogoTitleSound" }),
             ("BannerAD", new[] { "BannerAD" }),
@@ -108,6 +123,12 @@ public static class Scenes
         ("StaminaPopup", new[] { "StaminaTimer" }),
     };
 
+    // The five chapters' paths, for a list of placeholders (a card, or something on it).
+    static string Cards(string path)
+    {
+        return string.Join(",", Enumerable.Range(1, 5).Select(i => string.Format(path, i)));
+    }
+
     public static void Register()
     {
         Engine.BuildOrder = BuildOrder.ToList();
@@ -149,8 +170,19 @@ public static class Scenes
         return parent;
     }
 
+    // A scene object of the path "Root/Child/...", a placeholder where missing.
+    static GameObject Ref(string path)
+    {
+        string[] parts = path.Split('/');
+        Transform t = built.Find(r => r.name == parts[0]);
+        if (t == null)
+            built.Add(t = GameObject.Find(parts[0]).transform);
+        return parts.Skip(1).Aggregate(t, (p, part) => p.Find(part)).gameObject;
+    }
+
     // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields
-    // (for a GameObject field, the path of the scene object it refers to; for a GameObject[], paths with commas).
+    // (for a GameObject field, the path of the scene object it refers to; for a GameObject[], paths with commas;
+    // for a component field or list of a scene object, the paths of the placeholders that carry them).
     static void AddScripts(GameObject go, string[] scripts)
     {
         foreach (var script in scripts)
@@ -163,7 +195,15 @@ public static class Scenes
             foreach (var value in parts.Skip(1).Select(p => p.Split('=')))
             {
                 var field = type.GetField(value[0]);
-                if (field == null || !field.FieldType.IsValueType && field.FieldType != typeof(string)
+                Type elem = field?.FieldType.GetElementType() ?? field?.FieldType;
+                if (field != null && field.GetValue(c) == null && typeof(Component).IsAssignableFrom(elem))
+                {
+                    Array list = Array.CreateInstance(elem, value[1].Split(',').Length);
+                    foreach (var (path, i) in value[1].Split(',').Select((p, i) => (p, i)))
+                        list.SetValue(Ref(path).GetComponent(elem), i);
+                    field.SetValue(c, field.FieldType.IsArray ? list : list.GetValue(0));
+                }
+                else if (field == null || !field.FieldType.IsValueType && field.FieldType != typeof(string)
                     && field.FieldType != typeof(GameObject) && field.FieldType != typeof(GameObject[]))
                     go.transform.Find(value[0]).name = value[1];
                 else
