@@ -2,6 +2,7 @@
 // objects. For each scene, the root objects the code finds by name, with the scripts on them; everything
 // else in a scene is a placeholder that the engine stand-in makes when the code asks for it.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -14,6 +15,8 @@ public static class Scenes
     };
 
     static readonly (string obj, string[] scripts) Camera = ("Main Camera", new[] { "UnityEngine.Camera" });
+    static readonly string[] HistorySlot = { "UIButton", "UISprite", "HistorySlot" };
+    static readonly string[] Palette = { "MapeditorObjectSelect" };
     static readonly (string obj, string[] scripts) Popups = ("PopupManager", new[] { "PopupManager" });
 
     public static readonly (string scene, (string obj, string[] scripts)[] objects)[] Table = {
@@ -42,12 +45,28 @@ public static class Scenes
             ("Loading", new[] { "Loading" }),
             Camera }),
         ("GameScene", new[] {
-            ("GameEngine", new[] { "GameEngine", "StringManager" }),
+            // the retry-mode toggles sit in their menus (GameEngine hides the menus at the start)
+            ("GameEngine", new[] { "GameEngine retryModeCheck_Clear=ClearMenu/RetryMode retryModeCheck_Fail=FailMenu/RetryMode"
+                + " retryModeCheck_Menu=PauseMenu/RetryMode retryModeCheck_Clear_MapEditor=ClearMenu_MapEditor/RetryMode"
+                + " retryModeCheck_Fail_MapEditor=FailMenu_MapEditor/RetryMode retryModeCheck_Menu_MapEditor=PauseMenu_MapEditor/RetryMode",
+                "StringManager", "ReplayVideo" }),
             ("TutorialManager", new[] { "Tutorial" }),
             ("StageBGM", new[] { "BGMPlayer", "UnityEngine.AudioSource" }),
             Popups, Camera }),
         ("MapEditor", new[] {
-            ("EditorEngine", new[] { "MapEditor" }),
+            ("EditorEngine", new[] { "MapEditor selectedObject= History=HistoryGrid/HistorySlot_1,HistoryGrid/HistorySlot_2,"
+                + "HistoryGrid/HistorySlot_3,HistoryGrid/HistorySlot_4" }),
+            ("HistoryGrid", new[] { "UIGrid" }),
+            ("HistoryGrid/HistorySlot_1", HistorySlot),
+            ("HistoryGrid/HistorySlot_2", HistorySlot),
+            ("HistoryGrid/HistorySlot_3", HistorySlot),
+            ("HistoryGrid/HistorySlot_4", HistorySlot),
+            ("Tools/btn_Brush", new string[0]), ("Tools/btn_Eraser", new string[0]), ("Tools/btn_ObjectMode", new string[0]),
+            // the palette's buttons (brushes and objects) that the jobs use
+            ("Palette/Ground", Palette), ("Palette/Obj_Fox", Palette), ("Palette/Obj_Goal", Palette),
+            ("Palette/Obj_Star", Palette), ("Palette/Obj_Warp_Orange", Palette), ("Palette/Obj_Warp_Blue", Palette),
+            ("Palette/Obj_Orb_Blue", Palette), ("Palette/Obj_WaterJet", Palette), ("Palette/Obj_MagicStone", Palette),
+            ("Palette/Obj_Pillar_White", Palette),
             ("StageBGM", new[] { "BGMPlayer", "UnityEngine.AudioSource" }),
             Popups, Camera }),
         ("MapEditorLevel", new[] {
@@ -75,6 +94,13 @@ public static class Scenes
     // Prefabs (from Resources, by the path's last part) -> the scripts on them.
     public static readonly (string prefab, string[] scripts)[] Prefabs = {
         ("DailyRewardPopup", new[] { "DailyReward" }),
+        // the editor picks the placed pieces by their colliders
+        ("Brick", new[] { "UnityEngine.BoxCollider2D", "Destroy" }),
+        ("Player_0", new[] { "UnityEngine.BoxCollider2D" }),
+        ("Player_1", new[] { "UnityEngine.BoxCollider2D" }),
+        ("Player_2", new[] { "UnityEngine.BoxCollider2D" }),
+        ("WarpEnter", new[] { "UnityEngine.BoxCollider2D" }),
+        ("WarpOut", new[] { "UnityEngine.BoxCollider2D" }),
     };
 
     public static void Register()
@@ -84,29 +110,40 @@ public static class Scenes
         {
             Engine.AddScene(scene, () =>
             {
+                built.Clear();
                 foreach (var (obj, scripts) in objects)
-                {
-                    Transform parent = null;
-                    foreach (var part in obj.Split('/'))
-                    {
-                        var child = parent != null ? parent.Find(part) : null;
-                        if (child == null)
-                        {
-                            child = new GameObject(part).transform;
-                            if (parent != null)
-                                child.SetParent(parent);
-                        }
-                        parent = child;
-                    }
-                    AddScripts(parent.gameObject, scripts);
-                }
+                    AddScripts(Place(obj).gameObject, scripts);
             });
         }
         foreach (var (prefab, scripts) in Prefabs)
             Engine.AddPrefab(prefab, go => AddScripts(go, scripts));
     }
 
-    // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields.
+    // The roots of the scene being built, by name.
+    static readonly Dictionary<string, Transform> built = new Dictionary<string, Transform>();
+
+    // The object at the path "Root/Child/...", made where missing.
+    static Transform Place(string path)
+    {
+        Transform parent = null;
+        foreach (var part in path.Split('/'))
+        {
+            var child = parent != null ? parent.Find(part) : built.GetValueOrDefault(part);
+            if (child == null)
+            {
+                child = new GameObject(part).transform;
+                if (parent != null)
+                    child.SetParent(parent);
+                else
+                    built[part] = child;
+            }
+            parent = child;
+        }
+        return parent;
+    }
+
+    // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields: for an
+    // object field the path of the scene object it refers to (a list: paths joined by commas), empty for None.
     static void AddScripts(GameObject go, string[] scripts)
     {
         foreach (var script in scripts)
@@ -119,8 +156,27 @@ public static class Scenes
             foreach (var value in parts.Skip(1).Select(p => p.Split('=')))
             {
                 var field = type.GetField(value[0]);
-                field.SetValue(c, Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                if (value[1] == "")
+                    Engine.LeaveEmpty(c, field.Name);
+                else
+                    field.SetValue(c, Value(field.FieldType, value[1]));
             }
         }
+    }
+
+    static object Value(Type type, string text)
+    {
+        if (type == typeof(GameObject))
+            return Place(text).gameObject;
+        if (typeof(Component).IsAssignableFrom(type))
+            return Place(text).gameObject.GetComponent(type);
+        if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+        {
+            var list = (System.Collections.IList)Activator.CreateInstance(type);
+            foreach (var path in text.Split(','))
+                list.Add(Value(type.GetGenericArguments()[0], path));
+            return list;
+        }
+        return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
     }
 }

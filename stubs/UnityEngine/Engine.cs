@@ -205,6 +205,7 @@ namespace UnityEngine
             Type to = mi.GetParameters().FirstOrDefault()?.ParameterType;
             if (to == typeof(string) && arg != null) arg = arg.ToString();
             else if (to != null && to.IsPrimitive && arg is IConvertible) arg = Convert.ChangeType(arg, to);
+            else if (arg is GameObject go && to != null && typeof(Component).IsAssignableFrom(to)) arg = go.GetComponent(to);
             Guard(() =>
             {
                 if (mi.Invoke(m, to == null ? null : new[] { arg }) is IEnumerator routine) StartCoroutine(m, routine, null);
@@ -336,12 +337,17 @@ namespace UnityEngine
                         yield return f;
         }
 
+        // Fields a scene object leaves empty (None in the scene): no placeholder goes there.
+        static readonly HashSet<(Component, string)> emptyFields = new HashSet<(Component, string)>();
+        public static void LeaveEmpty(Component c, string field) { emptyFields.Add((c, field)); }
+
         // Puts a placeholder into each null serialized field of an object type, and into the null
         // elements of such arrays and lists (PlaceholderCount of them when the field is null).
         internal static void FillFields(Component c)
         {
             foreach (FieldInfo f in SerializedFields(c.GetType(), false))
             {
+                if (emptyFields.Contains((c, f.Name))) continue;
                 Type ft = f.FieldType;
                 object v = f.GetValue(c);
                 Type elem = ft.IsArray ? ft.GetElementType()

@@ -68,12 +68,18 @@ namespace UnityEngine
             foreach (Component c in components)
                 if (type.IsInstanceOfType(c)) return c;
             if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) return AddComponent(type);
+            if (placeholder && type == typeof(Collider2D)) return AddComponent(typeof(BoxCollider2D));
             return null;
         }
 
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
-        public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
+        // On a placeholder, a missing component is added to the object itself (as GetComponent does).
+        public T GetComponentInChildren<T>()
+        {
+            T found = GetComponentsInChildren<T>().FirstOrDefault();
+            return found == null && placeholder && activeInHierarchy ? GetComponent<T>() : found;
+        }
 
         public T[] GetComponentsInChildren<T>()
         {
