@@ -24,9 +24,10 @@ public static class Scenes
             ("GameObject", new[] { "Global", "RequestNetwork", "ThirdParty_ADMob", "UnityEngine.AudioSource" }),
             ("PreLoad", new[] { "StartPreLoad" }),
             ("Fox", new[] { "Spine.Unity.SkeletonAnimation" }),
+            // kept from the start (DontDestroyOnLoad): Main and Credit use it also when the prologue is not shown
+            ("PrologueSound", new[] { "PrologueSound", "UnityEngine.AudioSource", "TweenVolume" }),
             Popups, Camera }),
         ("Prologue", new[] {
-            ("PrologueSound", new[] { "PrologueSound", "UnityEngine.AudioSource" }),
             ("PrologueManager", new[] { "Prologue" }),
             ("btn_Next", new[] { "ToggleNext" }),
             Popups, Camera }),
@@ -36,10 +37,12 @@ public static class Scenes
             ("ScrollView", new[] { "ScrollSnapping" }),
             ("Logo", new[] { "LogoTitleSound" }),
             ("BannerAD", new[] { "BannerAD" }),
+            ("btn_ShowAD", new[] { "ADButtonAlarm" }),
             Popups, Camera }),
         ("LevelSelect", new[] {
             ("LevelManager", new[] { "LevelManager" }),
             ("BannerAD", new[] { "BannerAD" }),
+            ("btn_ShowAD", new[] { "ADButtonAlarm" }),
             Popups, Camera }),
         ("Loading", new[] {
             ("Loading", new[] { "Loading" }),
@@ -48,9 +51,15 @@ public static class Scenes
             // the retry-mode toggles sit in their menus (GameEngine hides the menus at the start)
             ("GameEngine", new[] { "GameEngine retryModeCheck_Clear=ClearMenu/RetryMode retryModeCheck_Fail=FailMenu/RetryMode"
                 + " retryModeCheck_Menu=PauseMenu/RetryMode retryModeCheck_Clear_MapEditor=ClearMenu_MapEditor/RetryMode"
-                + " retryModeCheck_Fail_MapEditor=FailMenu_MapEditor/RetryMode retryModeCheck_Menu_MapEditor=PauseMenu_MapEditor/RetryMode",
+                + " retryModeCheck_Fail_MapEditor=FailMenu_MapEditor/RetryMode retryModeCheck_Menu_MapEditor=PauseMenu_MapEditor/RetryMode"
+                + " ObjectTutorial=ObjectTutorial",
                 "StringManager", "ReplayVideo" }),
             ("TutorialManager", new[] { "Tutorial" }),
+            // the object help pages, a button per object or ink (the names ObjectTutorial knows)
+            ("ObjectTutorial", new[] { "ObjectTutorial Buttons=" + string.Join(",", new[] { "Spike", "StarKey", "Marimo",
+                "Wormhole", "Magnet", "Shield", "Gravity", "Blackhole", "WaterJet", "BlueWaterOrb", "GreenWaterOrb",
+                "SuperChargedStar", "LightOrb", "WhiteBar", "YellowBar", "MagicStone", "White", "Blue", "Red", "Yellow",
+                "Green", "Orange" }.Select(b => "ObjectTutorial/Buttons/" + b)), "TweenAlpha" }),
             ("StageBGM", new[] { "BGMPlayer", "UnityEngine.AudioSource" }),
             Popups, Camera }),
         ("MapEditor", new[] {
@@ -73,25 +82,27 @@ public static class Scenes
             ("LevelManager", new[] { "LevelManager" }),
             Popups, Camera }),
         ("StoryScene", new[] {
-            ("StoryScene", new[] { "StoryScene", "StoryStringManager" }),
+            ("StoryScene", new[] { "StoryScene", "StoryStringManager", "UnityEngine.AudioSource" }),
             Camera }),
         ("Credit", new[] {
             ("CreditManager", new[] { "CreditManager" }),
             Camera }),
         ("FoxRoom", new[] {
             ("FoxRoom", new[] { "FoxRoom" }),
-            ("Skins/Skin0", new[] { "SkinData SkinNum=0" }),
-            ("Skins/Skin1", new[] { "SkinData SkinNum=1" }),
-            ("Skins/Skin2", new[] { "SkinData SkinNum=2 bSelling=true" }),
-            ("Skins/Skin3", new[] { "SkinData SkinNum=3 bSelling=true" }),
+            ("Skins/Skin0", new[] { "SkinData SkinNum=0", "TweenScale" }),
+            ("Skins/Skin1", new[] { "SkinData SkinNum=1", "TweenScale" }),
+            ("Skins/Skin2", new[] { "SkinData SkinNum=2 bSelling=true", "TweenScale" }),
+            ("Skins/Skin3", new[] { "SkinData SkinNum=3 bSelling=true", "TweenScale" }),
             ("CenterCollider", new string[0]),
             Popups, Camera }),
         ("ADScene", new[] {
-            ("AD_Popup", new[] { "AD_Popup" }),
+            ("AD_BuyPopup", new[] { "AD_Popup" }),
             Popups, Camera }),
     };
 
-    // Prefabs (from Resources, by the path's last part) -> the scripts on them.
+    // Prefabs (from Resources, by the path's last part; "Prefab/Child" for a child) -> the scripts on them.
+    // "Child=Name" names a placeholder child (made for the object field or array element of that name) as the
+    // prefab names it, where the code goes by the name.
     public static readonly (string prefab, string[] scripts)[] Prefabs = {
         ("DailyRewardPopup", new[] { "DailyReward" }),
         // the editor picks the placed pieces by their colliders
@@ -101,6 +112,22 @@ public static class Scenes
         ("Player_2", new[] { "UnityEngine.BoxCollider2D" }),
         ("WarpEnter", new[] { "UnityEngine.BoxCollider2D" }),
         ("WarpOut", new[] { "UnityEngine.BoxCollider2D" }),
+        ("ChallengeTutorial", new[] { "ChallengeTutorial" }),
+        ("UpdateNoticePopup", new[] { "UpdateNoticePopup" }),
+        ("SettingPopup", new[] { "PopupInformation Setting_btn_ShareFacebook=btn_ShareFacebook Setting_btn_ShareTwitter=btn_ShareTwitter "
+            + "Setting_btn_ShareInstagram=btn_ShareInstagram Setting_btn_ShareEtc=btn_ShareEtc Setting_btn_Quality_High=Resolution_High "
+            + "Setting_btn_Quality_Medium=Resolution_Medium Setting_btn_Quality_Low=Resolution_Low SettingMenu5=StoryChapters" }),
+        ("SettingPopup/SettingMenu6/kr", new[] { "SelectCountry" }),
+        ("SettingPopup/SettingMenu6/fr", new[] { "SelectCountry" }),
+        // the settings' story panel (SettingMenu[5]): the prologue, the stories of chapters 2-5, the epilogue
+        ("SettingPopup/StoryChapters/Story1", new[] { "StoryChapter num=1" }),
+        ("SettingPopup/StoryChapters/Story2", new[] { "StoryChapter num=2" }),
+        ("SettingPopup/StoryChapters/Story3", new[] { "StoryChapter num=3" }),
+        ("SettingPopup/StoryChapters/Story4", new[] { "StoryChapter num=4" }),
+        ("SettingPopup/StoryChapters/Story5", new[] { "StoryChapter num=5" }),
+        ("SettingPopup/StoryChapters/Story6", new[] { "StoryChapter num=6" }),
+        ("ShopPopup", new[] { "SpecialItems", "ShopInformationUpdate" }),
+        ("StaminaPopup", new[] { "StaminaTimer" }),
     };
 
     public static void Register()
@@ -115,35 +142,38 @@ public static class Scenes
                     AddScripts(Place(obj).gameObject, scripts);
             });
         }
-        foreach (var (prefab, scripts) in Prefabs)
-            Engine.AddPrefab(prefab, go => AddScripts(go, scripts));
+        foreach (var group in Prefabs.GroupBy(p => p.prefab.Split('/')[0]))
+            Engine.AddPrefab(group.Key, go =>
+            {
+                foreach (var (prefab, scripts) in group)
+                    AddScripts(prefab.Split('/').Skip(1).Aggregate(go.transform, (t, part) => t.Find(part)).gameObject, scripts);
+            });
     }
 
-    // The roots of the scene being built, by name.
-    static readonly Dictionary<string, Transform> built = new Dictionary<string, Transform>();
-
-    // The object at the path "Root/Child/...", made where missing.
+    // The object at the path "Root/Child/...", made where missing (roots: of the scene being built).
+    static readonly List<Transform> built = new List<Transform>();
     static Transform Place(string path)
     {
         Transform parent = null;
         foreach (var part in path.Split('/'))
         {
-            var child = parent != null ? parent.Find(part) : built.GetValueOrDefault(part);
+            var child = parent != null ? parent.Find(part) : built.Find(r => r.name == part);
             if (child == null)
             {
                 child = new GameObject(part).transform;
                 if (parent != null)
                     child.SetParent(parent);
                 else
-                    built[part] = child;
+                    built.Add(child);
             }
             parent = child;
         }
         return parent;
     }
 
-    // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields: for an
-    // object field the path of the scene object it refers to (a list: paths joined by commas), empty for None.
+    // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields
+    // (for a GameObject field, the path of the scene object it refers to; for a GameObject[] or a list of buttons,
+    // paths with commas; empty: None, no placeholder).
     static void AddScripts(GameObject go, string[] scripts)
     {
         foreach (var script in scripts)
@@ -157,26 +187,17 @@ public static class Scenes
             {
                 var field = type.GetField(value[0]);
                 if (value[1] == "")
-                    Engine.LeaveEmpty(c, field.Name);
+                    Engine.LeaveEmpty(c, value[0]);
+                else if (field != null && field.FieldType == typeof(List<UIButton>))
+                    field.SetValue(c, value[1].Split(',').Select(v => Place(v).gameObject.GetComponent<UIButton>()).ToList());
+                else if (field == null || !field.FieldType.IsValueType && field.FieldType != typeof(string)
+                    && field.FieldType != typeof(GameObject) && field.FieldType != typeof(GameObject[]))
+                    go.transform.Find(value[0]).name = value[1];
                 else
-                    field.SetValue(c, Value(field.FieldType, value[1]));
+                    field.SetValue(c, field.FieldType == typeof(GameObject) ? Place(value[1]).gameObject
+                        : field.FieldType == typeof(GameObject[]) ? value[1].Split(',').Select(v => Place(v).gameObject).ToArray()
+                        : Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
             }
         }
-    }
-
-    static object Value(Type type, string text)
-    {
-        if (type == typeof(GameObject))
-            return Place(text).gameObject;
-        if (typeof(Component).IsAssignableFrom(type))
-            return Place(text).gameObject.GetComponent(type);
-        if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-        {
-            var list = (System.Collections.IList)Activator.CreateInstance(type);
-            foreach (var path in text.Split(','))
-                list.Add(Value(type.GetGenericArguments()[0], path));
-            return list;
-        }
-        return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
     }
 }
