@@ -2,6 +2,7 @@
 // objects. For each scene, the root objects the code finds by name, with the scripts on them; everything
 // else in a scene is a placeholder that the engine stand-in makes when the code asks for it.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -14,6 +15,8 @@ public static class Scenes
     };
 
     static readonly (string obj, string[] scripts) Camera = ("Main Camera", new[] { "UnityEngine.Camera" });
+    static readonly string[] HistorySlot = { "UIButton", "UISprite", "HistorySlot" };
+    static readonly string[] Palette = { "MapeditorObjectSelect" };
     static readonly (string obj, string[] scripts) Popups = ("PopupManager", new[] { "PopupManager" });
 
     public static readonly (string scene, (string obj, string[] scripts)[] objects)[] Table = {
@@ -75,7 +78,19 @@ public static class Scenes
             ("StageBGM", new[] { "BGMPlayer", "UnityEngine.AudioSource" }),
             Popups, Camera }),
         ("MapEditor", new[] {
-            ("EditorEngine", new[] { "MapEditor" }),
+            ("EditorEngine", new[] { "MapEditor selectedObject= History=HistoryGrid/HistorySlot_1,HistoryGrid/HistorySlot_2,"
+                + "HistoryGrid/HistorySlot_3,HistoryGrid/HistorySlot_4" }),
+            ("HistoryGrid", new[] { "UIGrid" }),
+            ("HistoryGrid/HistorySlot_1", HistorySlot),
+            ("HistoryGrid/HistorySlot_2", HistorySlot),
+            ("HistoryGrid/HistorySlot_3", HistorySlot),
+            ("HistoryGrid/HistorySlot_4", HistorySlot),
+            ("Tools/btn_Brush", new string[0]), ("Tools/btn_Eraser", new string[0]), ("Tools/btn_ObjectMode", new string[0]),
+            // the palette's buttons (brushes and objects) that the jobs use
+            ("Palette/Ground", Palette), ("Palette/Obj_Fox", Palette), ("Palette/Obj_Goal", Palette),
+            ("Palette/Obj_Star", Palette), ("Palette/Obj_Warp_Orange", Palette), ("Palette/Obj_Warp_Blue", Palette),
+            ("Palette/Obj_Orb_Blue", Palette), ("Palette/Obj_WaterJet", Palette), ("Palette/Obj_MagicStone", Palette),
+            ("Palette/Obj_Pillar_White", Palette),
             ("StageBGM", new[] { "BGMPlayer", "UnityEngine.AudioSource" }),
             Popups, Camera }),
         ("MapEditorLevel", new[] {
@@ -105,6 +120,13 @@ public static class Scenes
     // prefab names it, where the code goes by the name.
     public static readonly (string prefab, string[] scripts)[] Prefabs = {
         ("DailyRewardPopup", new[] { "DailyReward" }),
+        // the editor picks the placed pieces by their colliders
+        ("Brick", new[] { "UnityEngine.BoxCollider2D", "Destroy" }),
+        ("Player_0", new[] { "UnityEngine.BoxCollider2D" }),
+        ("Player_1", new[] { "UnityEngine.BoxCollider2D" }),
+        ("Player_2", new[] { "UnityEngine.BoxCollider2D" }),
+        ("WarpEnter", new[] { "UnityEngine.BoxCollider2D" }),
+        ("WarpOut", new[] { "UnityEngine.BoxCollider2D" }),
         ("ChallengeTutorial", new[] { "ChallengeTutorial" }),
         ("UpdateNoticePopup", new[] { "UpdateNoticePopup" }),
         ("SettingPopup", new[] { "PopupInformation Setting_btn_ShareFacebook=btn_ShareFacebook Setting_btn_ShareTwitter=btn_ShareTwitter "
@@ -150,7 +172,7 @@ public static class Scenes
     }
 
     // The object at the path "Root/Child/...", made where missing (roots: of the scene being built).
-    static readonly System.Collections.Generic.List<Transform> built = new System.Collections.Generic.List<Transform>();
+    static readonly List<Transform> built = new List<Transform>();
     static Transform Place(string path)
     {
         Transform parent = null;
@@ -181,8 +203,9 @@ public static class Scenes
     }
 
     // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields
-    // (for a GameObject field, the path of the scene object it refers to; for a GameObject[], paths with commas;
-    // for a component field or list of a scene object, the paths of the placeholders that carry them).
+    // (for a GameObject field, the path of the scene object it refers to; for a GameObject[] or a list of buttons,
+    // paths with commas; for a component field or list of a scene object, the paths of the placeholders that
+    // carry them; empty: None, no placeholder).
     static void AddScripts(GameObject go, string[] scripts)
     {
         foreach (var script in scripts)
@@ -196,7 +219,11 @@ public static class Scenes
             {
                 var field = type.GetField(value[0]);
                 Type elem = field?.FieldType.GetElementType() ?? field?.FieldType;
-                if (field != null && field.GetValue(c) == null && typeof(Component).IsAssignableFrom(elem))
+                if (value[1] == "")
+                    Engine.LeaveEmpty(c, value[0]);
+                else if (field != null && field.FieldType == typeof(List<UIButton>))
+                    field.SetValue(c, value[1].Split(',').Select(v => Place(v).gameObject.GetComponent<UIButton>()).ToList());
+                else if (field != null && field.GetValue(c) == null && typeof(Component).IsAssignableFrom(elem))
                 {
                     Array list = Array.CreateInstance(elem, value[1].Split(',').Length);
                     foreach (var (path, i) in value[1].Split(',').Select((p, i) => (p, i)))
