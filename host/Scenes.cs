@@ -42,7 +42,19 @@ public static class Scenes
             ("Loading", new[] { "Loading" }),
             Camera }),
         ("GameScene", new[] {
-            ("GameEngine", new[] { "GameEngine", "StringManager" }),
+            // the retry-mode checks sit in toggles of their own (GameEngine hides the toggles)
+            ("RetryToggle_Clear/Check", new string[0]), ("RetryToggle_Fail/Check", new string[0]),
+            ("RetryToggle_Menu/Check", new string[0]), ("RetryToggle_Clear_MapEditor/Check", new string[0]),
+            ("RetryToggle_Fail_MapEditor/Check", new string[0]), ("RetryToggle_Menu_MapEditor/Check", new string[0]),
+            ("GameEngine", new[] { "GameEngine retryModeCheck_Clear=RetryToggle_Clear/Check retryModeCheck_Fail=RetryToggle_Fail/Check"
+                + " retryModeCheck_Menu=RetryToggle_Menu/Check retryModeCheck_Clear_MapEditor=RetryToggle_Clear_MapEditor/Check"
+                + " retryModeCheck_Fail_MapEditor=RetryToggle_Fail_MapEditor/Check retryModeCheck_Menu_MapEditor=RetryToggle_Menu_MapEditor/Check"
+                + " ink=Prefabs/BlackInk,Prefabs/BlueInk,Prefabs/RedInk,Prefabs/YellowInk,Prefabs/GreenInk,Prefabs/OrangeInk",
+                "StringManager", "UnityEngine.AudioSource" }),
+            // the ink buttons and the eraser, by the names ToggleInk_temp reads from the pressed one
+            ("ToggleWhite", new string[0]), ("ToggleBlue", new string[0]), ("ToggleRed", new string[0]),
+            ("ToggleYellow", new string[0]), ("ToggleGreen", new string[0]), ("ToggleOrange", new string[0]),
+            ("ToggleGameEraser", new string[0]),
             ("TutorialManager", new[] { "Tutorial" }),
             ("StageBGM", new[] { "BGMPlayer", "UnityEngine.AudioSource" }),
             Popups, Camera }),
@@ -72,9 +84,17 @@ public static class Scenes
             Popups, Camera }),
     };
 
+    // The fox (a skin each), on the player's layer.
+    static readonly string[] Fox = { "layer=10", "Player" };
+
+    // A drawn ink dot: the eraser's tap reaches it (Destroy.OnMouseDown).
+    static readonly string[] Ink = { "Destroy", "UnityEngine.CircleCollider2D" };
+
     // Prefabs (from Resources, by the path's last part) -> the scripts on them.
     public static readonly (string prefab, string[] scripts)[] Prefabs = {
         ("DailyRewardPopup", new[] { "DailyReward" }),
+        ("Player_0", Fox), ("Player_1", Fox), ("Player_2", Fox),
+        ("BlackInk", Ink), ("BlueInk", Ink), ("RedInk", Ink), ("YellowInk", Ink), ("GreenInk", Ink), ("OrangeInk", Ink),
     };
 
     public static void Register()
@@ -106,12 +126,34 @@ public static class Scenes
             Engine.AddPrefab(prefab, go => AddScripts(go, scripts));
     }
 
-    // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields.
+    static object Value(Type type, string text)
+    {
+        if (type.IsArray)
+        {
+            string[] items = text.Split(',');
+            Array array = Array.CreateInstance(type.GetElementType(), items.Length);
+            for (int i = 0; i < items.Length; i++) array.SetValue(Value(type.GetElementType(), items[i]), i);
+            return array;
+        }
+        if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+        {
+            GameObject go = Engine.Find(text) ?? Resources.Load<GameObject>(text);
+            return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
+        }
+        return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields
+    // ("layer=N" sets the object's layer)
+    // (for an object field, the path of an object made before it in the table, else of a prefab in
+    // Resources; for an array, values separated by commas).
     static void AddScripts(GameObject go, string[] scripts)
     {
         foreach (var script in scripts)
         {
             string[] parts = script.Split(' ');
+            if (parts[0].StartsWith("layer="))
+                go.layer = int.Parse(parts[0].Substring(6));
             Type type = typeof(Engine).Assembly.GetType(parts[0]);
             if (type == null)
                 continue;
@@ -119,7 +161,7 @@ public static class Scenes
             foreach (var value in parts.Skip(1).Select(p => p.Split('=')))
             {
                 var field = type.GetField(value[0]);
-                field.SetValue(c, Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                field.SetValue(c, Value(field.FieldType, value[1]));
             }
         }
     }

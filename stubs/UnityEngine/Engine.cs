@@ -205,6 +205,7 @@ namespace UnityEngine
             Type to = mi.GetParameters().FirstOrDefault()?.ParameterType;
             if (to == typeof(string) && arg != null) arg = arg.ToString();
             else if (to != null && to.IsPrimitive && arg is IConvertible) arg = Convert.ChangeType(arg, to);
+            else if (to != null && typeof(Component).IsAssignableFrom(to) && arg is GameObject go) arg = go.GetComponent(to);
             Guard(() =>
             {
                 if (mi.Invoke(m, to == null ? null : new[] { arg }) is IEnumerator routine) StartCoroutine(m, routine, null);
@@ -303,13 +304,17 @@ namespace UnityEngine
                 ?? (activeOnly ? null : roots.ToArray().Select(r => Search(r.transform, false)).FirstOrDefault(g => g != null));
         }
 
-        // For the host: an object by name or by path "A/B" (no placeholders made).
+        // For the host: an object by name or by path "A/B" (no placeholders made); "A/B#2" is the third
+        // child of A named B (copies share a name).
         public static GameObject Find(string path)
         {
             string[] parts = path.Split('/');
             GameObject go = FindObject(parts[0], false);
             for (int i = 1; go != null && i < parts.Length; i++)
-                go = go.transform.children.Find(c => c.name == parts[i])?.gameObject;
+            {
+                string[] n = parts[i].Split('#');
+                go = go.transform.children.Where(c => c.name == n[0]).ElementAtOrDefault(n.Length > 1 ? int.Parse(n[1]) : 0)?.gameObject;
+            }
             return go;
         }
 
