@@ -2,6 +2,7 @@
 // objects. For each scene, the root objects the code finds by name, with the scripts on them; everything
 // else in a scene is a placeholder that the engine stand-in makes when the code asks for it.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -67,8 +68,13 @@ public static class Scenes
             ("GameEngine", new[] { "GameEngine retryModeCheck_Clear=ClearMenu/RetryMode retryModeCheck_Fail=FailMenu/RetryMode"
                 + " retryModeCheck_Menu=PauseMenu/RetryMode retryModeCheck_Clear_MapEditor=ClearMenu_MapEditor/RetryMode"
                 + " retryModeCheck_Fail_MapEditor=FailMenu_MapEditor/RetryMode retryModeCheck_Menu_MapEditor=PauseMenu_MapEditor/RetryMode"
-                + " ObjectTutorial=ObjectTutorial",
-                "StringManager", "ReplayVideo" }),
+                + " ObjectTutorial=ObjectTutorial"
+                + " ink=Prefabs/BlackInk,Prefabs/BlueInk,Prefabs/RedInk,Prefabs/YellowInk,Prefabs/GreenInk,Prefabs/OrangeInk",
+                "StringManager", "ReplayVideo", "UnityEngine.AudioSource" }),
+            // the ink buttons and the eraser, by the names ToggleInk_temp reads from the pressed one
+            ("ToggleWhite", new string[0]), ("ToggleBlue", new string[0]), ("ToggleRed", new string[0]),
+            ("ToggleYellow", new string[0]), ("ToggleGreen", new string[0]), ("ToggleOrange", new string[0]),
+            ("ToggleGameEraser", new string[0]),
             ("TutorialManager", new[] { "Tutorial" }),
             // the object help pages, a button per object or ink (the names ObjectTutorial knows)
             ("ObjectTutorial", new[] { "ObjectTutorial Buttons=" + string.Join(",", new[] { "Spike", "StarKey", "Marimo",
@@ -115,16 +121,19 @@ public static class Scenes
             Popups, Camera }),
     };
 
+    // The fox (a skin each), on the player's layer; the editor picks it by its collider.
+    static readonly string[] Fox = { "layer=10", "Player", "UnityEngine.BoxCollider2D" };
+
+    // A drawn ink dot: the eraser's tap reaches it (Destroy.OnMouseDown).
+    static readonly string[] Ink = { "Destroy", "UnityEngine.CircleCollider2D" };
+
     // Prefabs (from Resources, by the path's last part; "Prefab/Child" for a child) -> the scripts on them.
-    // "Child=Name" names a placeholder child (made for the object field or array element of that name) as the
-    // prefab names it, where the code goes by the name.
     public static readonly (string prefab, string[] scripts)[] Prefabs = {
         ("DailyRewardPopup", new[] { "DailyReward" }),
+        ("Player_0", Fox), ("Player_1", Fox), ("Player_2", Fox),
+        ("BlackInk", Ink), ("BlueInk", Ink), ("RedInk", Ink), ("YellowInk", Ink), ("GreenInk", Ink), ("OrangeInk", Ink),
         // the editor picks the placed pieces by their colliders
         ("Brick", new[] { "UnityEngine.BoxCollider2D", "Destroy" }),
-        ("Player_0", new[] { "UnityEngine.BoxCollider2D" }),
-        ("Player_1", new[] { "UnityEngine.BoxCollider2D" }),
-        ("Player_2", new[] { "UnityEngine.BoxCollider2D" }),
         ("WarpEnter", new[] { "UnityEngine.BoxCollider2D" }),
         ("WarpOut", new[] { "UnityEngine.BoxCollider2D" }),
         ("ChallengeTutorial", new[] { "ChallengeTutorial" }),
@@ -160,18 +169,18 @@ public static class Scenes
             {
                 built.Clear();
                 foreach (var (obj, scripts) in objects)
-                    AddScripts(Place(obj).gameObject, scripts);
+                    AddScripts(Place(obj).gameObject, scripts, null);
             });
         }
         foreach (var group in Prefabs.GroupBy(p => p.prefab.Split('/')[0]))
             Engine.AddPrefab(group.Key, go =>
             {
                 foreach (var (prefab, scripts) in group)
-                    AddScripts(prefab.Split('/').Skip(1).Aggregate(go.transform, (t, part) => t.Find(part)).gameObject, scripts);
+                    AddScripts(Ref(prefab.Substring(group.Key.Length).TrimStart('/'), go.transform).gameObject, scripts, go.transform);
             });
     }
 
-    // The object at the path "Root/Child/...", made where missing (roots: of the scene being built).
+    // A listed object at the path "Root/Child/...", made where missing (roots: of the scene being built).
     static readonly List<Transform> built = new List<Transform>();
     static Transform Place(string path)
     {
@@ -192,25 +201,61 @@ public static class Scenes
         return parent;
     }
 
-    // A scene object of the path "Root/Child/...", a placeholder where missing.
-    static GameObject Ref(string path)
+    // The object a value names: "Prefabs/..." a prefab; else a path under the prefab being set up, or in the
+    // scene being built (a listed object, else a placeholder, as the code would find it).
+    static Transform Ref(string path, Transform prefab)
     {
-        string[] parts = path.Split('/');
-        Transform t = built.Find(r => r.name == parts[0]);
-        if (t == null)
-            built.Add(t = GameObject.Find(parts[0]).transform);
-        return parts.Skip(1).Aggregate(t, (p, part) => p.Find(part)).gameObject;
+        if (path.StartsWith("Prefabs/"))
+            return Resources.Load<Transform>(path);
+        Transform t = prefab;
+        foreach (var part in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
+        {
+            Transform next = t != null ? t.Find(part) : built.Find(r => r.name == part);
+            if (next == null && t == null)
+                built.Add(next = GameObject.Find(part).transform);
+            else if (next == null)
+            {
+                next = new GameObject(part).transform;
+                next.SetParent(t);
+            }
+            t = next;
+        }
+        return t;
     }
 
-    // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields
-    // (for a GameObject field, the path of the scene object it refers to; for a GameObject[] or a list of buttons,
-    // paths with commas; for a component field or list of a scene object, the paths of the placeholders that
-    // carry them; empty: None, no placeholder).
-    static void AddScripts(GameObject go, string[] scripts)
+    // A value for a field: objects by path (a component: the one on that object), arrays and lists with commas.
+    static object Value(Type type, string text, Transform prefab)
+    {
+        Type elem = type.IsArray ? type.GetElementType() : type.IsGenericType ? type.GetGenericArguments()[0] : null;
+        if (elem != null)
+        {
+            var items = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(elem));
+            foreach (var item in text.Split(','))
+                items.Add(Value(elem, item, prefab));
+            if (!type.IsArray)
+                return items;
+            Array array = Array.CreateInstance(elem, items.Count);
+            items.CopyTo(array, 0);
+            return array;
+        }
+        if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+        {
+            GameObject go = Ref(text, prefab).gameObject;
+            return type == typeof(GameObject) ? go : go.GetComponent(type) ?? go.AddComponent(type);
+        }
+        return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields (see
+    // Value; empty: None, no placeholder; "Name=New" for an array element's placeholder: its name in the prefab);
+    // "layer=N" sets the object's layer.
+    static void AddScripts(GameObject go, string[] scripts, Transform prefab)
     {
         foreach (var script in scripts)
         {
             string[] parts = script.Split(' ');
+            if (parts[0].StartsWith("layer="))
+                go.layer = int.Parse(parts[0].Substring(6));
             Type type = typeof(Engine).Assembly.GetType(parts[0]);
             if (type == null)
                 continue;
@@ -218,25 +263,12 @@ public static class Scenes
             foreach (var value in parts.Skip(1).Select(p => p.Split('=')))
             {
                 var field = type.GetField(value[0]);
-                Type elem = field?.FieldType.GetElementType() ?? field?.FieldType;
                 if (value[1] == "")
                     Engine.LeaveEmpty(c, value[0]);
-                else if (field != null && field.FieldType == typeof(List<UIButton>))
-                    field.SetValue(c, value[1].Split(',').Select(v => Place(v).gameObject.GetComponent<UIButton>()).ToList());
-                else if (field != null && field.GetValue(c) == null && typeof(Component).IsAssignableFrom(elem))
-                {
-                    Array list = Array.CreateInstance(elem, value[1].Split(',').Length);
-                    foreach (var (path, i) in value[1].Split(',').Select((p, i) => (p, i)))
-                        list.SetValue(Ref(path).GetComponent(elem), i);
-                    field.SetValue(c, field.FieldType.IsArray ? list : list.GetValue(0));
-                }
-                else if (field == null || !field.FieldType.IsValueType && field.FieldType != typeof(string)
-                    && field.FieldType != typeof(GameObject) && field.FieldType != typeof(GameObject[]))
+                else if (field == null)
                     go.transform.Find(value[0]).name = value[1];
                 else
-                    field.SetValue(c, field.FieldType == typeof(GameObject) ? Place(value[1]).gameObject
-                        : field.FieldType == typeof(GameObject[]) ? value[1].Split(',').Select(v => Place(v).gameObject).ToArray()
-                        : Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                    field.SetValue(c, Value(field.FieldType, value[1], prefab));
             }
         }
     }
