@@ -33,16 +33,25 @@ public static class Scenes
             ("ScrollView", new[] { "ScrollSnapping" }),
             ("Logo", new[] { "LogoTitleSound" }),
             ("BannerAD", new[] { "BannerAD" }),
+            // the custom-map tabs, passed to CustomMapLevelSelect by name
+            ("btn_MapEditor", new string[0]), ("MyMap", new string[0]), ("DailyMap", new string[0]),
+            ("GloryHall", new string[0]), ("RandomLevel", new string[0]), ("Favorites", new string[0]),
             Popups, Camera }),
         ("LevelSelect", new[] {
-            ("LevelManager", new[] { "LevelManager" }),
+            ("LevelManager", new[] { "LevelManager NoneSelectLevel=NonSelect/NoneSelectLevel" }),
             ("BannerAD", new[] { "BannerAD" }),
+            // the random list's difficulty buttons, passed to SelectDifficulties by name
+            ("btn_Easy", new string[0]), ("btn_Normal", new string[0]), ("btn_Hard", new string[0]),
             Popups, Camera }),
         ("Loading", new[] {
             ("Loading", new[] { "Loading" }),
             Camera }),
         ("GameScene", new[] {
-            ("GameEngine", new[] { "GameEngine", "StringManager" }),
+            // the retry-mode toggles sit in their menus (GameEngine hides the menus at the start)
+            ("GameEngine", new[] { "GameEngine retryModeCheck_Clear=ClearMenu/RetryMode retryModeCheck_Fail=FailMenu/RetryMode"
+                + " retryModeCheck_Menu=PauseMenu/RetryMode retryModeCheck_Clear_MapEditor=ClearMenu_MapEditor/RetryMode"
+                + " retryModeCheck_Fail_MapEditor=FailMenu_MapEditor/RetryMode retryModeCheck_Menu_MapEditor=PauseMenu_MapEditor/RetryMode",
+                "StringManager", "UnityEngine.AudioSource" }),
             ("TutorialManager", new[] { "Tutorial" }),
             ("StageBGM", new[] { "BGMPlayer", "UnityEngine.AudioSource" }),
             Popups, Camera }),
@@ -75,6 +84,11 @@ public static class Scenes
     // Prefabs (from Resources, by the path's last part) -> the scripts on them.
     public static readonly (string prefab, string[] scripts)[] Prefabs = {
         ("DailyRewardPopup", new[] { "DailyReward" }),
+        // the daily list's star rewards (LevelSelect's TitlePanel_Daily)
+        ("Custom_DailyReward", new[] { "ChapterReward" }),
+        // the fox (one prefab per skin), on the player layer, which the goal checks
+        ("Player_0", new[] { "Player", "layer=10" }), ("Player_1", new[] { "Player", "layer=10" }),
+        ("Player_2", new[] { "Player", "layer=10" }),
     };
 
     public static void Register()
@@ -106,11 +120,17 @@ public static class Scenes
             Engine.AddPrefab(prefab, go => AddScripts(go, scripts));
     }
 
-    // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields.
+    // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields;
+    // "layer=N" sets the object's layer.
     static void AddScripts(GameObject go, string[] scripts)
     {
         foreach (var script in scripts)
         {
+            if (script.StartsWith("layer="))
+            {
+                go.layer = int.Parse(script.Substring(6));
+                continue;
+            }
             string[] parts = script.Split(' ');
             Type type = typeof(Engine).Assembly.GetType(parts[0]);
             if (type == null)
@@ -119,8 +139,20 @@ public static class Scenes
             foreach (var value in parts.Skip(1).Select(p => p.Split('=')))
             {
                 var field = type.GetField(value[0]);
-                field.SetValue(c, Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                field.SetValue(c, typeof(Component).IsAssignableFrom(field.FieldType) || field.FieldType == typeof(GameObject)
+                    ? Placeholder(value[1], field.FieldType)
+                    : Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
             }
         }
+    }
+
+    // An object or component field's value "Root/Child": a placeholder object at that path (or that
+    // component on it), for a field whose code reaches its parent (e.g. hides the panel that holds it).
+    static object Placeholder(string path, Type type)
+    {
+        string[] parts = path.Split('/', 2);
+        Transform t = GameObject.Find(parts[0]).transform;
+        GameObject go = (parts.Length > 1 ? t.Find(parts[1]) : t).gameObject;
+        return type == typeof(GameObject) ? go : go.GetComponent(type);
     }
 }
