@@ -12,7 +12,7 @@ public class CustomTests
 {
     static readonly string Level = Path.Combine(AppContext.BaseDirectory, "Resources", "Levels", "Chapter1", "1_1.xml");
 
-    // The player after a first run (data made), past the prologue; Uuid is the one the server gave it.
+    // The player after a first run (data made), past the prologue.
     static PlayerData Started(GameRun game)
     {
         game.Run("frames 400");
@@ -22,6 +22,7 @@ public class CustomTests
         return player;
     }
 
+    // The player's uuid, as the server stand-in gave it (the key of its user record).
     static string Uuid(GameRun game)
     {
         var server = JsonNode.Parse(File.ReadAllText(Path.Combine(game.DataFolder, "game_server.json")));
@@ -79,7 +80,6 @@ public class CustomTests
         Assert.Contains("  - Goal(Clone)", output.Substring(output.IndexOf("Map(Clone) (active)")));
         Assert.True(File.Exists(Path.Combine(game.DataFolder, "Levels", "CustomMap", "-m1.xml")));
         Assert.EndsWith("id%3D-m1&apn=YOUR_BUNDLE_ID&ibi=YOUR_BUNDLE_ID", Text(output, "PopupManager/ShareURL"));
-
     }
 
     [Fact]
