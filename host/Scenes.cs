@@ -54,11 +54,16 @@ public static class Scenes
             ("Logo", new[] { "LogoTitleSound" }),
             ("BannerAD", new[] { "BannerAD" }),
             ("btn_ShowAD", new[] { "ADButtonAlarm" }),
+            // the custom-map tabs, passed to CustomMapLevelSelect by name
+            ("btn_MapEditor", new string[0]), ("MyMap", new string[0]), ("DailyMap", new string[0]),
+            ("GloryHall", new string[0]), ("RandomLevel", new string[0]), ("Favorites", new string[0]),
             Popups, Camera }),
         ("LevelSelect", new[] {
-            ("LevelManager", new[] { "LevelManager" }),
+            ("LevelManager", new[] { "LevelManager NoneSelectLevel=NonSelect/NoneSelectLevel" }),
             ("BannerAD", new[] { "BannerAD" }),
             ("btn_ShowAD", new[] { "ADButtonAlarm" }),
+            // the random list's difficulty buttons, passed to SelectDifficulties by name
+            ("btn_Easy", new string[0]), ("btn_Normal", new string[0]), ("btn_Hard", new string[0]),
             Popups, Camera }),
         ("Loading", new[] {
             ("Loading", new[] { "Loading" }),
@@ -152,6 +157,8 @@ public static class Scenes
         ("SettingPopup/StoryChapters/Story6", new[] { "StoryChapter num=6" }),
         ("ShopPopup", new[] { "SpecialItems", "ShopInformationUpdate" }),
         ("StaminaPopup", new[] { "StaminaTimer" }),
+        // the daily list's star rewards (LevelSelect's TitlePanel_Daily)
+        ("Custom_DailyReward", new[] { "ChapterReward" }),
     };
 
     // The five chapters' paths, for a list of placeholders (a card, or something on it).
