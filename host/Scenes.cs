@@ -42,7 +42,11 @@ public static class Scenes
             ("Loading", new[] { "Loading" }),
             Camera }),
         ("GameScene", new[] {
-            ("GameEngine", new[] { "GameEngine", "StringManager" }),
+            // the retry-mode check marks sit in check boxes of their own (the code shows and hides the boxes)
+            ("GameEngine", new[] { "GameEngine retryModeCheck_Clear=RetryBox_Clear/Check retryModeCheck_Fail=RetryBox_Fail/Check"
+                + " retryModeCheck_Menu=RetryBox_Menu/Check retryModeCheck_Clear_MapEditor=RetryBox_Clear_MapEditor/Check"
+                + " retryModeCheck_Fail_MapEditor=RetryBox_Fail_MapEditor/Check retryModeCheck_Menu_MapEditor=RetryBox_Menu_MapEditor/Check",
+                "StringManager", "UnityEngine.AudioSource" }),
             ("TutorialManager", new[] { "Tutorial" }),
             ("StageBGM", new[] { "BGMPlayer", "UnityEngine.AudioSource" }),
             Popups, Camera }),
@@ -75,6 +79,8 @@ public static class Scenes
     // Prefabs (from Resources, by the path's last part) -> the scripts on them.
     public static readonly (string prefab, string[] scripts)[] Prefabs = {
         ("DailyRewardPopup", new[] { "DailyReward" }),
+        // the fox (one prefab per skin), on the fox's layer
+        ("Player_0", new[] { "layer=10", "Player" }), ("Player_1", new[] { "layer=10", "Player" }), ("Player_2", new[] { "layer=10", "Player" }),
     };
 
     public static void Register()
@@ -85,32 +91,42 @@ public static class Scenes
             Engine.AddScene(scene, () =>
             {
                 foreach (var (obj, scripts) in objects)
-                {
-                    Transform parent = null;
-                    foreach (var part in obj.Split('/'))
-                    {
-                        var child = parent != null ? parent.Find(part) : null;
-                        if (child == null)
-                        {
-                            child = new GameObject(part).transform;
-                            if (parent != null)
-                                child.SetParent(parent);
-                        }
-                        parent = child;
-                    }
-                    AddScripts(parent.gameObject, scripts);
-                }
+                    AddScripts(Place(obj).gameObject, scripts);
             });
         }
         foreach (var (prefab, scripts) in Prefabs)
             Engine.AddPrefab(prefab, go => AddScripts(go, scripts));
     }
 
-    // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields.
+    // The object at the path "Root/Child/...", made where missing.
+    static Transform Place(string path)
+    {
+        Transform parent = null;
+        foreach (var part in path.Split('/'))
+        {
+            var child = parent != null ? parent.Find(part) : null;
+            if (child == null)
+            {
+                child = new GameObject(part).transform;
+                if (parent != null)
+                    child.SetParent(parent);
+            }
+            parent = child;
+        }
+        return parent;
+    }
+
+    // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields: for an
+    // object field the path of the scene object it refers to. "layer=N" sets the object's layer.
     static void AddScripts(GameObject go, string[] scripts)
     {
         foreach (var script in scripts)
         {
+            if (script.StartsWith("layer="))
+            {
+                go.layer = int.Parse(script.Substring(6));
+                continue;
+            }
             string[] parts = script.Split(' ');
             Type type = typeof(Engine).Assembly.GetType(parts[0]);
             if (type == null)
@@ -119,7 +135,8 @@ public static class Scenes
             foreach (var value in parts.Skip(1).Select(p => p.Split('=')))
             {
                 var field = type.GetField(value[0]);
-                field.SetValue(c, Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                field.SetValue(c, field.FieldType == typeof(GameObject) ? Place(value[1]).gameObject
+                    : Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
             }
         }
     }
