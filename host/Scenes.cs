@@ -79,6 +79,13 @@ public static class Scenes
     // Prefabs (from Resources, by the path's last part) -> the scripts on them.
     public static readonly (string prefab, string[] scripts)[] Prefabs = {
         ("DailyRewardPopup", new[] { "DailyReward" }),
+        // the level backgrounds (their music)
+        ("Background", new[] { "BackgroundEffects" }), ("Background_2", new[] { "BackgroundEffects" }),
+        ("Background_3", new[] { "BackgroundEffects" }), ("Background_4", new[] { "BackgroundEffects" }),
+        ("Background_5", new[] { "BackgroundEffects" }), ("StartBackground", new[] { "BackgroundEffects" }),
+        ("Tuto_Background_1", new[] { "BackgroundEffects" }), ("Tuto_Background_2", new[] { "BackgroundEffects" }),
+        ("Tuto_Background_3", new[] { "BackgroundEffects" }), ("Tuto_Background_4", new[] { "BackgroundEffects" }),
+        ("Tuto_Background_5", new[] { "BackgroundEffects" }),
         // the fox (one prefab per skin), on the fox's layer
         ("Player_0", new[] { "layer=10", "Player" }), ("Player_1", new[] { "layer=10", "Player" }), ("Player_2", new[] { "layer=10", "Player" }),
     };

@@ -205,6 +205,7 @@ namespace UnityEngine
             Type to = mi.GetParameters().FirstOrDefault()?.ParameterType;
             if (to == typeof(string) && arg != null) arg = arg.ToString();
             else if (to != null && to.IsPrimitive && arg is IConvertible) arg = Convert.ChangeType(arg, to);
+            else if (arg is GameObject go && typeof(Component).IsAssignableFrom(to)) arg = go.GetComponent(to); // as NGUI passes a button
             Guard(() =>
             {
                 if (mi.Invoke(m, to == null ? null : new[] { arg }) is IEnumerator routine) StartCoroutine(m, routine, null);
