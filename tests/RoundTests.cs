@@ -17,6 +17,15 @@ public class RoundTests
     // One white stroke (1-5 gives three).
     static readonly string[] Stroke = { "mouse 600 300 down", "mouse 650 300 drag", "mouse 700 300 drag", "mouse 700 300 up" };
 
+    // What the game saved, after a test saved a player of its own: the prefs stand-in keeps the file it
+    // read for its folder, so a look at another folder makes it read the game's file again.
+    static PlayerData Saved(GameRun game)
+    {
+        System.Environment.SetEnvironmentVariable("GAME_DATA", System.IO.Path.Combine(game.DataFolder, "elsewhere"));
+        UnityEngine.PlayerPrefs.HasKey("PlayerData");
+        return game.Player();
+    }
+
     static string[] Then(string[] start, params string[] more)
     {
         return start.Concat(more).ToArray();
@@ -109,5 +118,62 @@ public class RoundTests
 
         Assert.Contains("LackStamina(Clone) (active)", output);
         Assert.Contains("UILabel.text = 1 - 1", output);
+    }
+
+    // The hint tutorial shows once, before the first hint popup.
+    static readonly string[] HintTutorial = {
+        "send GameEngine HintPopup", "frames 5", "click \"HintTutorial(Clone)/btn_Close\"", "wait 1" };
+
+    [Fact]
+    public void ASolutionItemBuysTheLevelsHintOnce()
+    {
+        using var game = new GameRun();
+        var player = new PlayerData();
+        player.AddItem(0, 1);
+        game.Save(player);
+        string output = game.Run(Then(Then(ToLevel5, HintTutorial),
+            "send GameEngine HintPopup", "frames 5", "show GameEngine/hintPopup/txt_SolutionEA",
+            "send GameEngine UseHint", "frames 20", "show GameEngine/menuButtons2/Img_Hint",
+            // bought: the button now only turns the hint off and on
+            "send GameEngine HintPopup", "frames 5", "show GameEngine/menuButtons2/Img_Hint"));
+
+        Assert.Equal("1", Shown(output, "GameEngine/hintPopup/txt_SolutionEA", 1, "UILabel.text"));
+        Assert.Equal("Btn_LVS_On", Shown(output, "GameEngine/menuButtons2/Img_Hint", 1, "UISprite.spriteName"));
+        Assert.Equal("Btn_LVS_Off", Shown(output, "GameEngine/menuButtons2/Img_Hint", 2, "UISprite.spriteName"));
+        PlayerData saved = Saved(game);
+        Assert.Equal(0, saved.GetItemCount(0));
+        Assert.True(saved.CheckHintPurchace(0, 4, 0));
+        Assert.False(saved.CheckHintPurchace(0, 5, 0));
+    }
+
+    [Fact]
+    public void WithoutItemsTheNotEnoughPopupLeadsToTheShopAndAnAdGivesTheHint()
+    {
+        using var game = new GameRun();
+        string output = game.Run(Then(Then(ToLevel5, HintTutorial),
+            "send GameEngine HintPopup", "frames 5", "send GameEngine UseHint", "frames 20",
+            "show GameEngine/infficientHint", "send GameEngine BuyHint", "frames 10", "show \"ShopPopup(Clone)\"",
+            "send GameEngine ViewHintAD", "wait 1", "show GameEngine/menuButtons2/Img_Hint"));
+
+        Assert.True(Active(output, "GameEngine/infficientHint", 1));
+        Assert.Contains("ShopPopup(Clone) (active)", output);
+        Assert.Equal("Btn_LVS_On", Shown(output, "GameEngine/menuButtons2/Img_Hint", 1, "UISprite.spriteName"));
+        Assert.True(game.Player().CheckHintPurchace(0, 4, 0));
+    }
+
+    [Fact]
+    public void AfterRepeatedFailuresAHintAdIsOffered()
+    {
+        using var game = new GameRun();
+        // Global.nFailCapacity 3: three retries count, the fourth failure (the fox dies) offers the ad
+        string output = game.Run(Then(ToLevel5,
+            "send GameEngine RetryMode", "wait 1", "send GameEngine RetryMode", "wait 1", "send GameEngine RetryMode", "wait 1",
+            "show \"HintADPopup(Clone)\"", "send GameEngine TogglePlay", "wait 2", "send \"Player(Clone)_0\" KillFox", "wait 1",
+            "show GameEngine/ResultFail", "show \"HintADPopup(Clone)\"", "click \"HintADPopup(Clone)/HintAD_btn_WatchAd\"", "wait 1"));
+
+        Assert.Contains("no object HintADPopup(Clone)", output);
+        Assert.True(Active(output, "GameEngine/ResultFail", 1));
+        Assert.True(Active(output, "UI_Camera/HintADPopup(Clone)", 1));
+        Assert.True(game.Player().CheckHintPurchace(0, 4, 0));
     }
 }
