@@ -35,7 +35,8 @@ public static class Scenes
             ("BannerAD", new[] { "BannerAD" }),
             Popups, Camera }),
         ("LevelSelect", new[] {
-            ("LevelManager", new[] { "LevelManager" }),
+            ("LevelManager", new[] { "LevelManager Arcade_Reward=ArcadeReward" }),
+            ("ArcadeReward", new[] { "ChapterReward" }),
             ("BannerAD", new[] { "BannerAD" }),
             Popups, Camera }),
         ("Loading", new[] {
@@ -79,6 +80,7 @@ public static class Scenes
     // Prefabs (from Resources, by the path's last part) -> the scripts on them.
     public static readonly (string prefab, string[] scripts)[] Prefabs = {
         ("DailyRewardPopup", new[] { "DailyReward" }),
+        ("ChapterReward", new[] { "ChapterRewardPopup" }),
         // the level backgrounds (their music)
         ("Background", new[] { "BackgroundEffects" }), ("Background_2", new[] { "BackgroundEffects" }),
         ("Background_3", new[] { "BackgroundEffects" }), ("Background_4", new[] { "BackgroundEffects" }),
@@ -105,13 +107,13 @@ public static class Scenes
             Engine.AddPrefab(prefab, go => AddScripts(go, scripts));
     }
 
-    // The object at the path "Root/Child/...", made where missing.
+    // The object at the path "Root/Child/...", made where missing (a root of that name is shared).
     static Transform Place(string path)
     {
         Transform parent = null;
         foreach (var part in path.Split('/'))
         {
-            var child = parent != null ? parent.Find(part) : null;
+            var child = parent != null ? parent.Find(part) : Engine.Find(part)?.transform;
             if (child == null)
             {
                 child = new GameObject(part).transform;

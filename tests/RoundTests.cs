@@ -176,4 +176,49 @@ public class RoundTests
         Assert.True(Active(output, "UI_Camera/HintADPopup(Clone)", 1));
         Assert.True(game.Player().CheckHintPurchace(0, 4, 0));
     }
+
+    // A player with 3 stars on chapter 1's levels 3 on (18 for 6 levels); 1-2 stays locked, so the start
+    // still opens 1-1.
+    static PlayerData WithStars(int levels)
+    {
+        var player = new PlayerData();
+        int[] thresholds = { 0, 18, 36, 54, 72 };
+        foreach (int t in thresholds)
+            player.AddChapter(new[] { 18, t }, 0);
+        for (int l = 2; l < 2 + levels; l++)
+            player.SetLevelClear(0, l, 3, 0);
+        return player;
+    }
+
+    // From 1-1 the exit leads to the chapter's level select.
+    static readonly string[] ToLevelSelect = {
+        "frames 400", "key Escape", "frames 120", "send MainScene TouchStart", "frames 200",
+        "send GameEngine Exit", "wait 2", "scene" };
+
+    [Fact]
+    public void ChapterRewardAtEighteenStarsDoubledByAnAdGivenOnce()
+    {
+        using var game = new GameRun();
+        game.Save(WithStars(6));
+        string output = game.Run(Then(ToLevelSelect,
+            "show ArcadeReward/Reward_1", "click ArcadeReward/Reward_1", "frames 5",
+            "click \"ChapterReward(Clone)/ADButton\"", "wait 1", "show \"ChapterReward(Clone)/ChapterReward_Gem/txt_EA\"",
+            "click \"ChapterReward(Clone)/Confirm\"", "frames 5",
+            // 36 stars are not there yet
+            "click ArcadeReward/Reward_2", "frames 5", "show \"NoticePopup(Clone)/txt_Description\""));
+
+        Assert.Contains("scene: LevelSelect", output);
+        Assert.Equal("Btn_ChapReward_Getable", Shown(output, "ArcadeReward/Reward_1", 1, "UISprite.spriteName"));
+        Assert.Equal("x150", Shown(output, "UI_Camera/ChapterReward(Clone)/ChapterReward_Gem/txt_EA", 1, "UILabel.text"));
+        Assert.NotEqual("", Shown(output, "UI_Camera/NoticePopup(Clone)/txt_Description", 1, "UILabel.text"));
+        PlayerData saved = Saved(game);
+        Assert.Equal(150, saved.GetCash());
+        Assert.Equal(150, saved.playData["0_1_0"]);
+        Assert.False(saved.playData.ContainsKey("0_1_1"));
+
+        // once given, the reward is gone from the chapter's bar
+        output = game.Run(Then(ToLevelSelect, "show ArcadeReward/Reward_1"));
+        Assert.False(Active(output, "ArcadeReward/Reward_1", 1));
+        Assert.Equal(150, Saved(game).GetCash());
+    }
 }
