@@ -221,4 +221,27 @@ public class RoundTests
         Assert.False(Active(output, "ArcadeReward/Reward_1", 1));
         Assert.Equal(150, Saved(game).GetCash());
     }
+
+    [Fact]
+    public void NextAtTheChaptersEndOpensTheNextChapterAndItsStory()
+    {
+        using var game = new GameRun();
+        PlayerData player = WithStars(16); // 1-3 to 1-18
+        player.SetLevelClear(0, 1, 3, 0);  // 1-2 cleared, but not opened: the start opens 1-1
+        player.BuyGame();                  // no ads between levels
+        game.Save(player);
+        var commands = new System.Collections.Generic.List<string> {
+            "frames 400", "key Escape", "frames 120", "send MainScene TouchStart", "frames 200",
+            "send GameEngine TogglePlay", "wait 2", "hit \"Player(Clone)_0\" \"Goal(Clone)_2\"", "wait 2" };
+        for (int level = 1; level < 18; level++)
+            commands.AddRange(new[] { "send GameEngine NextLevel nextButton", "wait 0.7" });
+        commands.AddRange(new[] { "show GameEngine/txt_StageNum", "send GameEngine NextLevel nextButton", "wait 1",
+            "show NoticeUnlockChallenge/txt_Description", "click NoticeUnlockChallenge/btn_Yes", "wait 2", "scene" });
+        string output = game.Run(commands.ToArray());
+
+        Assert.Equal("1 - 18", Shown(output, "GameEngine/txt_StageNum", 1, "UILabel.text"));
+        // chapter 2 opens: the notice of the new chapter, whose Yes plays its story
+        Assert.True(Active(output, "UI_Camera/NoticeUnlockChallenge/txt_Description", 1));
+        Assert.Contains("scene: StoryScene", output);
+    }
 }
