@@ -43,8 +43,12 @@ public static class Scenes
             ("Loading", new[] { "Loading" }),
             Camera }),
         ("GameScene", new[] {
+            // the chapter's star bar, shown after a clear that adds stars
+            ("ChapterRewardPanel", new[] { "inactive", "UIPanel", "TweenAlpha", "ChapterReward" }),
+            ("ChapterRewardPanel/Pos", new[] { "TweenPosition" }),
             // the retry-mode check marks sit in check boxes of their own (the code shows and hides the boxes)
-            ("GameEngine", new[] { "GameEngine retryModeCheck_Clear=RetryBox_Clear/Check retryModeCheck_Fail=RetryBox_Fail/Check"
+            ("GameEngine", new[] { "GameEngine ChapterReward_Panel=ChapterRewardPanel ChapterReward_Pos=ChapterRewardPanel/Pos"
+                + " retryModeCheck_Clear=RetryBox_Clear/Check retryModeCheck_Fail=RetryBox_Fail/Check"
                 + " retryModeCheck_Menu=RetryBox_Menu/Check retryModeCheck_Clear_MapEditor=RetryBox_Clear_MapEditor/Check"
                 + " retryModeCheck_Fail_MapEditor=RetryBox_Fail_MapEditor/Check retryModeCheck_Menu_MapEditor=RetryBox_Menu_MapEditor/Check",
                 "StringManager", "UnityEngine.AudioSource" }),
@@ -126,7 +130,8 @@ public static class Scenes
     }
 
     // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields: for an
-    // object field the path of the scene object it refers to. "layer=N" sets the object's layer.
+    // object field the path of the scene object it refers to. "layer=N" sets the object's layer, "inactive"
+    // leaves it inactive.
     static void AddScripts(GameObject go, string[] scripts)
     {
         foreach (var script in scripts)
@@ -134,6 +139,11 @@ public static class Scenes
             if (script.StartsWith("layer="))
             {
                 go.layer = int.Parse(script.Substring(6));
+                continue;
+            }
+            if (script == "inactive")
+            {
+                go.SetActive(false);
                 continue;
             }
             string[] parts = script.Split(' ');
@@ -145,6 +155,7 @@ public static class Scenes
             {
                 var field = type.GetField(value[0]);
                 field.SetValue(c, field.FieldType == typeof(GameObject) ? Place(value[1]).gameObject
+                    : typeof(Component).IsAssignableFrom(field.FieldType) ? Place(value[1]).gameObject.GetComponent(field.FieldType)
                     : Convert.ChangeType(value[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
             }
         }

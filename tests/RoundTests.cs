@@ -244,4 +244,21 @@ public class RoundTests
         Assert.True(Active(output, "UI_Camera/NoticeUnlockChallenge/txt_Description", 1));
         Assert.Contains("scene: StoryScene", output);
     }
+
+    [Fact]
+    public void AClearReachingEighteenStarsOffersTheChapterReward()
+    {
+        using var game = new GameRun();
+        game.Save(WithStars(5)); // 15 stars
+        string output = game.Run("frames 400", "key Escape", "frames 120", "send MainScene TouchStart", "frames 200",
+            "send GameEngine TogglePlay", "wait 2", "hit \"Player(Clone)_0\" \"Star(Clone)_3\"", "frames 2",
+            "hit \"Player(Clone)_0\" \"Star(Clone)_3\"", "frames 2", "hit \"Player(Clone)_0\" \"Star(Clone)_3\"", "frames 2",
+            "hit \"Player(Clone)_0\" \"Goal(Clone)_2\"", "wait 3", "show ChapterRewardPanel", "show \"ChapterReward(Clone)\"",
+            "click \"ChapterReward(Clone)/Confirm\"", "frames 5");
+
+        Assert.True(Active(output, "UI_Camera/ChapterReward(Clone)", 1));
+        PlayerData saved = Saved(game);
+        Assert.Equal(18, saved.GetChapterRating(0, 0));
+        Assert.Equal(75, saved.GetCash());
+    }
 }

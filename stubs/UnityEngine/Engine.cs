@@ -124,7 +124,7 @@ namespace UnityEngine
             building = true;
             Guard(build, "scene " + name);
             building = false;
-            foreach (Component c in roots.Except(kept).SelectMany(r => r.GetComponentsInChildren<Component>()).ToArray())
+            foreach (Component c in roots.Except(kept).SelectMany(r => r.GetComponentsInChildren<Component>(true)).ToArray())
                 if (c.gameObject.sceneObject) FillFields(c);
             foreach (GameObject go in roots.ToArray()) Activate(go);
         }
