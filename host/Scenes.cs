@@ -59,7 +59,8 @@ public static class Scenes
             ("GloryHall", new string[0]), ("RandomLevel", new string[0]), ("Favorites", new string[0]),
             Popups, Camera }),
         ("LevelSelect", new[] {
-            ("LevelManager", new[] { "LevelManager NoneSelectLevel=NonSelect/NoneSelectLevel" }),
+            ("LevelManager", new[] { "LevelManager NoneSelectLevel=NonSelect/NoneSelectLevel Arcade_Reward=ArcadeReward" }),
+            ("ArcadeReward", new[] { "ChapterReward" }),
             ("BannerAD", new[] { "BannerAD" }),
             ("btn_ShowAD", new[] { "ADButtonAlarm" }),
             // the random list's difficulty buttons, passed to SelectDifficulties by name
@@ -70,7 +71,11 @@ public static class Scenes
             Camera }),
         ("GameScene", new[] {
             // the retry-mode toggles sit in their menus (GameEngine hides the menus at the start)
-            ("GameEngine", new[] { "GameEngine retryModeCheck_Clear=ClearMenu/RetryMode retryModeCheck_Fail=FailMenu/RetryMode"
+            // the chapter's star bar, shown after a clear that adds stars
+            ("ChapterRewardPanel", new[] { "inactive", "UIPanel", "TweenAlpha", "ChapterReward" }),
+            ("ChapterRewardPanel/Pos", new[] { "TweenPosition" }),
+            ("GameEngine", new[] { "GameEngine ChapterReward_Panel=ChapterRewardPanel ChapterReward_Pos=ChapterRewardPanel/Pos"
+                + " retryModeCheck_Clear=ClearMenu/RetryMode retryModeCheck_Fail=FailMenu/RetryMode"
                 + " retryModeCheck_Menu=PauseMenu/RetryMode retryModeCheck_Clear_MapEditor=ClearMenu_MapEditor/RetryMode"
                 + " retryModeCheck_Fail_MapEditor=FailMenu_MapEditor/RetryMode retryModeCheck_Menu_MapEditor=PauseMenu_MapEditor/RetryMode"
                 + " ObjectTutorial=ObjectTutorial"
@@ -157,6 +162,14 @@ public static class Scenes
         ("SettingPopup/StoryChapters/Story6", new[] { "StoryChapter num=6" }),
         ("ShopPopup", new[] { "SpecialItems", "ShopInformationUpdate" }),
         ("StaminaPopup", new[] { "StaminaTimer" }),
+        ("ChapterReward", new[] { "ChapterRewardPopup" }),
+        // the level backgrounds (their music)
+        ("Background", new[] { "BackgroundEffects" }), ("Background_2", new[] { "BackgroundEffects" }),
+        ("Background_3", new[] { "BackgroundEffects" }), ("Background_4", new[] { "BackgroundEffects" }),
+        ("Background_5", new[] { "BackgroundEffects" }), ("StartBackground", new[] { "BackgroundEffects" }),
+        ("Tuto_Background_1", new[] { "BackgroundEffects" }), ("Tuto_Background_2", new[] { "BackgroundEffects" }),
+        ("Tuto_Background_3", new[] { "BackgroundEffects" }), ("Tuto_Background_4", new[] { "BackgroundEffects" }),
+        ("Tuto_Background_5", new[] { "BackgroundEffects" }),
         // the daily list's star rewards (LevelSelect's TitlePanel_Daily)
         ("Custom_DailyReward", new[] { "ChapterReward" }),
     };
@@ -255,14 +268,22 @@ public static class Scenes
 
     // A script is "Type" or "Type field=value ...", the values the scene gives its serialized fields (see
     // Value; empty: None, no placeholder; "Name=New" for an array element's placeholder: its name in the prefab);
-    // "layer=N" sets the object's layer.
+    // "layer=N" sets the object's layer, "inactive" leaves it inactive.
     static void AddScripts(GameObject go, string[] scripts, Transform prefab)
     {
         foreach (var script in scripts)
         {
+            if (script.StartsWith("layer="))
+            {
+                go.layer = int.Parse(script.Substring(6));
+                continue;
+            }
+            if (script == "inactive")
+            {
+                go.SetActive(false);
+                continue;
+            }
             string[] parts = script.Split(' ');
-            if (parts[0].StartsWith("layer="))
-                go.layer = int.Parse(parts[0].Substring(6));
             Type type = typeof(Engine).Assembly.GetType(parts[0]);
             if (type == null)
                 continue;

@@ -130,7 +130,7 @@ namespace UnityEngine
             building = true;
             Guard(build, "scene " + name);
             building = false;
-            foreach (Component c in roots.Except(kept).SelectMany(r => r.GetComponentsInChildren<Component>()).ToArray())
+            foreach (Component c in roots.Except(kept).SelectMany(r => r.GetComponentsInChildren<Component>(true)).ToArray())
                 if (c.gameObject.sceneObject) FillFields(c);
             foreach (GameObject go in roots.ToArray()) Activate(go);
         }
@@ -380,13 +380,14 @@ namespace UnityEngine
         }
 
         // A child placeholder object (with the component) for object types, a blank asset for others.
-        // A field of a game script type that an object of the scene table carries refers to that one
-        // (a second copy would run too and take over the script's static instance).
+        // A field of a game script type (not the engine's or NGUI's widgets) that an object of the scene table
+        // carries refers to that one (a second copy would run too and take over the script's static instance).
         static Object Placeholder(Type type, string name, GameObject owner)
         {
             if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return NewAsset(type, name);
             if (type.IsAbstract) return null;
-            Component own = type.Namespace == "UnityEngine" ? null : roots.SelectMany(r => r.GetComponentsInChildren<Component>())
+            bool script = type.Namespace == null && !type.Name.StartsWith("UI") && !type.Name.StartsWith("Tween");
+            Component own = !script ? null : roots.SelectMany(r => r.GetComponentsInChildren<Component>())
                 .FirstOrDefault(c => type.IsInstanceOfType(c) && c.gameObject.sceneObject && !c.gameObject.placeholder);
             if (own != null) return own;
             var go = new GameObject(name) { placeholder = true, depth = owner.depth + 1 };
