@@ -38,15 +38,6 @@ public class PlayTests
             player.SetLevelClear(0, l, 2, 0);
     }
 
-    // The saved player after a run. PlayerPrefs in this process keep what they read per data folder,
-    // so they read another folder first (one inside the test's own), then the test's again.
-    static PlayerData Saved(GameRun game)
-    {
-        Environment.SetEnvironmentVariable("GAME_DATA", Path.Combine(game.DataFolder, "elsewhere"));
-        PlayerPrefs.HasKey("PlayerData");
-        return game.Player();
-    }
-
     // A member's value in the n-th `show` of that object in the output ("Type.member = value").
     static string Shown(string output, string obj, string member, int n = 0)
     {
@@ -98,7 +89,7 @@ public class PlayTests
 
         Assert.Matches("scene: LevelSelect\\s+UI_Camera/LackStamina\\(Clone\\) \\(active\\)", output);
         Assert.Contains("scene: Main", output);
-        Assert.Equal(0, Saved(game).GetStamina());
+        Assert.Equal(0, game.Player().GetStamina());
     }
 
     [Fact]
@@ -116,7 +107,7 @@ public class PlayTests
         Assert.StartsWith("T0_R7", Shown(output, "Loading/txt_Difficulties", "text"));
         Assert.Equal("Img_Star", Shown(output, "Loading/stars1", "spriteName"));
         Assert.Contains("scene: GameScene", output);
-        Saved(game);
+        game.Player();
         Assert.Equal("9", game.Pref("LatestPlayStage"));
     }
 
@@ -138,7 +129,7 @@ public class PlayTests
         Assert.Equal("(inactive)", Activity(output, "GameEngine/ResultFail"));
         Assert.Equal("Img_Star", Shown(output, "GameEngine/resultStarUI_2", "spriteName"));
         Assert.Equal("Img_Star_Gray", Shown(output, "GameEngine/resultStarUI_3", "spriteName"));
-        PlayerData player = Saved(game);
+        PlayerData player = game.Player();
         Assert.Equal(2, player.GetLevelRating(0, 9, 0));
         Assert.True(player.GetLevelAvailability(0, 10, 0));
         Assert.Equal(Data.staminaMax - 1, player.GetStamina());
@@ -165,7 +156,7 @@ public class PlayTests
         Assert.Equal("(active)", Activity(spikes, "GameEngine/ResultFail"));
         Assert.Equal("(inactive)", Activity(spikes, "GameEngine/ResultClear"));
         Assert.Equal("(active)", Activity(blackStar, "GameEngine/ResultFail"));
-        PlayerData player = Saved(game);
+        PlayerData player = game.Player();
         Assert.Equal(0, player.GetLevelRating(0, 9, 0));
         Assert.False(player.GetLevelAvailability(0, 10, 0));
         Assert.Equal(Data.staminaMax, player.GetStamina());

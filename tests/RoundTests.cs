@@ -17,15 +17,6 @@ public class RoundTests
     // One white stroke (1-5 gives three).
     static readonly string[] Stroke = { "mouse 600 300 down", "mouse 650 300 drag", "mouse 700 300 drag", "mouse 700 300 up" };
 
-    // What the game saved, after a test saved a player of its own: the prefs stand-in keeps the file it
-    // read for its folder, so a look at another folder makes it read the game's file again.
-    static PlayerData Saved(GameRun game)
-    {
-        System.Environment.SetEnvironmentVariable("GAME_DATA", System.IO.Path.Combine(game.DataFolder, "elsewhere"));
-        UnityEngine.PlayerPrefs.HasKey("PlayerData");
-        return game.Player();
-    }
-
     static string[] Then(string[] start, params string[] more)
     {
         return start.Concat(more).ToArray();
@@ -140,7 +131,7 @@ public class RoundTests
         Assert.Equal("1", Shown(output, "GameEngine/hintPopup/txt_SolutionEA", 1, "UILabel.text"));
         Assert.Equal("Btn_LVS_On", Shown(output, "GameEngine/menuButtons2/Img_Hint", 1, "UISprite.spriteName"));
         Assert.Equal("Btn_LVS_Off", Shown(output, "GameEngine/menuButtons2/Img_Hint", 2, "UISprite.spriteName"));
-        PlayerData saved = Saved(game);
+        PlayerData saved = game.Player();
         Assert.Equal(0, saved.GetItemCount(0));
         Assert.True(saved.CheckHintPurchace(0, 4, 0));
         Assert.False(saved.CheckHintPurchace(0, 5, 0));
@@ -211,7 +202,7 @@ public class RoundTests
         Assert.Equal("Btn_ChapReward_Getable", Shown(output, "ArcadeReward/Reward_1", 1, "UISprite.spriteName"));
         Assert.Equal("x150", Shown(output, "UI_Camera/ChapterReward(Clone)/ChapterReward_Gem/txt_EA", 1, "UILabel.text"));
         Assert.NotEqual("", Shown(output, "UI_Camera/NoticePopup(Clone)/txt_Description", 1, "UILabel.text"));
-        PlayerData saved = Saved(game);
+        PlayerData saved = game.Player();
         Assert.Equal(150, saved.GetCash());
         Assert.Equal(150, saved.playData["0_1_0"]);
         Assert.False(saved.playData.ContainsKey("0_1_1"));
@@ -219,7 +210,7 @@ public class RoundTests
         // once given, the reward is gone from the chapter's bar
         output = game.Run(Then(ToLevelSelect, "show ArcadeReward/Reward_1"));
         Assert.False(Active(output, "ArcadeReward/Reward_1", 1));
-        Assert.Equal(150, Saved(game).GetCash());
+        Assert.Equal(150, game.Player().GetCash());
     }
 
     [Fact]
@@ -257,7 +248,7 @@ public class RoundTests
             "click \"ChapterReward(Clone)/Confirm\"", "frames 5");
 
         Assert.True(Active(output, "UI_Camera/ChapterReward(Clone)", 1));
-        PlayerData saved = Saved(game);
+        PlayerData saved = game.Player();
         Assert.Equal(18, saved.GetChapterRating(0, 0));
         Assert.Equal(75, saved.GetCash());
     }
