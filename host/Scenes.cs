@@ -78,9 +78,14 @@ public static class Scenes
                 + " retryModeCheck_Clear=ClearMenu/RetryMode retryModeCheck_Fail=FailMenu/RetryMode"
                 + " retryModeCheck_Menu=PauseMenu/RetryMode retryModeCheck_Clear_MapEditor=ClearMenu_MapEditor/RetryMode"
                 + " retryModeCheck_Fail_MapEditor=FailMenu_MapEditor/RetryMode retryModeCheck_Menu_MapEditor=PauseMenu_MapEditor/RetryMode"
-                + " ObjectTutorial=ObjectTutorial"
+                + " ObjectTutorial=ObjectTutorial SetUserName_MapEditor=GameEngine/SetUserName_MapEditor"
+                + " UserName=GameEngine/SetUserName_MapEditor/UserName"
                 + " ink=Prefabs/BlackInk,Prefabs/BlueInk,Prefabs/RedInk,Prefabs/YellowInk,Prefabs/GreenInk,Prefabs/OrangeInk",
                 "StringManager", "ReplayVideo", "UnityEngine.AudioSource" }),
+            // the user-name prompt before publishing: its input's submit (wired in the scene) is PopupManager.SetUserName(this)
+            ("GameEngine/SetUserName_MapEditor", new[] { "inactive", "TweenAlpha",
+                "PopupInformation UserName=GameEngine/SetUserName_MapEditor/UserName" }),
+            ("GameEngine/SetUserName_MapEditor/btn_Close", new[] { "UIButton" }),
             // the ink buttons and the eraser, by the names ToggleInk_temp reads from the pressed one
             ("ToggleWhite", new string[0]), ("ToggleBlue", new string[0]), ("ToggleRed", new string[0]),
             ("ToggleYellow", new string[0]), ("ToggleGreen", new string[0]), ("ToggleOrange", new string[0]),
