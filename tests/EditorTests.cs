@@ -21,6 +21,34 @@ public class EditorTests
 
     static string Tap(int x, int y) { return "mouse " + At(x, y) + " down\nmouse " + At(x, y) + " up"; }
 
+    // A map with a fox, three stars and a goal in a row, play-tested (in GameScene, the round started).
+    static readonly string[] PlayTest = OpenEditor.Concat(new[] {
+        "click Obj_Fox", Tap(3, 2), "click Obj_Goal", Tap(8, 2),
+        "click Obj_Star", Tap(5, 2), "click Obj_Star", Tap(6, 2), "click Obj_Star", Tap(7, 2),
+        "send EditorEngine TogglePlay", "wait 5", "send GameEngine TogglePlay", "wait 1.2" }).ToArray();
+
+    // The fox takes the stars (all three, or as many as given), then meets the goal.
+    static string[] ToGoal(int stars)
+    {
+        return Enumerable.Repeat("hit Player(Clone)_0 Star(Clone)_3\nframes 2", stars)
+            .Concat(new[] { "hit Player(Clone)_0 Goal(Clone)_2", "wait 4" }).ToArray();
+    }
+
+    static readonly string[] Clear = PlayTest.Concat(ToGoal(3)).ToArray();
+
+    static string Activity(string output, string obj)
+    {
+        return output.Split('\n').First(l => l.StartsWith(obj + " (")).Substring(obj.Length).Trim();
+    }
+
+    static string Shown(string output, string obj, string member)
+    {
+        string[] lines = output.Split('\n');
+        string line = lines.SkipWhile(l => !l.StartsWith(obj + " (")).Skip(1).TakeWhile(l => l.StartsWith("  "))
+            .First(l => l.Contains("." + member + " = "));
+        return line.Substring(line.IndexOf(" = ") + 3).TrimEnd('\r');
+    }
+
     static Level_EX Wip(GameRun game)
     {
         using var reader = new StreamReader(Path.Combine(game.DataFolder, "Levels", "CustomMap", "WIP.xml"));
@@ -195,5 +223,76 @@ public class EditorTests
         Assert.Equal(new[] { warpA, 5, 5, warpB, 6, 5 }, read.GetWarpLink(warpA));
         // new objects get ids past the read ones
         Assert.Equal(warpB + 1, read.addObject(0, 0, 1));
+    }
+
+    [Fact]
+    public void APlayTestClearsWithThreeStarsGoesBackToTheEditorWithTheMapAndFailsWithFewer()
+    {
+        using var game = new GameRun();
+        string output = game.Run(Clear.Concat(new[] { "show GameEngine/Clear_MapEditor", "show GameEngine/Fail_MapEditor",
+            "show GameEngine/resultStarUI_3_MapEditor", "send GameEngine Exit", "wait 2", "scene", "frames 30",
+            "show Player(Clone)_0", "show Goal(Clone)_2", "show EditorEngine",
+            "send EditorEngine TogglePlay", "wait 5", "send GameEngine TogglePlay", "wait 1.2" })
+            .Concat(ToGoal(2)).Concat(new[] { "show GameEngine/Fail_MapEditor", "show GameEngine/Clear_MapEditor" }).ToArray());
+        Assert.DoesNotContain("Exception", output);
+
+        Assert.Equal("(active)", Activity(output, "GameEngine/Clear_MapEditor"));
+        Assert.Equal("(inactive)", Activity(output, "GameEngine/Fail_MapEditor"));
+        Assert.Equal("Img_Star", Shown(output, "GameEngine/resultStarUI_3_MapEditor", "spriteName"));
+        // back in the editor, the map as it was: fox, goal, all three stars placed
+        Assert.Contains("scene: MapEditor", output);
+        Assert.Equal("(-1, 0, 0)", Shown(output, "Player(Clone)_0", "position"));
+        Assert.Equal("(4, 0, 0)", Shown(output, "Goal(Clone)_2", "position"));
+        Assert.Equal("0", Shown(output, "EditorEngine", "StarCount"));
+        // played again, two of three stars: the goal fails the play-test
+        string again = output.Substring(output.IndexOf("scene: MapEditor"));
+        Assert.Equal("(active)", Activity(again, "GameEngine/Fail_MapEditor"));
+        Assert.Equal("(inactive)", Activity(again, "GameEngine/Clear_MapEditor"));
+    }
+
+    [Fact]
+    public void AClearedMapIsPublishedUnderTheUsersNameAndItsLinkCopied()
+    {
+        using var game = new GameRun();
+        string output = game.Run(Clear.Concat(new[] {
+            "send GameEngine PublishMap", "show GameEngine/SetUserName_MapEditor",
+            "send GameEngine/SetUserName_MapEditor/UserName set_value Foxy",
+            "send PopupManager SetUserName GameEngine/SetUserName_MapEditor", "frames 20",
+            "send GameEngine/nameSpace set_value Hills", "send GameEngine SetCustomMapName", "frames 30",
+            "show GameEngine/Publish_MapEditor", "send GameEngine MapShare", "send PopupManager CopyURL",
+            "show PopupManager/ShareURL" }).ToArray());
+        Assert.DoesNotContain("Exception", output);
+
+        Assert.Equal("(active)", Activity(output, "GameEngine/SetUserName_MapEditor"));
+        Assert.Equal("(active)", Activity(output, "GameEngine/Publish_MapEditor"));
+        var db = System.Text.Json.JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataFolder, "firebase_db.json"))).RootElement;
+        var map = db.GetProperty("map").EnumerateObject().Single();
+        Assert.Equal("Hills", map.Value.GetProperty("mapname").GetString());
+        Assert.Equal("Foxy", map.Value.GetProperty("username").GetString());
+        Assert.Equal("Foxy", db.GetProperty("user").EnumerateObject().Single().Value.GetProperty("username").GetString());
+        // the level file, under the record's key, in storage
+        Level_EX stored = Level_IO.Read(new StreamReader(Path.Combine(game.DataFolder, "storage", "map", map.Name)));
+        Assert.Equal(3, Enumerable.Range(5, 3).Count(x => stored.FindObject_type(x, 2, 3) != null));
+        // the share link names the map, and it is what was copied
+        string link = Shown(output, "PopupManager/ShareURL", "text");
+        Assert.Contains(System.Uri.EscapeDataString("id=" + map.Name), link);
+        Assert.Equal(link, File.ReadAllText(Path.Combine(game.DataFolder, "clipboard.txt")));
+    }
+
+    [Fact]
+    public void AnEmptyUserNameIsRefusedAndAnEmptyMapNameBecomesTheUsersNextLevel()
+    {
+        using var game = new GameRun();
+        string output = game.Run(Clear.Concat(new[] {
+            "send GameEngine PublishMap", "send PopupManager SetUserName GameEngine/SetUserName_MapEditor", "frames 2",
+            "show UI_Camera/NoticePopup(Clone)/txt_Description", "show GameEngine/SetUserName_MapEditor",
+            "send GameEngine/SetUserName_MapEditor/UserName set_value Foxy",
+            "send PopupManager SetUserName GameEngine/SetUserName_MapEditor", "frames 20",
+            "send GameEngine SetCustomMapName", "frames 30" }).ToArray());
+
+        Assert.Equal("T19_R111", Shown(output, "UI_Camera/NoticePopup(Clone)/txt_Description", "text"));
+        Assert.Equal("(active)", Activity(output, "GameEngine/SetUserName_MapEditor"));
+        string db = File.ReadAllText(Path.Combine(game.DataFolder, "firebase_db.json"));
+        Assert.Contains("\"mapname\":\"Foxy\\u0027s Level 1\"", db);
     }
 }
