@@ -1,7 +1,7 @@
 // The start: does Unity's part for the game. Loads the first scene, then reads commands from standard
 // input, one a line, until `quit` or the end of input (or Application.Quit):
 //   frames N | wait S | send OBJECT METHOD [ARG] | click OBJECT | mouse X Y down|drag|up | key KEY
-//   hit A B | link URL | pause true|false | show OBJECT | scene | quit
+//   hit A B | link URL | pause true|false | offline on|off | show OBJECT | scene | quit
 // Objects are named as GameObject.Find names them (or by a path "A/B"); a name with spaces is quoted.
 using System;
 using System.Globalization;
@@ -74,6 +74,10 @@ static class Program
                 break;
             case "show":
                 With(a[1], go => Show(go, Path(go)));
+                break;
+            case "offline":
+                // the network drops (on) or comes back (off): Application.internetReachability reads GAME_OFFLINE
+                Environment.SetEnvironmentVariable("GAME_OFFLINE", a[1] == "on" ? "1" : "0");
                 break;
             case "scene":
                 Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);

@@ -74,7 +74,9 @@ public static class Scenes
             // the chapter's star bar, shown after a clear that adds stars
             ("ChapterRewardPanel", new[] { "inactive", "UIPanel", "TweenAlpha", "ChapterReward" }),
             ("ChapterRewardPanel/Pos", new[] { "TweenPosition" }),
+            // the result screens carry the names the back key and the banner switch on
             ("GameEngine", new[] { "GameEngine ChapterReward_Panel=ChapterRewardPanel ChapterReward_Pos=ChapterRewardPanel/Pos"
+                + " ResultClear=Result_Clear ResultFail=Result_Fail"
                 + " retryModeCheck_Clear=ClearMenu/RetryMode retryModeCheck_Fail=FailMenu/RetryMode"
                 + " retryModeCheck_Menu=PauseMenu/RetryMode retryModeCheck_Clear_MapEditor=ClearMenu_MapEditor/RetryMode"
                 + " retryModeCheck_Fail_MapEditor=FailMenu_MapEditor/RetryMode retryModeCheck_Menu_MapEditor=PauseMenu_MapEditor/RetryMode"

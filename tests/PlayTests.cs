@@ -121,12 +121,12 @@ public class PlayTests
             "send GameEngine TogglePlay", "wait 1.2",
             "hit Player(Clone)_0 Star(Clone)_3", "frames 2", "hit Player(Clone)_0 Star(Clone)_3", "frames 2",
             "hit Player(Clone)_0 Goal(Clone)_2", "wait 4",
-            "show GameEngine/ResultClear", "show GameEngine/ResultFail",
+            "show Result_Clear", "show Result_Fail",
             "show GameEngine/resultStarUI_2", "show GameEngine/resultStarUI_3" }).ToArray());
 
         Assert.Equal("2", Shown(output, "GameEngine/buttons0/Text", "text"));      // one of 3 strokes spent
-        Assert.Equal("(active)", Activity(output, "GameEngine/ResultClear"));
-        Assert.Equal("(inactive)", Activity(output, "GameEngine/ResultFail"));
+        Assert.Equal("(active)", Activity(output, "Result_Clear"));
+        Assert.Equal("(inactive)", Activity(output, "Result_Fail"));
         Assert.Equal("Img_Star", Shown(output, "GameEngine/resultStarUI_2", "spriteName"));
         Assert.Equal("Img_Star_Gray", Shown(output, "GameEngine/resultStarUI_3", "spriteName"));
         PlayerData player = game.Player();
@@ -143,19 +143,19 @@ public class PlayTests
         string spikes = game.Run(ToLevel10.Concat(new[] {
             "show Player(Clone)_0", "show Goal(Clone)_2", "show Spikes(Clone)_5", "show \"DeathStar(Clone)_69\"",
             "send GameEngine TogglePlay", "wait 1.2", "hit Player(Clone)_0 Spikes(Clone)_5", "wait 1",
-            "show GameEngine/ResultFail", "show GameEngine/ResultClear" }).ToArray());
+            "show Result_Fail", "show Result_Clear" }).ToArray());
         string blackStar = game.Run(ToLevel10.Concat(new[] {
             "send GameEngine TogglePlay", "wait 1.2", "hit Player(Clone)_0 \"DeathStar(Clone)_69/BlackStar_69\"", "wait 1",
-            "show GameEngine/ResultFail" }).ToArray());
+            "show Result_Fail" }).ToArray());
 
         // cell (x, y) of the file is at (x - 4, 2 - y)
         Assert.Equal("(1, -15, 0)", Shown(spikes, "Player(Clone)_0", "position"));
         Assert.Equal("(13, -15, 0)", Shown(spikes, "Goal(Clone)_2", "position"));
         Assert.Equal("(9, -15, 0)", Shown(spikes, "Spikes(Clone)_5", "position"));
         Assert.Equal("(6, -13, 0)", Shown(spikes, "DeathStar(Clone)_69", "position"));
-        Assert.Equal("(active)", Activity(spikes, "GameEngine/ResultFail"));
-        Assert.Equal("(inactive)", Activity(spikes, "GameEngine/ResultClear"));
-        Assert.Equal("(active)", Activity(blackStar, "GameEngine/ResultFail"));
+        Assert.Equal("(active)", Activity(spikes, "Result_Fail"));
+        Assert.Equal("(inactive)", Activity(spikes, "Result_Clear"));
+        Assert.Equal("(active)", Activity(blackStar, "Result_Fail"));
         PlayerData player = game.Player();
         Assert.Equal(0, player.GetLevelRating(0, 9, 0));
         Assert.False(player.GetLevelAvailability(0, 10, 0));

@@ -160,10 +160,10 @@ public class RoundTests
         string output = game.Run(Then(ToLevel5,
             "send GameEngine RetryMode", "wait 1", "send GameEngine RetryMode", "wait 1", "send GameEngine RetryMode", "wait 1",
             "show \"HintADPopup(Clone)\"", "send GameEngine TogglePlay", "wait 2", "send \"Player(Clone)_0\" KillFox", "wait 1",
-            "show GameEngine/ResultFail", "show \"HintADPopup(Clone)\"", "click \"HintADPopup(Clone)/HintAD_btn_WatchAd\"", "wait 1"));
+            "show Result_Fail", "show \"HintADPopup(Clone)\"", "click \"HintADPopup(Clone)/HintAD_btn_WatchAd\"", "wait 1"));
 
         Assert.Contains("no object HintADPopup(Clone)", output);
-        Assert.True(Active(output, "GameEngine/ResultFail", 1));
+        Assert.True(Active(output, "Result_Fail", 1));
         Assert.True(Active(output, "UI_Camera/HintADPopup(Clone)", 1));
         Assert.True(game.Player().CheckHintPurchace(0, 4, 0));
     }
