@@ -16,10 +16,7 @@ public class CustomTests
     static PlayerData Started(GameRun game)
     {
         game.Run("frames 400");
-        PlayerData player = game.Player();
-        player.SetLevelClear(0, 0, 3, 0);
-        game.Save(player);
-        return player;
+        return game.Seed(p => p.SetLevelClear(0, 0, 3, 0));
     }
 
     // The player's uuid, as the server stand-in gave it (the key of its user record).
@@ -52,13 +49,6 @@ public class CustomTests
         return db;
     }
 
-    static string Text(string output, string label)
-    {
-        int at = output.IndexOf(label + " (active)");
-        Assert.True(at >= 0, "no " + label);
-        int text = output.IndexOf("UILabel.text = ", at) + 15;
-        return output.Substring(text, output.IndexOf('\n', text) - text);
-    }
 
     const string Row = "Spacer_2/customLevelbutton(Clone)";
     const string Hall = "send MainScene ChangeGameMode btn_MapEditor\nsend MainScene CustomMapLevelSelect GloryHall\nframes 100";
@@ -72,14 +62,14 @@ public class CustomTests
         string output = game.Run("frames 400", Hall, "show " + Row + "/MapName", "show " + Row + "/Rating",
             "show " + Row + "/PlayTime", "show " + Row + "/Like", "click " + Row, "frames 5", "show Map(Clone)",
             "send LevelManager ShareMap", "show ShareURL");
-        Assert.Equal("Hills", Text(output, Row + "/MapName"));
-        Assert.Equal("80%", Text(output, Row + "/Rating"));
-        Assert.Equal("10", Text(output, Row + "/PlayTime"));
-        Assert.Equal("4", Text(output, Row + "/Like"));
+        Assert.Equal("Hills", GameRun.Shown(output, Row + "/MapName", "UILabel.text", 0));
+        Assert.Equal("80%", GameRun.Shown(output, Row + "/Rating", "UILabel.text", 0));
+        Assert.Equal("10", GameRun.Shown(output, Row + "/PlayTime", "UILabel.text", 0));
+        Assert.Equal("4", GameRun.Shown(output, Row + "/Like", "UILabel.text", 0));
         Assert.Contains("File downloaded.", output);
         Assert.Contains("  - Goal(Clone)", output.Substring(output.IndexOf("Map(Clone) (active)")));
         Assert.True(File.Exists(Path.Combine(game.DataFolder, "Levels", "CustomMap", "-m1.xml")));
-        Assert.EndsWith("id%3D-m1&apn=YOUR_BUNDLE_ID&ibi=YOUR_BUNDLE_ID", Text(output, "PopupManager/ShareURL"));
+        Assert.EndsWith("id%3D-m1&apn=YOUR_BUNDLE_ID&ibi=YOUR_BUNDLE_ID", GameRun.Shown(output, "PopupManager/ShareURL", "UILabel.text", 0));
     }
 
     [Fact]
@@ -104,13 +94,13 @@ public class CustomTests
         Publish(game, "-m2", Uuid(game), "Mine", 2, 0);
         string output = game.Run("frames 400", "send MainScene ChangeGameMode btn_MapEditor", "send MainScene CustomMapLevelSelect MyMap",
             "frames 100", "show Spacer/customLevelbutton(Clone)/MapName", "show TitlePanel_Default/txt_ListEA");
-        Assert.Equal("Mine", Text(output, "Spacer/customLevelbutton(Clone)/MapName"));
-        Assert.Equal("(1/40)", Text(output, "TitlePanel_Default/txt_ListEA"));
+        Assert.Equal("Mine", GameRun.Shown(output, "Spacer/customLevelbutton(Clone)/MapName", "UILabel.text", 0));
+        Assert.Equal("(1/40)", GameRun.Shown(output, "TitlePanel_Default/txt_ListEA", "UILabel.text", 0));
 
         output = game.Run("frames 400", "send MainScene CustomMapLevelSelect RandomLevel", "frames 100",
             "show " + Row + "/MapName", "send LevelManager SelectDifficulties btn_Hard", "frames 5", "show " + Row + "/MapName");
-        Assert.Equal("Hills", Text(output, Row + "/MapName"));
-        Assert.Equal("Mine", Text(output.Substring(output.LastIndexOf(Row + "/MapName (active)")), Row + "/MapName"));
+        Assert.Equal("Hills", GameRun.Shown(output, Row + "/MapName", "UILabel.text", 0));
+        Assert.Equal("Mine", GameRun.Shown(output.Substring(output.LastIndexOf(Row + "/MapName (active)")), Row + "/MapName", "UILabel.text", 0));
         Assert.Equal("2", game.Pref("SetDifficulty"));
     }
 
@@ -126,7 +116,7 @@ public class CustomTests
         string output = game.Run("frames 400", "send MainScene CustomMapLevelSelect Favorites", "frames 100",
             "show Spacer/customLevelbutton(Clone)/MapName", "click Spacer/customLevelbutton(Clone)", "frames 5",
             "show PreviewButtons0", "send LevelManager FavoriteMap", "show PreviewButtons0");
-        Assert.Equal("Hills", Text(output, "Spacer/customLevelbutton(Clone)/MapName"));
+        Assert.Equal("Hills", GameRun.Shown(output, "Spacer/customLevelbutton(Clone)/MapName", "UILabel.text", 0));
         Assert.Contains("UISprite.spriteName = CustomLevelLikeBtn_Active", output);
         Assert.EndsWith("UISprite.spriteName = CustomLevelLikeBtn_False", output.Substring(0, output.LastIndexOf("\n  UISprite.fillAmount")));
         Assert.Empty(Db(game)["user"][Uuid(game)]["favorites"].AsArray());
@@ -151,9 +141,9 @@ public class CustomTests
             "wait 5", "send GameEngine TogglePlay", "wait 1.2", "hit Player(Clone)_0 Star(Clone)_3", "frames 2",
             "hit Player(Clone)_0 Star(Clone)_3", "frames 2", "hit Player(Clone)_0 Goal(Clone)_2", "wait 2", "scene");
         Assert.Contains("ResetDaily!", output);
-        Assert.Equal("Hills", Text(output, Row + "/MapName"));
-        Assert.StartsWith("08:5", Text(output, "LevelManager/Daily_RemainTime"));
-        Assert.Equal("0/45", Text(output, "Custom_DailyReward(Clone)/TotalStar"));
+        Assert.Equal("Hills", GameRun.Shown(output, Row + "/MapName", "UILabel.text", 0));
+        Assert.StartsWith("08:5", GameRun.Shown(output, "LevelManager/Daily_RemainTime", "UILabel.text", 0));
+        Assert.Equal("0/45", GameRun.Shown(output, "Custom_DailyReward(Clone)/TotalStar", "UILabel.text", 0));
         Assert.Contains("scene: GameScene", output);
         player = game.Player();
         Assert.Equal(key, player.GetDailyResetTimeString());
@@ -166,7 +156,7 @@ public class CustomTests
 
         output = game.Run("frames 400", daily, "show " + Row + "/MapName");
         Assert.DoesNotContain("ResetDaily!", output);
-        Assert.Equal("Hills", Text(output, Row + "/MapName"));
+        Assert.Equal("Hills", GameRun.Shown(output, Row + "/MapName", "UILabel.text", 0));
     }
 
     [Fact]
@@ -210,7 +200,7 @@ public class CustomTests
         string output = game.Run("frames 400", "link https://links.example/map?id=-m1", "wait 4", "scene",
             "show CustomMapName", "send GameEngine MapShare", "show ShareURL");
         Assert.Contains("scene: GameScene", output);
-        Assert.Equal("Hills", Text(output, "GameEngine/CustomMapName"));
-        Assert.Contains("id%3D-m1&", Text(output, "PopupManager/ShareURL"));
+        Assert.Equal("Hills", GameRun.Shown(output, "GameEngine/CustomMapName", "UILabel.text", 0));
+        Assert.Contains("id%3D-m1&", GameRun.Shown(output, "PopupManager/ShareURL", "UILabel.text", 0));
     }
 }

@@ -9,32 +9,11 @@ using Xunit;
 
 public class EconomyTests
 {
-    // A saved player to start from: its change applied to a new one; "lobby" clears 1-1, so the game opens on Main.
-    static void Seed(GameRun game, Action<PlayerData> change, bool lobby = false)
-    {
-        PlayerData player = game.Player();
-        if (lobby)
-        {
-            player.AddChapter(new[] { 18, 0 }, 0);
-            player.SetLevelClear(0, 0, 3, 0);
-        }
-        change(player);
-        game.Save(player);
-    }
-
     // The stamina time saved with the player (PlayerData sets it only to now).
     static void StaminaTime(PlayerData player, TimeSpan ago)
     {
         typeof(PlayerData).GetField("staminaUpdateTime", BindingFlags.NonPublic | BindingFlags.Instance)
             .SetValue(player, DateTime.Now.Ticks - ago.Ticks);
-    }
-
-    // The text of the label `show PATH` printed (the last such show in the output).
-    static string Label(string output, string path)
-    {
-        int at = output.LastIndexOf("/" + path + " (");
-        Assert.True(at >= 0, "not shown: " + path);
-        return Regex.Match(output.Substring(at), @"UILabel\.text = (.*)").Groups[1].Value;
     }
 
     static int Count(string text, string part)
@@ -49,23 +28,23 @@ public class EconomyTests
     public void ShopSellsSolutionsForGemsAfterAskingAndRefusesWhenShort()
     {
         using var game = new GameRun();
-        Seed(game, p => p.AddCash(150));
+        game.Seed(p => p.AddCash(150));
         string output = game.Run(Boot, "send PopupManager Shop 1", "frames 5",
             "show \"ShopPopup(Clone)/ShopSolutionGrid/GoodsPanel(Clone)/txt_Goods_Price\"",
             SolutionBuy, "frames 2", "click \"QuestionPopup(Clone)/btn_Yes\"", "frames 5",
             "show \"GetPopup(Clone)/Items1/txt_EA\"", "show \"ShopPopup(Clone)/GemEA\"");
-        int price = int.Parse(Label(output, "txt_Goods_Price"));
-        Assert.Equal("x 1", Label(output, "txt_EA"));
-        Assert.Equal((150 - price).ToString(), Label(output, "GemEA"));
+        int price = int.Parse(GameRun.Shown(output, "txt_Goods_Price", "UILabel.text"));
+        Assert.Equal("x 1", GameRun.Shown(output, "txt_EA", "UILabel.text"));
+        Assert.Equal((150 - price).ToString(), GameRun.Shown(output, "GemEA", "UILabel.text"));
         PlayerData player = game.Player();
         Assert.Equal(150 - price, player.GetCash());
         Assert.Equal(1, player.GetItemCount(0));
 
         // too few gems: the not-enough popup, nothing spent
-        Seed(game, p => p.UseCash(p.GetCash() - (price - 1)));
+        game.Seed(p => p.UseCash(p.GetCash() - (price - 1)));
         output = game.Run(Boot, "send PopupManager Shop 1", "frames 5", SolutionBuy, "frames 2",
             "show \"InfficientPopup(Clone)/txt_Description\"");
-        Assert.Equal("T0_R20", Label(output, "txt_Description"));
+        Assert.Equal("T0_R20", GameRun.Shown(output, "txt_Description", "UILabel.text"));
         Assert.Equal(price - 1, game.Player().GetCash());
         Assert.Equal(1, game.Player().GetItemCount(0));
     }
@@ -79,10 +58,10 @@ public class EconomyTests
             "click \"ShopPopup(Clone)/ShopGemGrid/GoodsPanel(Clone)/Goods_BuyButton\"", "frames 5",
             "show \"NoticePopup(Clone)/txt_Description\"",
             "click \"ShopPopup(Clone)/Goods_BuyButton\"", "frames 5");
-        Assert.StartsWith("$", Label(output, "txt_Goods_Price"));
+        Assert.StartsWith("$", GameRun.Shown(output, "txt_Goods_Price", "UILabel.text"));
         Assert.Contains("Purchasing product asychronously : 'stellarfox_item_cash1'", output);
         Assert.Contains("Purchasing product asychronously : 'stellarfox_item_infinity_energy_1day'", output);
-        Assert.Equal("T0_R21", Label(output, "txt_Description"));
+        Assert.Equal("T0_R21", GameRun.Shown(output, "txt_Description", "UILabel.text"));
         PlayerData player = game.Player();
         Assert.Equal(0, player.GetCash());
         Assert.False(player.IsInfStamina());
@@ -92,18 +71,18 @@ public class EconomyTests
     public void InfiniteStaminaOnlyWhenBought()
     {
         using var game = new GameRun();
-        Seed(game, p => { p.AddCash(500); p.UseStamina(); });
+        game.Seed(p => { p.AddCash(500); p.UseStamina(); });
         string stamina = "click \"ShopPopup(Clone)/ShopStaminaGrid/GoodsPanel(Clone)/Goods_BuyButton\"";
         string output = game.Run(Boot, "send PopupManager Shop 2", "frames 5", stamina, "frames 2",
             "click \"QuestionPopup(Clone)/btn_Yes\"", "frames 2", "show \"ShopPopup(Clone)/stamina\"");
         Assert.True(game.Player().GetStamina() > 4);
-        Assert.Equal(game.Player().GetStamina().ToString(), Label(output, "stamina"));
+        Assert.Equal(game.Player().GetStamina().ToString(), GameRun.Shown(output, "stamina", "UILabel.text"));
 
-        Seed(game, p => p.SIPurchaseSpcItem("stellarfox_item_infinity_energy_permanent"));
+        game.Seed(p => p.SIPurchaseSpcItem("stellarfox_item_infinity_energy_permanent"));
         int cash = game.Player().GetCash();
         output = game.Run(Boot, "send PopupManager Shop 2", "frames 5", stamina, "frames 2",
             "show \"NoticePopup(Clone)/txt_Description\"", "show \"ShopPopup(Clone)/Infinity\"");
-        Assert.Equal("T0_R69", Label(output, "txt_Description"));
+        Assert.Equal("T0_R69", GameRun.Shown(output, "txt_Description", "UILabel.text"));
         Assert.Contains("ShopPopup(Clone)/Infinity (active)", output);
         Assert.Equal(cash, game.Player().GetCash());
     }
@@ -126,11 +105,11 @@ public class EconomyTests
     public void StaminaComesBackEveryTenMinutesWhileAwayUpToFive()
     {
         using var game = new GameRun();
-        Seed(game, p => { for (int i = 0; i < 4; i++) p.UseStamina(); StaminaTime(p, TimeSpan.FromMinutes(25)); });
+        game.Seed(p => { for (int i = 0; i < 4; i++) p.UseStamina(); StaminaTime(p, TimeSpan.FromMinutes(25)); });
         game.Run(Boot);
         Assert.Equal(3, game.Player().GetStamina());
 
-        Seed(game, p => StaminaTime(p, TimeSpan.FromHours(3)));
+        game.Seed(p => StaminaTime(p, TimeSpan.FromHours(3)));
         game.Run(Boot);
         Assert.Equal(5, game.Player().GetStamina());
     }
@@ -139,7 +118,7 @@ public class EconomyTests
     public void PlayTimeAndStaminaCountOnAfterALongFrame()
     {
         using var game = new GameRun();
-        Seed(game, p => { p.UseStamina(); p.playData["TotalPlayed"] = 0; });
+        game.Seed(p => { p.UseStamina(); p.playData["TotalPlayed"] = 0; });
         PlayerData player = game.Player();
         // five minutes since the last count (past int ticks), with four left on the stamina timer
         Data.timeSinceLastSave = DateTime.Now.Ticks - TimeSpan.FromMinutes(5).Ticks;
@@ -156,12 +135,12 @@ public class EconomyTests
     public void RewardedVideosGiveGemsWithinTheDailyCapAndRefillStamina()
     {
         using var game = new GameRun();
-        Seed(game, p => { p.UseStamina(); p.UseStamina(); p.SetStaminaUpdateTime(); }, lobby: true);
+        game.Seed(p => { GameRun.Returning(p); p.UseStamina(); p.UseStamina(); p.SetStaminaUpdateTime(); });
         string output = game.Run(Boot, "send PopupManager StaminaStatus", "frames 2",
             "show \"StaminaPopup(Clone)/txt_Timer\"",
             "click \"StaminaPopup(Clone)/Stamina_btn_WatchAd\"", "frames 5",
             "send PopupManager ADPopup", "frames 2", "click \"ShowADPopup(Clone)/ShowAD_GemADButton\"", "frames 5");
-        Assert.Matches("^0?9:5[0-9]$", Label(output, "txt_Timer"));
+        Assert.Matches("^0?9:5[0-9]$", GameRun.Shown(output, "txt_Timer", "UILabel.text"));
         PlayerData player = game.Player();
         Assert.Equal(5, player.GetStamina());
         Assert.Equal(50, player.GetCash());
@@ -172,15 +151,15 @@ public class EconomyTests
     public void SkinsAreBoughtWithGemsAndChosen()
     {
         using var game = new GameRun();
-        Seed(game, p => p.AddCash(350), lobby: true);
+        game.Seed(p => { GameRun.Returning(p); p.AddCash(350); });
         string skin3 = "hit Skins/Skin3 CenterCollider";
         string output = game.Run(Boot, "send MainScene FoxRoom", "frames 60", "scene",
             "hit Skins/Skin2 CenterCollider", "frames 2", "show FoxRoom/SkinName",
             "click FoxRoom/btn_Buy", "frames 2", "click FoxRoom/btn_Select", "frames 2",
             skin3, "frames 2", "click FoxRoom/btn_Buy", "frames 2", "show \"InfficientPopup(Clone)/txt_Description\"");
         Assert.Contains("scene: FoxRoom", output);
-        Assert.Equal("T18_R3", Label(output, "SkinName"));
-        Assert.Equal("T0_R20", Label(output, "txt_Description"));
+        Assert.Equal("T18_R3", GameRun.Shown(output, "SkinName", "UILabel.text"));
+        Assert.Equal("T0_R20", GameRun.Shown(output, "txt_Description", "UILabel.text"));
         PlayerData player = game.Player();
         Assert.True(player.isSkinPurchased(2));
         Assert.False(player.isSkinPurchased(3));
@@ -192,7 +171,7 @@ public class EconomyTests
     public void SavedPlayerLoadsBackAlsoFromAServerCopyWithZeroPadding()
     {
         using var game = new GameRun();
-        Seed(game, p => { p.AddCash(42); p.AddItem(0, 3); p.UseStamina(); p.AddSkin(300, 2); p.PurchaseSkin(2); p.SIPurchaseSpcItem("stellarfox_item_adremove"); });
+        game.Seed(p => { p.AddCash(42); p.AddItem(0, 3); p.UseStamina(); p.AddSkin(300, 2); p.PurchaseSkin(2); p.SIPurchaseSpcItem("stellarfox_item_adremove"); });
         PlayerData player = game.Player();
         Assert.Equal(42, player.GetCash());
         Assert.Equal(3, player.GetItemCount(0));
@@ -210,7 +189,7 @@ public class EconomyTests
     public void StaminaRefilledByAdLightsEveryGemInLevelSelect()
     {
         using var game = new GameRun();
-        Seed(game, p => { for (int i = 0; i < 4; i++) p.UseStamina(); p.SetStaminaUpdateTime(); }, lobby: true);
+        game.Seed(p => { GameRun.Returning(p); for (int i = 0; i < 4; i++) p.UseStamina(); p.SetStaminaUpdateTime(); });
         string output = game.Run(Boot, "send MainScene CustomMapLevelSelect MainScene", "frames 60", "scene",
             "show LevelManager/staminas0", "send PopupManager StaminaStatus", "frames 2",
             "click \"StaminaPopup(Clone)/Stamina_btn_WatchAd\"", "frames 5", "show LevelManager/staminas0", "show LevelManager/staminas3");

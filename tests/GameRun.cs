@@ -1,9 +1,11 @@
 // Runs the game as its README starts it (the host), in a process of its own, on a data folder of the test's
-// own, and gives back what it printed. Player and Pref read what the game saved there; Save writes a player
-// for a test to start from.
+// own, and gives back what it printed. Player and Pref read what the game saved there; Save and Seed write a
+// player for a test to start from. Then, Show and Shown help the tests build commands and read the output.
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Assets.Scripts;
 using UnityEngine;
 using Xunit;
@@ -49,6 +51,45 @@ public sealed class GameRun : IDisposable
         Use();
         Data.pData = player;
         Player_IO.Save();
+    }
+
+    // The saved player (a new one on a fresh folder), changed and saved again.
+    public PlayerData Seed(Action<PlayerData> change)
+    {
+        PlayerData player = Player();
+        change(player);
+        Save(player);
+        return player;
+    }
+
+    // 1-1 cleared (3 stars), so that the game opens on Main.
+    public static void Returning(PlayerData player)
+    {
+        player.AddChapter(new[] { 18, 0 }, 0);
+        player.SetLevelClear(0, 0, 3, 0);
+    }
+
+    public static string[] Then(string[] start, params string[] more)
+    {
+        return start.Concat(more).ToArray();
+    }
+
+    // The n-th `show` (from 0; -1: the last) of the object whose path is or ends in name: its line and the
+    // indented lines under it ("" when not shown).
+    public static string Show(string output, string name, int n = -1)
+    {
+        string[] blocks = Regex.Split(output.Replace("\r", ""), "\n(?=\\S)")
+            .Where(b => b.StartsWith(name + " (") || b.Split('\n')[0].Contains("/" + name + " (")).ToArray();
+        n = n < 0 ? blocks.Length - 1 : n;
+        return n >= 0 && n < blocks.Length ? blocks[n] : "";
+    }
+
+    // A member's value ("Type.member" or "member") in that `show`.
+    public static string Shown(string output, string name, string member, int n = -1)
+    {
+        string line = Show(output, name, n).Split('\n').Skip(1)
+            .First(l => l.StartsWith("  " + member + " = ") || l.Contains("." + member + " = "));
+        return line.Substring(line.IndexOf(" = ") + 3);
     }
 
     public string Pref(string key)

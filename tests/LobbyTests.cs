@@ -10,24 +10,6 @@ public class LobbyTests
 {
     const string Boot = "frames 400";
 
-    // A saved player to start from, with 1-1 cleared (3 stars) so that the game opens on Main.
-    static void Seed(GameRun game, Action<PlayerData> change = null)
-    {
-        PlayerData player = game.Player();
-        player.AddChapter(new[] { 18, 0 }, 0);
-        player.SetLevelClear(0, 0, 3, 0);
-        change?.Invoke(player);
-        game.Save(player);
-    }
-
-    // What `show PATH` printed of a component's value (the last such show in the output).
-    static string Value(string output, string path, string member)
-    {
-        int at = output.LastIndexOf(path + " (");
-        Assert.True(at >= 0, "not shown: " + path + "\n" + output);
-        return Regex.Match(output.Substring(at), Regex.Escape(member) + @" = (.*)").Groups[1].Value;
-    }
-
     static void NoExceptions(string output)
     {
         Assert.Equal("", string.Join("\n", Regex.Matches(output, "Exception.*").Select(m => m.Value)));
@@ -42,13 +24,13 @@ public class LobbyTests
     public void BootLoadsTheSoundsAndOpensMainOnceTheTutorialIsCleared()
     {
         using var game = new GameRun();
-        Seed(game);
+        game.Seed(GameRun.Returning);
         string output = game.Run(Boot, "scene", "show MainScene/txt_tapToStart");
         NoExceptions(output);
         Assert.Contains("ShopDataLoadComplete", output);
         Assert.Equal("Main", Scenes(output));
         // Main's start plays sound 68 of the 68, then writes "tap to start"
-        Assert.Equal("T0_R34", Value(output, "txt_tapToStart", "UILabel.text"));
+        Assert.Equal("T0_R34", GameRun.Shown(output, "txt_tapToStart", "UILabel.text"));
         Assert.Equal("1", game.Pref("bFinishPrologue"));
     }
 
@@ -58,7 +40,7 @@ public class LobbyTests
         using var game = new GameRun { Offline = true };
         string output = game.Run("frames 5", "show \"NoticePopup(Clone)/txt_Description\"",
             "click \"NoticePopup(Clone)/btn_Yes\"", "scene");
-        Assert.Equal("T19_R95", Value(output, "NoticePopup(Clone)/txt_Description", "UILabel.text"));
+        Assert.Equal("T19_R95", GameRun.Shown(output, "NoticePopup(Clone)/txt_Description", "UILabel.text"));
         Assert.DoesNotContain("Login ID", output);
         Assert.Equal("", Scenes(output));
     }
@@ -97,7 +79,7 @@ public class LobbyTests
         Assert.Contains("Panels/Scene2 (active)", output);
         Assert.Contains("T2_R2", output);
         Assert.Contains("Panels/Scene6 (active)", output);
-        Assert.Equal("T2_R6", Value(output, "prologueText", "UILabel.text"));
+        Assert.Equal("T2_R6", GameRun.Shown(output, "prologueText", "UILabel.text"));
         Assert.Equal("Prologue,Prologue,Main", Scenes(output));
     }
 
@@ -109,25 +91,25 @@ public class LobbyTests
             "show Loading/stageNum");
         NoExceptions(output);
         Assert.Equal("Main,Loading", Scenes(output));
-        Assert.Equal("1 - 1", Value(output, "stageNum", "UILabel.text"));
+        Assert.Equal("1 - 1", GameRun.Shown(output, "stageNum", "UILabel.text"));
     }
 
     [Fact]
     public void LobbyShowsTheChaptersAndTheirStarsAndOpensOnlyUnlockedOnes()
     {
         using var game = new GameRun();
-        Seed(game);
+        game.Seed(GameRun.Returning);
         string output = game.Run(Boot, "scene", "send MainScene TouchStart", "frames 2", "show MainScene/totalRating",
             "show Chapter_1/Stars/Rating", "show Chapter_2", "send MainScene OnClickChapter Chapter_2", "frames 2",
             "show UI_Camera", "send MainScene ChangeGameMode btn_Challenge", "frames 2", "show \"NoticePopup(Clone)/txt_Description\"",
             "send MainScene OnClickChapter Chapter_1", "wait 1", "scene");
         NoExceptions(output);
-        Assert.Equal("3", Value(output, "totalRating", "UILabel.text"));
-        Assert.Equal("3/54", Value(output, "Chapter_1/Stars/Rating", "UILabel.text"));
-        Assert.Equal("True", Value(output, "Chapter_2", "ChapterInformation.isLock"));
-        Assert.Equal("Btn_Area2_Locked", Value(output, "Chapter_2", "UISprite.spriteName"));
+        Assert.Equal("3", GameRun.Shown(output, "totalRating", "UILabel.text"));
+        Assert.Equal("3/54", GameRun.Shown(output, "Chapter_1/Stars/Rating", "UILabel.text"));
+        Assert.Equal("True", GameRun.Shown(output, "Chapter_2", "ChapterInformation.isLock"));
+        Assert.Equal("Btn_Area2_Locked", GameRun.Shown(output, "Chapter_2", "UISprite.spriteName"));
         Assert.Contains("AreaLockPopup(Clone)", output);
-        Assert.Equal("T0_R58", Value(output, "NoticePopup(Clone)/txt_Description", "UILabel.text"));
+        Assert.Equal("T0_R58", GameRun.Shown(output, "NoticePopup(Clone)/txt_Description", "UILabel.text"));
         Assert.Equal("Main,LevelSelect", Scenes(output));
     }
 
@@ -135,7 +117,7 @@ public class LobbyTests
     public void LobbyTabsChallengeOnceChapterOneIsClearAndMapsAndExit()
     {
         using var game = new GameRun();
-        Seed(game, p => { for (int l = 1; l < 18; l++) p.SetLevelClear(0, l, 2, 0); });
+        game.Seed(p => { GameRun.Returning(p); for (int l = 1; l < 18; l++) p.SetLevelClear(0, l, 2, 0); });
         string output = game.Run(Boot, "send MainScene TouchStart", "frames 2",
             "send MainScene ChangeGameMode btn_Challenge", "frames 2", "show Challenge_1", "show MainScene/Challenge_TotalStar",
             "send MainScene ChangeGameMode btn_MapEditor", "frames 2", "show MainScene/btn_Leaderboard",
@@ -145,7 +127,7 @@ public class LobbyTests
             "send MainScene ExitGame", "scene");
         NoExceptions(output);
         Assert.DoesNotContain("NoticePopup(Clone)", output);
-        Assert.Equal("False", Value(output, "Challenge_1", "ChapterInformation.isLock"));
+        Assert.Equal("False", GameRun.Shown(output, "Challenge_1", "ChapterInformation.isLock"));
         Assert.Contains("MainScene/Challenge_TotalStar (active)", output);
         Assert.Contains("MainScene/btn_Leaderboard (active)", output);
         Assert.Contains("Application.OpenURL: https://youtu.be/", output);
@@ -157,12 +139,12 @@ public class LobbyTests
     public void DailyRewardComesOnceADayAndAnAdDoublesIt()
     {
         using var game = new GameRun();
-        Seed(game);
+        game.Seed(GameRun.Returning);
         string output = game.Run(Boot, "send MainScene TouchStart", "wait 1.5",
             "click \"DailyRewardPopup(Clone)/ADButton\"", "frames 5", "show \"DailyRewardPopup(Clone)/Reward/txt_EA\"",
             "click \"DailyRewardPopup(Clone)/Confirm\"", "frames 2", "show UI_Camera");
         NoExceptions(output);
-        Assert.Equal("x2", Value(output, "txt_EA", "UILabel.text"));
+        Assert.Equal("x2", GameRun.Shown(output, "txt_EA", "UILabel.text"));
         Assert.DoesNotContain("- DailyRewardPopup(Clone)", output.Substring(output.LastIndexOf("UI_Camera (")));
         Assert.Equal(2, game.Player().GetItemCount(0));
         Assert.False(game.Player().isRewardAvailable());
@@ -182,6 +164,6 @@ public class LobbyTests
             "wait 12", "scene", "show MainScene/startCollider");
         NoExceptions(output);
         Assert.Equal("Main", Scenes(output));
-        Assert.Equal("False", Value(output, "startCollider", "BoxCollider2D.enabled"));
+        Assert.Equal("False", GameRun.Shown(output, "startCollider", "BoxCollider2D.enabled"));
     }
 }

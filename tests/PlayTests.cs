@@ -22,29 +22,11 @@ public class PlayTests
         "click " + Button(10), "frames 90", "send GameEngine FadeoutTitle LoadingPanel", "frames 10",
         "send GameEngine RemoveLoadingFrame LoadingPanel", "frames 2" }).ToArray();
 
-    // A player made by the game's first run, changed and saved for the test's run to start from.
-    static void Seed(GameRun game, Action<PlayerData> change)
-    {
-        game.Run("frames 10");
-        PlayerData player = game.Player();
-        change(player);
-        game.Save(player);
-    }
-
     // Levels 1-1 to 1-9 cleared with 2 stars: 1-10 is the newest open level.
     static void NineCleared(PlayerData player)
     {
         for (int l = 0; l < 9; l++)
             player.SetLevelClear(0, l, 2, 0);
-    }
-
-    // A member's value in the n-th `show` of that object in the output ("Type.member = value").
-    static string Shown(string output, string obj, string member, int n = 0)
-    {
-        string[] lines = output.Split('\n');
-        int at = Enumerable.Range(0, lines.Length).Where(i => lines[i].StartsWith(obj + " (")).ElementAt(n);
-        string line = lines.Skip(at + 1).TakeWhile(l => l.StartsWith("  ")).First(l => l.Contains("." + member + " = "));
-        return line.Substring(line.IndexOf(" = ") + 3).TrimEnd('\r');
     }
 
     static string Activity(string output, string obj, int n = 0)
@@ -57,17 +39,18 @@ public class PlayTests
     public void LevelSelectShowsStarsAndLocksAndPlaysTheStory()
     {
         using var game = new GameRun();
-        Seed(game, NineCleared);
+        game.Run("frames 10");
+        game.Seed(NineCleared);
         string output = game.Run(ToLevelSelect.Concat(new[] {
             "show LevelManager/chapterRating", "show LevelManager/totalRating",
             "show \"UI_Camera/levelbutton(Clone)#8/Star2\"", "show \"UI_Camera/levelbutton(Clone)#8/Star3\"",
             "show \"UI_Camera/levelbutton(Clone)#10/img_Lock\"",
             "click " + Button(11), "frames 40", "scene", "send LevelManager StoryScene", "frames 40", "scene" }).ToArray());
 
-        Assert.Equal("18/54", Shown(output, "LevelManager/chapterRating", "text"));
-        Assert.Equal("18", Shown(output, "LevelManager/totalRating", "text"));
-        Assert.Equal("Img_Star", Shown(output, "UI_Camera/levelbutton(Clone)/Star2", "spriteName"));
-        Assert.Equal("Img_Star_Gray", Shown(output, "UI_Camera/levelbutton(Clone)/Star3", "spriteName"));
+        Assert.Equal("18/54", GameRun.Shown(output, "LevelManager/chapterRating", "text", 0));
+        Assert.Equal("18", GameRun.Shown(output, "LevelManager/totalRating", "text", 0));
+        Assert.Equal("Img_Star", GameRun.Shown(output, "UI_Camera/levelbutton(Clone)/Star2", "spriteName", 0));
+        Assert.Equal("Img_Star_Gray", GameRun.Shown(output, "UI_Camera/levelbutton(Clone)/Star3", "spriteName", 0));
         Assert.Equal("(active)", Activity(output, "UI_Camera/levelbutton(Clone)/img_Lock"));
         // the locked 1-11 does nothing; chapter 1's story is the prologue
         Assert.Matches("scene: LevelSelect\\s+scene: Prologue", output);
@@ -77,7 +60,8 @@ public class PlayTests
     public void LevelSelectWithoutStaminaShowsThePopupAndGoesBackToMain()
     {
         using var game = new GameRun();
-        Seed(game, p =>
+        game.Run("frames 10");
+        game.Seed(p =>
         {
             NineCleared(p);
             for (int i = 0; i < 5; i++) p.UseStamina();
@@ -96,16 +80,17 @@ public class PlayTests
     public void LoadingShowsTheStageCardThenTheGameScene()
     {
         using var game = new GameRun();
-        Seed(game, NineCleared);
+        game.Run("frames 10");
+        game.Seed(NineCleared);
         string output = game.Run(ToLevelSelect.Concat(new[] {
             "click " + Button(9), "frames 35", "scene", "show Loading/stageNum", "show Loading/title",
             "show Loading/txt_Difficulties", "show Loading/stars1", "frames 60", "scene" }).ToArray());
 
         Assert.Contains("scene: Loading", output);
-        Assert.Equal("1 - 9", Shown(output, "Loading/stageNum", "text"));
-        Assert.Equal("T1_R9", Shown(output, "Loading/title", "text"));       // text table 1, row 9
-        Assert.StartsWith("T0_R7", Shown(output, "Loading/txt_Difficulties", "text"));
-        Assert.Equal("Img_Star", Shown(output, "Loading/stars1", "spriteName"));
+        Assert.Equal("1 - 9", GameRun.Shown(output, "Loading/stageNum", "text", 0));
+        Assert.Equal("T1_R9", GameRun.Shown(output, "Loading/title", "text", 0));       // text table 1, row 9
+        Assert.StartsWith("T0_R7", GameRun.Shown(output, "Loading/txt_Difficulties", "text", 0));
+        Assert.Equal("Img_Star", GameRun.Shown(output, "Loading/stars1", "spriteName", 0));
         Assert.Contains("scene: GameScene", output);
         game.Player();
         Assert.Equal("9", game.Pref("LatestPlayStage"));
@@ -115,7 +100,8 @@ public class PlayTests
     public void PlayingALevelToTheGoalClearsItWithItsStars()
     {
         using var game = new GameRun();
-        Seed(game, NineCleared);
+        game.Run("frames 10");
+        game.Seed(NineCleared);
         string output = game.Run(ToLevel10.Concat(new[] {
             "mouse 300 300 down", "mouse 450 300 drag", "mouse 600 300 up", "show GameEngine/buttons0/Text",
             "send GameEngine TogglePlay", "wait 1.2",
@@ -124,11 +110,11 @@ public class PlayTests
             "show GameEngine/ResultClear", "show GameEngine/ResultFail",
             "show GameEngine/resultStarUI_2", "show GameEngine/resultStarUI_3" }).ToArray());
 
-        Assert.Equal("2", Shown(output, "GameEngine/buttons0/Text", "text"));      // one of 3 strokes spent
+        Assert.Equal("2", GameRun.Shown(output, "GameEngine/buttons0/Text", "text", 0));      // one of 3 strokes spent
         Assert.Equal("(active)", Activity(output, "GameEngine/ResultClear"));
         Assert.Equal("(inactive)", Activity(output, "GameEngine/ResultFail"));
-        Assert.Equal("Img_Star", Shown(output, "GameEngine/resultStarUI_2", "spriteName"));
-        Assert.Equal("Img_Star_Gray", Shown(output, "GameEngine/resultStarUI_3", "spriteName"));
+        Assert.Equal("Img_Star", GameRun.Shown(output, "GameEngine/resultStarUI_2", "spriteName", 0));
+        Assert.Equal("Img_Star_Gray", GameRun.Shown(output, "GameEngine/resultStarUI_3", "spriteName", 0));
         PlayerData player = game.Player();
         Assert.Equal(2, player.GetLevelRating(0, 9, 0));
         Assert.True(player.GetLevelAvailability(0, 10, 0));
@@ -139,7 +125,8 @@ public class PlayTests
     public void TheLevelFileIsLaidOutAndSpikesOrABlackStarKillTheFox()
     {
         using var game = new GameRun();
-        Seed(game, NineCleared);
+        game.Run("frames 10");
+        game.Seed(NineCleared);
         string spikes = game.Run(ToLevel10.Concat(new[] {
             "show Player(Clone)_0", "show Goal(Clone)_2", "show Spikes(Clone)_5", "show \"DeathStar(Clone)_69\"",
             "send GameEngine TogglePlay", "wait 1.2", "hit Player(Clone)_0 Spikes(Clone)_5", "wait 1",
@@ -149,10 +136,10 @@ public class PlayTests
             "show GameEngine/ResultFail" }).ToArray());
 
         // cell (x, y) of the file is at (x - 4, 2 - y)
-        Assert.Equal("(1, -15, 0)", Shown(spikes, "Player(Clone)_0", "position"));
-        Assert.Equal("(13, -15, 0)", Shown(spikes, "Goal(Clone)_2", "position"));
-        Assert.Equal("(9, -15, 0)", Shown(spikes, "Spikes(Clone)_5", "position"));
-        Assert.Equal("(6, -13, 0)", Shown(spikes, "DeathStar(Clone)_69", "position"));
+        Assert.Equal("(1, -15, 0)", GameRun.Shown(spikes, "Player(Clone)_0", "position", 0));
+        Assert.Equal("(13, -15, 0)", GameRun.Shown(spikes, "Goal(Clone)_2", "position", 0));
+        Assert.Equal("(9, -15, 0)", GameRun.Shown(spikes, "Spikes(Clone)_5", "position", 0));
+        Assert.Equal("(6, -13, 0)", GameRun.Shown(spikes, "DeathStar(Clone)_69", "position", 0));
         Assert.Equal("(active)", Activity(spikes, "GameEngine/ResultFail"));
         Assert.Equal("(inactive)", Activity(spikes, "GameEngine/ResultClear"));
         Assert.Equal("(active)", Activity(blackStar, "GameEngine/ResultFail"));
@@ -166,7 +153,8 @@ public class PlayTests
     public void InkIsSpentPerStrokeRefusedPastTheLevelsAmountAndRefundedByTheEraser()
     {
         using var game = new GameRun();
-        Seed(game, NineCleared);
+        game.Run("frames 10");
+        game.Seed(NineCleared);
         string output = game.Run(ToLevel10.Concat(new[] {
             "mouse 300 300 down", "mouse 450 300 drag", "mouse 600 300 up",
             "mouse 300 500 down", "mouse 600 500 up", "mouse 300 100 down", "mouse 600 100 up",
@@ -175,11 +163,11 @@ public class PlayTests
             "send GameEngine ToggleInk_temp ToggleGameEraser", "mouse 450 300 down", "mouse 450 300 up",
             "show GameEngine/buttons0/Text", "show \"BlackInk(Clone)_0\"" }).ToArray());
 
-        Assert.Equal("0", Shown(output, "GameEngine/buttons0/Text", "text"));
+        Assert.Equal("0", GameRun.Shown(output, "GameEngine/buttons0/Text", "text", 0));
         Assert.Contains("BlackInk(Clone)_2 (active)", output);
-        Assert.Equal("0", Shown(output, "GameEngine/buttons0/Text", "text", 1));      // a fourth stroke is refused
+        Assert.Equal("0", GameRun.Shown(output, "GameEngine/buttons0/Text", "text", 1));      // a fourth stroke is refused
         Assert.Contains("no object BlackInk(Clone)_3", output);
-        Assert.Equal("1", Shown(output, "GameEngine/buttons0/Text", "text", 2));      // the erased stroke comes back
+        Assert.Equal("1", GameRun.Shown(output, "GameEngine/buttons0/Text", "text", 2));      // the erased stroke comes back
         Assert.Contains("no object BlackInk(Clone)_0", output);
     }
 

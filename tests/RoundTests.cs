@@ -17,33 +17,17 @@ public class RoundTests
     // One white stroke (1-5 gives three).
     static readonly string[] Stroke = { "mouse 600 300 down", "mouse 650 300 drag", "mouse 700 300 drag", "mouse 700 300 up" };
 
-    static string[] Then(string[] start, params string[] more)
-    {
-        return start.Concat(more).ToArray();
-    }
-
-    // The n-th `show` of an object (from 1): a member's value, and whether it was active.
-    static string Show(string output, string obj, int n)
-    {
-        var blocks = Regex.Split(output, "\n(?=\\S)").Where(b => b.StartsWith(obj + " (")).ToArray();
-        return blocks.Length >= n ? blocks[n - 1] : "";
-    }
-
-    static string Shown(string output, string obj, int n, string member)
-    {
-        return Regex.Match(Show(output, obj, n), Regex.Escape(member) + " = (.*)").Groups[1].Value.Trim();
-    }
-
+    // Whether the n-th `show` of an object (from 1) showed it active.
     static bool Active(string output, string obj, int n)
     {
-        return Show(output, obj, n).StartsWith(obj + " (active)");
+        return GameRun.Show(output, obj, n - 1).StartsWith(obj + " (active)");
     }
 
     [Fact]
     public void RetryKeepingTheStrokesIsOfferedAndRemembered()
     {
         using var game = new GameRun();
-        string output = game.Run(Then(Then(ToLevel5, Stroke),
+        string output = game.Run(GameRun.Then(GameRun.Then(ToLevel5, Stroke),
             "send GameEngine RetryMode", "frames 5", "show GameEngine/SelectRetry",
             "send GameEngine RetryModeFix retryModeCheck_Retry", "send GameEngine Restart_Dirty", "wait 2",
             "show GameEngine/buttons0/Text", "show GameEngine/SelectRetry",
@@ -51,11 +35,11 @@ public class RoundTests
             "show GameEngine/buttons0/Text"));
 
         Assert.True(Active(output, "GameEngine/SelectRetry", 1));
-        Assert.Equal("2", Shown(output, "GameEngine/buttons0/Text", 1, "UILabel.text"));
+        Assert.Equal("2", GameRun.Shown(output, "GameEngine/buttons0/Text", "UILabel.text", 0));
         Assert.False(Active(output, "GameEngine/SelectRetry", 2));
         // the remembered choice: no question, the strokes stay
         Assert.False(Active(output, "GameEngine/SelectRetry", 3));
-        Assert.Equal("2", Shown(output, "GameEngine/buttons0/Text", 2, "UILabel.text"));
+        Assert.Equal("2", GameRun.Shown(output, "GameEngine/buttons0/Text", "UILabel.text", 1));
         Assert.Equal("2", game.Pref("TotalDirtyRetries"));
     }
 
@@ -63,13 +47,13 @@ public class RoundTests
     public void RetryAfreshClearsTheStrokesAndWithoutStrokesAsksNothing()
     {
         using var game = new GameRun();
-        string output = game.Run(Then(Then(ToLevel5, Stroke),
+        string output = game.Run(GameRun.Then(GameRun.Then(ToLevel5, Stroke),
             "send GameEngine RetryMode", "frames 5", "send GameEngine Restart_Fresh", "wait 2",
             "show GameEngine/buttons0/Text",
             // no strokes now: Global.retryMode 0, a fresh restart at once
             "send GameEngine RetryMode", "frames 5", "show GameEngine/SelectRetry", "wait 2"));
 
-        Assert.Equal("3", Shown(output, "GameEngine/buttons0/Text", 1, "UILabel.text"));
+        Assert.Equal("3", GameRun.Shown(output, "GameEngine/buttons0/Text", "UILabel.text", 0));
         Assert.False(Active(output, "GameEngine/SelectRetry", 1));
         Assert.Equal("2", game.Pref("TotalFreshRetries"));
     }
@@ -78,17 +62,17 @@ public class RoundTests
     public void SpeedCameraPauseMenuTogglesAndExit()
     {
         using var game = new GameRun();
-        string output = game.Run(Then(Then(ToLevel5,
+        string output = game.Run(GameRun.Then(GameRun.Then(ToLevel5,
             "send GameEngine GameSpeed", "frames 2", "show GameEngine/speedButton",
-            "send GameEngine ToggleCamera"), Then(Stroke,
+            "send GameEngine ToggleCamera"), GameRun.Then(Stroke,
             "show GameEngine/buttons0/Text", "send GameEngine ToggleCamera",
             "send GameEngine HomeButton", "frames 2", "send GameEngine BGMOnOff HomePopup/btn_BGM",
             "send GameEngine SFXOnOff HomePopup/btn_Sound", "show GameEngine/HomePopup/btn_BGM",
             "send GameEngine Exit", "wait 2", "scene")));
 
-        Assert.Equal("Btn_Speed_3", Shown(output, "GameEngine/speedButton", 1, "UISprite.spriteName"));
-        Assert.Equal("3", Shown(output, "GameEngine/buttons0/Text", 1, "UILabel.text")); // a drag in camera mode draws nothing
-        Assert.Equal("Btn_BGM_Off", Shown(output, "GameEngine/HomePopup/btn_BGM", 1, "UISprite.spriteName"));
+        Assert.Equal("Btn_Speed_3", GameRun.Shown(output, "GameEngine/speedButton", "UISprite.spriteName", 0));
+        Assert.Equal("3", GameRun.Shown(output, "GameEngine/buttons0/Text", "UILabel.text", 0)); // a drag in camera mode draws nothing
+        Assert.Equal("Btn_BGM_Off", GameRun.Shown(output, "GameEngine/HomePopup/btn_BGM", "UISprite.spriteName", 0));
         Assert.Equal("False", game.Pref("BGM"));
         Assert.Equal("False", game.Pref("SFX"));
         Assert.Contains("scene: LevelSelect", output);
@@ -122,15 +106,15 @@ public class RoundTests
         var player = new PlayerData();
         player.AddItem(0, 1);
         game.Save(player);
-        string output = game.Run(Then(Then(ToLevel5, HintTutorial),
+        string output = game.Run(GameRun.Then(GameRun.Then(ToLevel5, HintTutorial),
             "send GameEngine HintPopup", "frames 5", "show GameEngine/hintPopup/txt_SolutionEA",
             "send GameEngine UseHint", "frames 20", "show GameEngine/menuButtons2/Img_Hint",
             // bought: the button now only turns the hint off and on
             "send GameEngine HintPopup", "frames 5", "show GameEngine/menuButtons2/Img_Hint"));
 
-        Assert.Equal("1", Shown(output, "GameEngine/hintPopup/txt_SolutionEA", 1, "UILabel.text"));
-        Assert.Equal("Btn_LVS_On", Shown(output, "GameEngine/menuButtons2/Img_Hint", 1, "UISprite.spriteName"));
-        Assert.Equal("Btn_LVS_Off", Shown(output, "GameEngine/menuButtons2/Img_Hint", 2, "UISprite.spriteName"));
+        Assert.Equal("1", GameRun.Shown(output, "GameEngine/hintPopup/txt_SolutionEA", "UILabel.text", 0));
+        Assert.Equal("Btn_LVS_On", GameRun.Shown(output, "GameEngine/menuButtons2/Img_Hint", "UISprite.spriteName", 0));
+        Assert.Equal("Btn_LVS_Off", GameRun.Shown(output, "GameEngine/menuButtons2/Img_Hint", "UISprite.spriteName", 1));
         PlayerData saved = game.Player();
         Assert.Equal(0, saved.GetItemCount(0));
         Assert.True(saved.CheckHintPurchace(0, 4, 0));
@@ -141,14 +125,14 @@ public class RoundTests
     public void WithoutItemsTheNotEnoughPopupLeadsToTheShopAndAnAdGivesTheHint()
     {
         using var game = new GameRun();
-        string output = game.Run(Then(Then(ToLevel5, HintTutorial),
+        string output = game.Run(GameRun.Then(GameRun.Then(ToLevel5, HintTutorial),
             "send GameEngine HintPopup", "frames 5", "send GameEngine UseHint", "frames 20",
             "show GameEngine/infficientHint", "send GameEngine BuyHint", "frames 10", "show \"ShopPopup(Clone)\"",
             "send GameEngine ViewHintAD", "wait 1", "show GameEngine/menuButtons2/Img_Hint"));
 
         Assert.True(Active(output, "GameEngine/infficientHint", 1));
         Assert.Contains("ShopPopup(Clone) (active)", output);
-        Assert.Equal("Btn_LVS_On", Shown(output, "GameEngine/menuButtons2/Img_Hint", 1, "UISprite.spriteName"));
+        Assert.Equal("Btn_LVS_On", GameRun.Shown(output, "GameEngine/menuButtons2/Img_Hint", "UISprite.spriteName", 0));
         Assert.True(game.Player().CheckHintPurchace(0, 4, 0));
     }
 
@@ -157,7 +141,7 @@ public class RoundTests
     {
         using var game = new GameRun();
         // Global.nFailCapacity 3: three retries count, the fourth failure (the fox dies) offers the ad
-        string output = game.Run(Then(ToLevel5,
+        string output = game.Run(GameRun.Then(ToLevel5,
             "send GameEngine RetryMode", "wait 1", "send GameEngine RetryMode", "wait 1", "send GameEngine RetryMode", "wait 1",
             "show \"HintADPopup(Clone)\"", "send GameEngine TogglePlay", "wait 2", "send \"Player(Clone)_0\" KillFox", "wait 1",
             "show GameEngine/ResultFail", "show \"HintADPopup(Clone)\"", "click \"HintADPopup(Clone)/HintAD_btn_WatchAd\"", "wait 1"));
@@ -191,7 +175,7 @@ public class RoundTests
     {
         using var game = new GameRun();
         game.Save(WithStars(6));
-        string output = game.Run(Then(ToLevelSelect,
+        string output = game.Run(GameRun.Then(ToLevelSelect,
             "show ArcadeReward/Reward_1", "click ArcadeReward/Reward_1", "frames 5",
             "click \"ChapterReward(Clone)/ADButton\"", "wait 1", "show \"ChapterReward(Clone)/ChapterReward_Gem/txt_EA\"",
             "click \"ChapterReward(Clone)/Confirm\"", "frames 5",
@@ -199,16 +183,16 @@ public class RoundTests
             "click ArcadeReward/Reward_2", "frames 5", "show \"NoticePopup(Clone)/txt_Description\""));
 
         Assert.Contains("scene: LevelSelect", output);
-        Assert.Equal("Btn_ChapReward_Getable", Shown(output, "ArcadeReward/Reward_1", 1, "UISprite.spriteName"));
-        Assert.Equal("x150", Shown(output, "UI_Camera/ChapterReward(Clone)/ChapterReward_Gem/txt_EA", 1, "UILabel.text"));
-        Assert.NotEqual("", Shown(output, "UI_Camera/NoticePopup(Clone)/txt_Description", 1, "UILabel.text"));
+        Assert.Equal("Btn_ChapReward_Getable", GameRun.Shown(output, "ArcadeReward/Reward_1", "UISprite.spriteName", 0));
+        Assert.Equal("x150", GameRun.Shown(output, "UI_Camera/ChapterReward(Clone)/ChapterReward_Gem/txt_EA", "UILabel.text", 0));
+        Assert.NotEqual("", GameRun.Shown(output, "UI_Camera/NoticePopup(Clone)/txt_Description", "UILabel.text", 0));
         PlayerData saved = game.Player();
         Assert.Equal(150, saved.GetCash());
         Assert.Equal(150, saved.playData["0_1_0"]);
         Assert.False(saved.playData.ContainsKey("0_1_1"));
 
         // once given, the reward is gone from the chapter's bar
-        output = game.Run(Then(ToLevelSelect, "show ArcadeReward/Reward_1"));
+        output = game.Run(GameRun.Then(ToLevelSelect, "show ArcadeReward/Reward_1"));
         Assert.False(Active(output, "ArcadeReward/Reward_1", 1));
         Assert.Equal(150, game.Player().GetCash());
     }
@@ -230,7 +214,7 @@ public class RoundTests
             "show NoticeUnlockChallenge/txt_Description", "click NoticeUnlockChallenge/btn_Yes", "wait 2", "scene" });
         string output = game.Run(commands.ToArray());
 
-        Assert.Equal("1 - 18", Shown(output, "GameEngine/txt_StageNum", 1, "UILabel.text"));
+        Assert.Equal("1 - 18", GameRun.Shown(output, "GameEngine/txt_StageNum", "UILabel.text", 0));
         // chapter 2 opens: the notice of the new chapter, whose Yes plays its story
         Assert.True(Active(output, "UI_Camera/NoticeUnlockChallenge/txt_Description", 1));
         Assert.Contains("scene: StoryScene", output);

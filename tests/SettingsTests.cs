@@ -14,15 +14,6 @@ public class SettingsTests
 
     static string[] Cmds(params string[][] parts) { return parts.SelectMany(p => p).ToArray(); }
 
-    // The value of a member in the output of `show` for the object whose path ends in name.
-    static string Shown(string output, string name, string member)
-    {
-        string[] lines = output.Split('\n');
-        int at = Array.FindLastIndex(lines, l => l.StartsWith(name) || l.Contains("/" + name + " ("));
-        return lines.Skip(at + 1).TakeWhile(l => l.StartsWith("  ")).First(l => l.StartsWith("  " + member + " = "))
-            .Substring(member.Length + 5).TrimEnd('\r');
-    }
-
     static PlayerData NewPlayer(string id)
     {
         var p = new PlayerData();
@@ -40,10 +31,10 @@ public class SettingsTests
             "send " + P("UserName") + " set_value Foxy", "send " + P("UserName") + " Submit", "show " + P("Setting_txt_ProfileID"),
             "click " + P("ChangeCountry"), "click " + P("SettingMenu6/kr"), "show " + P("CountryFlag") }));
 
-        Assert.Matches(@"^00h:00m:\d\ds$", Shown(output, "totalPlayTime", "UILabel.text"));
-        Assert.Equal("T19_R111", Shown(output, "txt_Description", "UILabel.text"));   // an empty name: the notice
-        Assert.Equal("Foxy", Shown(output, "Setting_txt_ProfileID", "UILabel.text"));
-        Assert.Equal("kr", Shown(output, "CountryFlag", "UISprite.spriteName"));
+        Assert.Matches(@"^00h:00m:\d\ds$", GameRun.Shown(output, "totalPlayTime", "UILabel.text"));
+        Assert.Equal("T19_R111", GameRun.Shown(output, "txt_Description", "UILabel.text"));   // an empty name: the notice
+        Assert.Equal("Foxy", GameRun.Shown(output, "Setting_txt_ProfileID", "UILabel.text"));
+        Assert.Equal("kr", GameRun.Shown(output, "CountryFlag", "UISprite.spriteName"));
         string db = File.ReadAllText(Path.Combine(game.DataFolder, "firebase_db.json"));
         Assert.Contains("\"username\":\"Foxy\"", db);
         Assert.Contains("\"country\":\"kr\"", db);
@@ -63,10 +54,10 @@ public class SettingsTests
             new[] { "BGM", "SFX", "Recording", "Notification", "Resolution" }.Select(game.Pref));
         Assert.Equal("3", game.Pref("Language"));
         int reload = output.IndexOf("scene: Main");
-        Assert.Equal("English", Shown(output.Substring(0, reload), "Setting_txt_Language", "UILabel.text"));
+        Assert.Equal("English", GameRun.Shown(output.Substring(0, reload), "Setting_txt_Language", "UILabel.text"));
         // the scene is loaded again with the new texts, and the options page open again
-        Assert.Equal("français", Shown(output.Substring(reload), "Setting_txt_Language", "UILabel.text"));
-        Assert.Equal("fr", Shown(output, "LanguageCountryFlag", "UISprite.spriteName"));
+        Assert.Equal("français", GameRun.Shown(output.Substring(reload), "Setting_txt_Language", "UILabel.text"));
+        Assert.Equal("fr", GameRun.Shown(output, "LanguageCountryFlag", "UISprite.spriteName"));
     }
 
     [Fact]

@@ -10,38 +10,11 @@ public class StoryTests
     static readonly string[] ToTutorial = { "frames 400", "send PrologueManager Skip", "wait 4",
         "send MainScene TouchStart", "wait 6", "scene", "send GameEngine FadeoutTitle LoadingPanel", "frames 30" };
 
-    static string[] With(string[] start, params string[] more)
-    {
-        var all = new System.Collections.Generic.List<string>(start);
-        all.AddRange(more);
-        return all.ToArray();
-    }
-
-    // What `show` printed for the object: its line and the indented lines under it.
-    static string Shown(string output, string header, bool last = false)
-    {
-        int start = last ? output.LastIndexOf(header + " (") : output.IndexOf(header + " (");
-        Assert.True(start >= 0, "not shown: " + header);
-        int end = output.IndexOf("\n", start);
-        while (end >= 0 && end + 1 < output.Length && output[end + 1] == ' ')
-            end = output.IndexOf("\n", end + 1);
-        return end < 0 ? output.Substring(start) : output.Substring(start, end - start);
-    }
-
-    // A player that has played once, changed by the test.
-    static void Seed(GameRun game, System.Action<Assets.Scripts.PlayerData> change)
-    {
-        game.Run("frames 400");
-        var player = game.Player();
-        change(player);
-        game.Save(player);
-    }
-
     [Fact]
     public void FirstTapPlaysTutorial11AndItsPanelOpensTheButtonsStepByStep()
     {
         using var game = new GameRun();
-        string output = game.Run(With(ToTutorial,
+        string output = game.Run(GameRun.Then(ToTutorial,
             "show PopupTutorial", "show buttons5", "click PopupTutorial/btn_Close", "frames 30",
             "send Tutorial_1-1(Clone) NextTutorial", "send Tutorial_1-1(Clone) NextTutorial",
             "send Tutorial_1-1(Clone) NextTutorial", "frames 2",
@@ -51,9 +24,9 @@ public class StoryTests
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("UI_Camera/PopupTutorial (active)", output);
         // the play buttons are dimmed until the panel's step 3 opens the ink button
-        Assert.Contains("UIButton.defaultColor = (1, 1, 1, 0.25)\n  UIButton.enabled = False", Shown(output, "buttons5"));
-        Assert.Contains("UIButton.defaultColor = (1, 1, 1, 1)\n  UIButton.enabled = True", Shown(output, "buttons5", true));
-        Assert.Contains("UILabel.text = T16_R1", Shown(output, "Tutorial_1-1(Clone)/Tutorial_text0"));
+        Assert.Contains("UIButton.defaultColor = (1, 1, 1, 0.25)\n  UIButton.enabled = False", GameRun.Show(output, "buttons5", 0));
+        Assert.Contains("UIButton.defaultColor = (1, 1, 1, 1)\n  UIButton.enabled = True", GameRun.Show(output, "buttons5"));
+        Assert.Contains("UILabel.text = T16_R1", GameRun.Show(output, "Tutorial_1-1(Clone)/Tutorial_text0", 0));
         Assert.Contains("Tutorial_1-1(Clone)/Tutorials2 (inactive)", output);
         Assert.Contains("UI_Camera/PopupTutorial (inactive)", output);
     }
@@ -62,7 +35,7 @@ public class StoryTests
     public void HintTutorialShowsOnceAndItsFlagIsSaved()
     {
         using var game = new GameRun();
-        string output = game.Run(With(ToTutorial,
+        string output = game.Run(GameRun.Then(ToTutorial,
             "click PopupTutorial/btn_Close", "frames 30", "send GameEngine HintPopup", "frames 5",
             "show HintTutorial(Clone)", "show Tutorial_1-1(Clone)", "click HintTutorial(Clone)/btn_Close", "frames 30",
             "send GameEngine HintPopup", "frames 5", "show HintTutorial(Clone)"));
@@ -79,7 +52,7 @@ public class StoryTests
     public void ObjectHelpPagesTurnAndClose()
     {
         using var game = new GameRun();
-        string output = game.Run(With(ToTutorial,
+        string output = game.Run(GameRun.Then(ToTutorial,
             "click PopupTutorial/btn_Close", "frames 30", "send GameEngine OpenObjectTutorial", "frames 20",
             "show ObjectTutorial/TutorialText0", "send ObjectTutorial Tutorial Spike", "frames 2",
             "show ObjectTutorial/TutorialImage0", "show ObjectTutorial/nextButton_Right", "show ObjectTutorial/nextButton_Left",
@@ -87,12 +60,12 @@ public class StoryTests
             "key Escape", "frames 30", "show ObjectTutorial"));
         Assert.DoesNotContain("Exception", output);
         // opens on the white ink's page
-        Assert.Contains("UILabel.text = T19_R109", Shown(output, "ObjectTutorial/TutorialText0"));
+        Assert.Contains("UILabel.text = T19_R109", GameRun.Show(output, "ObjectTutorial/TutorialText0", 0));
         // the spike has two pages: the arrow to the right, then the one to the left
-        Assert.Contains("UISprite.spriteName = Tuto_Thorn1", Shown(output, "ObjectTutorial/TutorialImage0"));
+        Assert.Contains("UISprite.spriteName = Tuto_Thorn1", GameRun.Show(output, "ObjectTutorial/TutorialImage0", 0));
         Assert.Contains("ObjectTutorial/nextButton_Right (active)", output);
         Assert.Contains("ObjectTutorial/nextButton_Left (inactive)", output);
-        Assert.Contains("UISprite.spriteName = Tuto_Thorn2", Shown(output, "ObjectTutorial/TutorialImage1"));
+        Assert.Contains("UISprite.spriteName = Tuto_Thorn2", GameRun.Show(output, "ObjectTutorial/TutorialImage1", 0));
         Assert.Contains("ObjectTutorial/nextButton_Right (inactive)", output);
         // the back key closes the help
         Assert.Contains("ObjectTutorial (inactive)", output);
@@ -102,7 +75,8 @@ public class StoryTests
     public void ChallengeTutorialShowsOnceChapter1IsAllClear()
     {
         using var game = new GameRun();
-        Seed(game, p => { for (int l = 0; l < 18; l++) p.SetLevelClear(0, l, 3, 0); });
+        game.Run("frames 400");
+        game.Seed(p => { for (int l = 0; l < 18; l++) p.SetLevelClear(0, l, 3, 0); });
         string output = game.Run("frames 400", "send MainScene TouchStart",
             "frames 2", "click UpdateNoticePopup(Clone)/CloseButton", "frames 5", "show ChallengeTutorial(Clone)/Tuto_1",
             "send ChallengeTutorial(Clone) Next", "frames 2", "show ChallengeTutorial(Clone)/Tuto_2",
@@ -118,16 +92,17 @@ public class StoryTests
     public void StoryReplaysFromSettingsAndIsMarkedSeen()
     {
         using var game = new GameRun();
-        Seed(game, p => p.UnlockChapter(1, 0));
-        string output = game.Run(With(ToMain,
+        game.Run("frames 400");
+        game.Seed(p => p.UnlockChapter(1, 0));
+        string output = game.Run(GameRun.Then(ToMain,
             "send PopupManager Settings", "frames 5", "click Setting_btn_Prologue", "frames 5",
             "click Story2", "wait 1", "scene", "show StoryScene/ChapterName", "wait 3", "show StoryScene/Dialogue",
             "send StoryScene Skip", "wait 2", "scene"));
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("scene: StoryScene", output);
         // chapter 2's title and its first line
-        Assert.Contains("UILabel.text = T3_R6", Shown(output, "StoryScene/ChapterName"));
-        Assert.Contains("UILabel.text = T15_R1", Shown(output, "StoryScene/Dialogue"));
+        Assert.Contains("UILabel.text = T3_R6", GameRun.Show(output, "StoryScene/ChapterName", 0));
+        Assert.Contains("UILabel.text = T15_R1", GameRun.Show(output, "StoryScene/Dialogue", 0));
         Assert.EndsWith("scene: Main\n", output);
         Assert.Equal("1", game.Pref("ChapterStory_1"));
     }
@@ -136,8 +111,9 @@ public class StoryTests
     public void EpilogueReplaysOnceChapter5IsAllClear()
     {
         using var game = new GameRun();
-        Seed(game, p => { for (int l = 0; l < 18; l++) p.SetLevelClear(4, l, 3, 0); });
-        string output = game.Run(With(ToMain, "send PopupManager Settings", "frames 5", "click Setting_btn_Prologue",
+        game.Run("frames 400");
+        game.Seed(p => { for (int l = 0; l < 18; l++) p.SetLevelClear(4, l, 3, 0); });
+        string output = game.Run(GameRun.Then(ToMain, "send PopupManager Settings", "frames 5", "click Setting_btn_Prologue",
             "frames 5", "click Story6", "wait 1", "scene", "show StoryScene/StoryInfo", "show StoryScene/Stories4",
             "show StoryScene/Dialogue", "key Escape", "wait 2", "scene"));
         Assert.DoesNotContain("Exception", output);
@@ -145,7 +121,7 @@ public class StoryTests
         // no chapter title; the last story shows at once, with its first line
         Assert.Contains("StoryScene/StoryInfo (inactive)", output);
         Assert.Contains("StoryScene/Stories4 (active)", output);
-        Assert.Contains("UILabel.text = T15_R21", Shown(output, "StoryScene/Dialogue"));
+        Assert.Contains("UILabel.text = T15_R21", GameRun.Show(output, "StoryScene/Dialogue", 0));
         Assert.EndsWith("scene: Main\n", output);
         Assert.Equal("1", game.Pref("ChapterStory_5"));
     }
@@ -154,7 +130,7 @@ public class StoryTests
     public void LockedChapterStoryDoesNotPlay()
     {
         using var game = new GameRun();
-        string output = game.Run(With(ToMain,
+        string output = game.Run(GameRun.Then(ToMain,
             "send PopupManager Settings", "frames 5", "click Setting_btn_Prologue", "frames 5", "show Story3",
             "click Story3", "wait 1", "scene"));
         Assert.Contains("StoryChapter.Unlock = False", output);
@@ -167,12 +143,12 @@ public class StoryTests
     public void CreditsRollAndTheBackKeyReturnsToMain()
     {
         using var game = new GameRun();
-        string output = game.Run(With(ToMain,
+        string output = game.Run(GameRun.Then(ToMain,
             "send PopupManager Settings", "frames 5", "click Setting_btn_Credit", "wait 1", "scene",
             "show CreditManager/Credits0", "key Escape", "wait 1", "scene"));
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("scene: Credit", output);
-        Assert.Contains("UILabel.text = T9_R1", Shown(output, "CreditManager/Credits0"));
+        Assert.Contains("UILabel.text = T9_R1", GameRun.Show(output, "CreditManager/Credits0", 0));
         Assert.EndsWith("scene: Main\n", output);
     }
 
@@ -195,7 +171,7 @@ public class StoryTests
     public void RecordingOffRecordsNothing()
     {
         using var game = new GameRun();
-        string output = game.Run(With(ToTutorial, "send GameEngine TogglePlay", "wait 2"));
+        string output = game.Run(GameRun.Then(ToTutorial, "send GameEngine TogglePlay", "wait 2"));
         Assert.Equal("False", game.Pref("Recording"));
         Assert.DoesNotContain("Recording Started", output);
     }
