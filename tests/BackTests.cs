@@ -22,11 +22,6 @@ public class BackTests
         "frames 10", "send GameEngine RemoveLoadingFrame LoadingPanel", "frames 2",
         "send GameEngine TogglePlay", "wait 2", "send \"Player(Clone)_0\" KillFox", "wait 1" };
 
-    static string[] Then(string[] start, params string[] more)
-    {
-        return start.Concat(more).ToArray();
-    }
-
     static void SixCleared(GameRun game, bool bought)
     {
         game.Run("frames 10");
@@ -53,7 +48,7 @@ public class BackTests
     public void EscapeInALevelPausesClosesTheMenuAndLeavesTheFailScreenTheBannerFollowing()
     {
         using var game = new GameRun();
-        string output = game.Run(Then(ToLevel5,
+        string output = game.Run(GameRun.Then(ToLevel5,
             "key Escape", "frames 2", "show GameEngine/HomePopup", "show GameEngine/BannerAD",
             "key Escape", "frames 20", "show GameEngine/HomePopup", "show GameEngine/BannerAD",
             "send GameEngine TogglePlay", "wait 2", "send \"Player(Clone)_0\" KillFox", "wait 1", "show Result_Fail", "show GameEngine/BannerAD",
@@ -73,7 +68,7 @@ public class BackTests
     {
         using var game = new GameRun();
         SixCleared(game, false);
-        string output = game.Run(Then(FailLevel7,
+        string output = game.Run(GameRun.Then(FailLevel7,
             "key Escape", "frames 40", "scene",
             // the back key waits a second in the upsell scene
             "key Escape", "frames 2", "scene",
@@ -93,7 +88,7 @@ public class BackTests
     {
         using var game = new GameRun();
         SixCleared(game, true);
-        string output = game.Run(Then(FailLevel7, "key Escape", "frames 40", "scene"));
+        string output = game.Run(GameRun.Then(FailLevel7, "key Escape", "frames 40", "scene"));
 
         Assert.DoesNotContain("show : ", output);
         Assert.Equal("LevelSelect", Scenes(output));

@@ -41,14 +41,6 @@ public class EditorTests
         return output.Split('\n').First(l => l.StartsWith(obj + " (")).Substring(obj.Length).Trim();
     }
 
-    static string Shown(string output, string obj, string member)
-    {
-        string[] lines = output.Split('\n');
-        string line = lines.SkipWhile(l => !l.StartsWith(obj + " (")).Skip(1).TakeWhile(l => l.StartsWith("  "))
-            .First(l => l.Contains("." + member + " = "));
-        return line.Substring(line.IndexOf(" = ") + 3).TrimEnd('\r');
-    }
-
     static Level_EX Wip(GameRun game)
     {
         using var reader = new StreamReader(Path.Combine(game.DataFolder, "Levels", "CustomMap", "WIP.xml"));
@@ -238,12 +230,12 @@ public class EditorTests
 
         Assert.Equal("(active)", Activity(output, "GameEngine/Clear_MapEditor"));
         Assert.Equal("(inactive)", Activity(output, "GameEngine/Fail_MapEditor"));
-        Assert.Equal("Img_Star", Shown(output, "GameEngine/resultStarUI_3_MapEditor", "spriteName"));
+        Assert.Equal("Img_Star", GameRun.Shown(output, "GameEngine/resultStarUI_3_MapEditor", "spriteName", 0));
         // back in the editor, the map as it was: fox, goal, all three stars placed
         Assert.Contains("scene: MapEditor", output);
-        Assert.Equal("(-1, 0, 0)", Shown(output, "Player(Clone)_0", "position"));
-        Assert.Equal("(4, 0, 0)", Shown(output, "Goal(Clone)_2", "position"));
-        Assert.Equal("0", Shown(output, "EditorEngine", "StarCount"));
+        Assert.Equal("(-1, 0, 0)", GameRun.Shown(output, "Player(Clone)_0", "position", 0));
+        Assert.Equal("(4, 0, 0)", GameRun.Shown(output, "Goal(Clone)_2", "position", 0));
+        Assert.Equal("0", GameRun.Shown(output, "EditorEngine", "StarCount", 0));
         // played again, two of three stars: the goal fails the play-test
         string again = output.Substring(output.IndexOf("scene: MapEditor"));
         Assert.Equal("(active)", Activity(again, "GameEngine/Fail_MapEditor"));
@@ -274,7 +266,7 @@ public class EditorTests
         Level_EX stored = Level_IO.Read(new StreamReader(Path.Combine(game.DataFolder, "storage", "map", map.Name)));
         Assert.Equal(3, Enumerable.Range(5, 3).Count(x => stored.FindObject_type(x, 2, 3) != null));
         // the share link names the map, and it is what was copied
-        string link = Shown(output, "PopupManager/ShareURL", "text");
+        string link = GameRun.Shown(output, "PopupManager/ShareURL", "text", 0);
         Assert.Contains(System.Uri.EscapeDataString("id=" + map.Name), link);
         Assert.Equal(link, File.ReadAllText(Path.Combine(game.DataFolder, "clipboard.txt")));
     }
@@ -290,7 +282,7 @@ public class EditorTests
             "send PopupManager SetUserName GameEngine/SetUserName_MapEditor", "frames 20",
             "send GameEngine SetCustomMapName", "frames 30" }).ToArray());
 
-        Assert.Equal("T19_R111", Shown(output, "UI_Camera/NoticePopup(Clone)/txt_Description", "text"));
+        Assert.Equal("T19_R111", GameRun.Shown(output, "UI_Camera/NoticePopup(Clone)/txt_Description", "text", 0));
         Assert.Equal("(active)", Activity(output, "GameEngine/SetUserName_MapEditor"));
         string db = File.ReadAllText(Path.Combine(game.DataFolder, "firebase_db.json"));
         Assert.Contains("\"mapname\":\"Foxy\\u0027s Level 1\"", db);
