@@ -8,12 +8,6 @@ using Xunit;
 
 public class BackTests
 {
-    // Boot, skip the prologue, tap to start (1-1), then Next up to 1-5, a level without a tutorial.
-    static readonly string[] ToLevel5 = {
-        "frames 400", "key Escape", "frames 120", "send MainScene TouchStart", "frames 200",
-        "send GameEngine NextLevel nextButton", "wait 1", "send GameEngine NextLevel nextButton", "wait 1",
-        "send GameEngine NextLevel nextButton", "wait 1", "send GameEngine NextLevel nextButton", "wait 1",
-        "wait 2", "send GameEngine RemoveLoadingFrame StageTitleNum" };
 
     // Chapter 1's level 7 from LevelSelect (1-1 to 1-6 cleared), the fox dies: the fail screen.
     static readonly string[] FailLevel7 = {
@@ -48,7 +42,7 @@ public class BackTests
     public void EscapeInALevelPausesClosesTheMenuAndLeavesTheFailScreenTheBannerFollowing()
     {
         using var game = new GameRun();
-        string output = game.Run(GameRun.Then(ToLevel5,
+        string output = game.Run(GameRun.Then(GameRun.ToLevel5,
             "key Escape", "frames 2", "show GameEngine/HomePopup", "show GameEngine/BannerAD",
             "key Escape", "frames 20", "show GameEngine/HomePopup", "show GameEngine/BannerAD",
             "send GameEngine TogglePlay", "wait 2", "send \"Player(Clone)_0\" KillFox", "wait 1", "show Result_Fail", "show GameEngine/BannerAD",

@@ -69,6 +69,14 @@ public sealed class GameRun : IDisposable
         player.SetLevelClear(0, 0, 3, 0);
     }
 
+    // Boot, skip the prologue, tap to start (1-1, the first level, opens), then Next up to 1-5, a level
+    // without a tutorial.
+    public static readonly string[] ToLevel5 = {
+        "frames 400", "key Escape", "frames 120", "send MainScene TouchStart", "frames 200",
+        "send GameEngine NextLevel nextButton", "wait 1", "send GameEngine NextLevel nextButton", "wait 1",
+        "send GameEngine NextLevel nextButton", "wait 1", "send GameEngine NextLevel nextButton", "wait 1",
+        "wait 2", "send GameEngine RemoveLoadingFrame StageTitleNum" };
+
     public static string[] Then(string[] start, params string[] more)
     {
         return start.Concat(more).ToArray();

@@ -6,13 +6,6 @@ using Xunit;
 
 public class RoundTests
 {
-    // Boot, skip the prologue, tap to start (1-1, the first level, opens), then Next up to 1-5, a level
-    // without a tutorial.
-    static readonly string[] ToLevel5 = {
-        "frames 400", "key Escape", "frames 120", "send MainScene TouchStart", "frames 200",
-        "send GameEngine NextLevel nextButton", "wait 1", "send GameEngine NextLevel nextButton", "wait 1",
-        "send GameEngine NextLevel nextButton", "wait 1", "send GameEngine NextLevel nextButton", "wait 1",
-        "wait 2", "send GameEngine RemoveLoadingFrame StageTitleNum" };
 
     // One white stroke (1-5 gives three).
     static readonly string[] Stroke = { "mouse 600 300 down", "mouse 650 300 drag", "mouse 700 300 drag", "mouse 700 300 up" };
@@ -27,7 +20,7 @@ public class RoundTests
     public void RetryKeepingTheStrokesIsOfferedAndRemembered()
     {
         using var game = new GameRun();
-        string output = game.Run(GameRun.Then(GameRun.Then(ToLevel5, Stroke),
+        string output = game.Run(GameRun.Then(GameRun.Then(GameRun.ToLevel5, Stroke),
             "send GameEngine RetryMode", "frames 5", "show GameEngine/SelectRetry",
             "send GameEngine RetryModeFix retryModeCheck_Retry", "send GameEngine Restart_Dirty", "wait 2",
             "show GameEngine/buttons0/Text", "show GameEngine/SelectRetry",
@@ -47,7 +40,7 @@ public class RoundTests
     public void RetryAfreshClearsTheStrokesAndWithoutStrokesAsksNothing()
     {
         using var game = new GameRun();
-        string output = game.Run(GameRun.Then(GameRun.Then(ToLevel5, Stroke),
+        string output = game.Run(GameRun.Then(GameRun.Then(GameRun.ToLevel5, Stroke),
             "send GameEngine RetryMode", "frames 5", "send GameEngine Restart_Fresh", "wait 2",
             "show GameEngine/buttons0/Text",
             // no strokes now: Global.retryMode 0, a fresh restart at once
@@ -62,7 +55,7 @@ public class RoundTests
     public void SpeedCameraPauseMenuTogglesAndExit()
     {
         using var game = new GameRun();
-        string output = game.Run(GameRun.Then(GameRun.Then(ToLevel5,
+        string output = game.Run(GameRun.Then(GameRun.Then(GameRun.ToLevel5,
             "send GameEngine GameSpeed", "frames 2", "show GameEngine/speedButton",
             "send GameEngine ToggleCamera"), GameRun.Then(Stroke,
             "show GameEngine/buttons0/Text", "send GameEngine ToggleCamera",
@@ -106,7 +99,7 @@ public class RoundTests
         var player = new PlayerData();
         player.AddItem(0, 1);
         game.Save(player);
-        string output = game.Run(GameRun.Then(GameRun.Then(ToLevel5, HintTutorial),
+        string output = game.Run(GameRun.Then(GameRun.Then(GameRun.ToLevel5, HintTutorial),
             "send GameEngine HintPopup", "frames 5", "show GameEngine/hintPopup/txt_SolutionEA",
             "send GameEngine UseHint", "frames 20", "show GameEngine/menuButtons2/Img_Hint",
             // bought: the button now only turns the hint off and on
@@ -125,7 +118,7 @@ public class RoundTests
     public void WithoutItemsTheNotEnoughPopupLeadsToTheShopAndAnAdGivesTheHint()
     {
         using var game = new GameRun();
-        string output = game.Run(GameRun.Then(GameRun.Then(ToLevel5, HintTutorial),
+        string output = game.Run(GameRun.Then(GameRun.Then(GameRun.ToLevel5, HintTutorial),
             "send GameEngine HintPopup", "frames 5", "send GameEngine UseHint", "frames 20",
             "show GameEngine/infficientHint", "send GameEngine BuyHint", "frames 10", "show \"ShopPopup(Clone)\"",
             "send GameEngine ViewHintAD", "wait 1", "show GameEngine/menuButtons2/Img_Hint"));
@@ -141,7 +134,7 @@ public class RoundTests
     {
         using var game = new GameRun();
         // Global.nFailCapacity 3: three retries count, the fourth failure (the fox dies) offers the ad
-        string output = game.Run(GameRun.Then(ToLevel5,
+        string output = game.Run(GameRun.Then(GameRun.ToLevel5,
             "send GameEngine RetryMode", "wait 1", "send GameEngine RetryMode", "wait 1", "send GameEngine RetryMode", "wait 1",
             "show \"HintADPopup(Clone)\"", "send GameEngine TogglePlay", "wait 2", "send \"Player(Clone)_0\" KillFox", "wait 1",
             "show Result_Fail", "show \"HintADPopup(Clone)\"", "click \"HintADPopup(Clone)/HintAD_btn_WatchAd\"", "wait 1"));

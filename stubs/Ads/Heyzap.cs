@@ -37,61 +37,51 @@ namespace Heyzap
     {
     }
 
+    // One kind of ad: fetched (available unless offline), then shown through the kind's display listener.
+    class HZAd
+    {
+        public System.Action<string, string> listener;
+        public bool available;
+
+        public void Fetch()
+        {
+            available = HeyzapAds.Online();
+            HeyzapAds.Report(listener, available ? "available" : "fetch_failed");
+        }
+
+        public void Show(params string[] states)
+        {
+            if (!available)
+            {
+                HeyzapAds.Report(listener, "failed");
+                return;
+            }
+            available = false;
+            HeyzapAds.Report(listener, states);
+        }
+    }
+
     public class HZIncentivizedAd : MonoBehaviour
     {
         public delegate void AdDisplayListener(string state, string tag);
 
-        static AdDisplayListener listener;
-        static bool available;
+        static readonly HZAd ad = new HZAd();
 
-        public static void SetDisplayListener(AdDisplayListener l) { listener = l; }
-
-        public static void Fetch()
-        {
-            available = HeyzapAds.Online();
-            HeyzapAds.Report((s, t) => listener?.Invoke(s, t), available ? "available" : "fetch_failed");
-        }
-
-        public static bool IsAvailable() { return available; }
-
-        public static void Show()
-        {
-            if (!available)
-            {
-                HeyzapAds.Report((s, t) => listener?.Invoke(s, t), "failed");
-                return;
-            }
-            available = false;
-            HeyzapAds.Report((s, t) => listener?.Invoke(s, t), "show", "incentivized_result_complete", "hide");
-        }
+        public static void SetDisplayListener(AdDisplayListener l) { ad.listener = (s, t) => l(s, t); }
+        public static void Fetch() { ad.Fetch(); }
+        public static bool IsAvailable() { return ad.available; }
+        public static void Show() { ad.Show("show", "incentivized_result_complete", "hide"); }
     }
 
     public class HZInterstitialAd : MonoBehaviour
     {
         public delegate void AdDisplayListener(string state, string tag);
 
-        static AdDisplayListener listener;
-        static bool available;
+        static readonly HZAd ad = new HZAd();
 
-        public static void SetDisplayListener(AdDisplayListener l) { listener = l; }
-
-        public static void Fetch()
-        {
-            available = HeyzapAds.Online();
-            HeyzapAds.Report((s, t) => listener?.Invoke(s, t), available ? "available" : "fetch_failed");
-        }
-
-        public static bool IsAvailable() { return available; }
-
-        public static void Show()
-        {
-            if (!available)
-            {
-                HeyzapAds.Report((s, t) => listener?.Invoke(s, t), "failed");
-                return;
-            }
-            available = false;
-            HeyzapAds.Report((s, t) => listener?.Invoke(s, t), "show", "hide");
-        }
+        public static void SetDisplayListener(AdDisplayListener l) { ad.listener = (s, t) => l(s, t); }
+        public static void Fetch() { ad.Fetch(); }
+        public static bool IsAvailable() { return ad.available; }
+        public static void Show() { ad.Show("show", "hide"); }
     }
 }
