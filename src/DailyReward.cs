@@ -2,12 +2,12 @@
  * The daily login reward popup (Prefabs/Popups/DailyRewardPopup), opened from Main and after the
  * first clear of stage 1-1. The reward is login reward Data.nDailyRewardNum as Data.SaveAll
  * registers it: type 0 (a hint, item kind 0), quantity 1. Watching the ad doubles it (ADBonus).
+ * It closes as the daily event check popup does.
  */
 using Assets.Scripts;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
-public class DailyReward : MonoBehaviour
+public class DailyReward : DailyRewardCheck
 {
 	public UILabel AD_ButtonText;
 
@@ -62,18 +62,5 @@ public class DailyReward : MonoBehaviour
 		}
 		this.Confirm.transform.localPosition = new Vector3(0f, this.Confirm.transform.localPosition.y, this.Confirm.transform.localPosition.z);
 		this.Reward.transform.FindChild("txt_EA").GetComponent<UILabel>().text = "x" + 1 * this.ADBonus;
-	}
-
-	public void Close()
-	{
-		if (SceneManager.GetActiveScene().name == "GameScene")
-		{
-			GameEngine.loadedObjects.RemoveAt(GameEngine.loadedObjects.Count - 1);
-		}
-		else
-		{
-			Global.loadedObjects.RemoveAt(Global.loadedObjects.Count - 1);
-		}
-		UnityEngine.Object.Destroy(base.gameObject);
 	}
 }
