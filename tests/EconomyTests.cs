@@ -112,6 +112,13 @@ public class EconomyTests
         game.Seed(p => StaminaTime(p, TimeSpan.FromHours(3)));
         game.Run(Boot);
         Assert.Equal(5, game.Player().GetStamina());
+
+        // left and back at once: the countdown goes on where it was, no stamina comes early
+        game.Seed(p => { GameRun.Returning(p); p.UseStamina(); p.UseStamina(); StaminaTime(p, TimeSpan.FromMinutes(5)); });
+        string output = game.Run(Boot, "send PopupManager StaminaStatus", "frames 2", "pause true", "pause false",
+            "pause true", "pause false", "frames 2", "show \"StaminaPopup(Clone)/txt_Timer\"");
+        Assert.Matches("^04:[45][0-9]$", GameRun.Shown(output, "txt_Timer", "UILabel.text"));
+        Assert.Equal(3, game.Player().GetStamina());
     }
 
     [Fact]
