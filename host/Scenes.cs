@@ -27,6 +27,8 @@ public static class Scenes
             ("Fox", new[] { "Spine.Unity.SkeletonAnimation" }),
             // kept from the start (DontDestroyOnLoad): Main and Credit use it also when the prologue is not shown
             ("PrologueSound", new[] { "PrologueSound", "UnityEngine.AudioSource", "TweenVolume" }),
+            // the lobby music, kept from the start as well
+            ("MainSound", new[] { "MainSound", "UnityEngine.AudioSource" }),
             Popups, Camera }),
         ("Prologue", new[] {
             // six panels, a fade between each two
@@ -36,7 +38,6 @@ public static class Scenes
             ("btn_Next", new[] { "ToggleNext" }),
             Popups, Camera }),
         ("Main", new[] {
-            ("MainSound", new[] { "MainSound", "UnityEngine.AudioSource" }),
             // the chapter cards (placeholders; the first's ChapterNum is 0), their stars in a box each; the map cards; the tabs on a panel
             ("MainScene", new[] { "MainScene chapters=" + Cards("Chapter_{0}") + " chapterRating=" + Cards("Chapter_{0}/Stars/Rating")
                 + " challengeChapters=" + Cards("Challenge_{0}") + " challengeChapterRating=" + Cards("Challenge_{0}/Stars/Rating")

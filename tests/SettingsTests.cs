@@ -25,13 +25,17 @@ public class SettingsTests
     public void ProfileShowsThePlayerAndTakesANameAndACountry()
     {
         using var game = new GameRun();
+        game.Run("frames 400");
+        CustomTests.Publish(game, "-m1", CustomTests.Uuid(game), "Mine", 0, 0, file: false);
+        CustomTests.Publish(game, "-m2", CustomTests.Uuid(game), "Mine 2", 0, 0, file: false);
         string output = game.Run(Cmds(OpenSettings, new[] {
-            "wait 2", "click " + P("Setting_btn_Profile"), "show " + P("totalPlayTime"),
+            "wait 2", "click " + P("Setting_btn_Profile"), "show " + P("totalPlayTime"), "show " + P("totalCreateMaps"),
             "click " + P("Setting_btn_SetUserName"), "send " + P("UserName") + " Submit", "frames 2", "show UI_Camera/NoticePopup(Clone)/txt_Description",
             "send " + P("UserName") + " set_value Foxy", "send " + P("UserName") + " Submit", "show " + P("Setting_txt_ProfileID"),
             "click " + P("ChangeCountry"), "click " + P("SettingMenu6/kr"), "show " + P("CountryFlag") }));
 
         Assert.Matches(@"^00h:00m:\d\ds$", GameRun.Shown(output, "totalPlayTime", "UILabel.text"));
+        Assert.Equal("2", GameRun.Shown(output, "totalCreateMaps", "UILabel.text"));
         Assert.Equal("T19_R111", GameRun.Shown(output, "txt_Description", "UILabel.text"));   // an empty name: the notice
         Assert.Equal("Foxy", GameRun.Shown(output, "Setting_txt_ProfileID", "UILabel.text"));
         Assert.Equal("kr", GameRun.Shown(output, "CountryFlag", "UISprite.spriteName"));
@@ -44,14 +48,17 @@ public class SettingsTests
     public void OptionsAreSavedAndALanguageReloadsTheScreen()
     {
         using var game = new GameRun();
-        string output = game.Run(Cmds(OpenSettings, new[] {
-            "click " + P("Setting_btn_Setting"), "click " + P("Setting_btn_BGM"), "click " + P("Setting_btn_SFX"),
+        // after a trip to a level list and back, music off stops the lobby music that plays
+        string output = game.Run(Cmds(new[] { "frames 400", "send PrologueManager Skip", "frames 200",
+            "send MainScene OnClickChapter Chapter_1", "frames 60", "send LevelManager Back", "frames 100" }, OpenSettings.Skip(3).ToArray(), new[] {
+            "click " + P("Setting_btn_Setting"), "click " + P("Setting_btn_BGM"), "show MainSound", "click " + P("Setting_btn_SFX"),
             "click " + P("Setting_btn_Record"), "click " + P("Setting_btn_Push"), "click " + P("Resolution_Low"),
             "show " + P("Setting_txt_Language"), "click " + P("Setting_btn_Language"), "click " + P("Setting_btn_Languages2"),
             "wait 1", "scene", "show " + P("Setting_txt_Language"), "show " + P("LanguageCountryFlag") }));
 
         Assert.Equal(new[] { "False", "False", "True", "False", "2" },
             new[] { "BGM", "SFX", "Recording", "Notification", "Resolution" }.Select(game.Pref));
+        Assert.Equal("False", GameRun.Shown(output, "MainSound", "AudioSource.enabled"));
         Assert.Equal("3", game.Pref("Language"));
         int reload = output.IndexOf("scene: Main");
         Assert.Equal("English", GameRun.Shown(output.Substring(0, reload), "Setting_txt_Language", "UILabel.text"));
