@@ -131,7 +131,6 @@ public static class Scenes
             ("Skins/Skin0", new[] { "SkinData SkinNum=0", "TweenScale" }),
             ("Skins/Skin1", new[] { "SkinData SkinNum=1", "TweenScale" }),
             ("Skins/Skin2", new[] { "SkinData SkinNum=2 bSelling=true", "TweenScale" }),
-            ("Skins/Skin3", new[] { "SkinData SkinNum=3 bSelling=true", "TweenScale" }),
             ("CenterCollider", new string[0]),
             Popups, Camera }),
         ("ADScene", new[] {

@@ -158,19 +158,24 @@ public class EconomyTests
     public void SkinsAreBoughtWithGemsAndChosen()
     {
         using var game = new GameRun();
-        game.Seed(p => { GameRun.Returning(p); p.AddCash(350); });
-        string skin3 = "hit Skins/Skin3 CenterCollider";
-        string output = game.Run(Boot, "send MainScene FoxRoom", "frames 60", "scene",
-            "hit Skins/Skin2 CenterCollider", "frames 2", "show FoxRoom/SkinName",
-            "click FoxRoom/btn_Buy", "frames 2", "click FoxRoom/btn_Select", "frames 2",
-            skin3, "frames 2", "click FoxRoom/btn_Buy", "frames 2", "show \"InfficientPopup(Clone)/txt_Description\"");
+        game.Seed(p => { GameRun.Returning(p); p.AddCash(250); });
+        string skin2 = "hit Skins/Skin2 CenterCollider";
+        string output = game.Run(Boot, "send MainScene FoxRoom", "frames 60", "scene", skin2, "frames 2",
+            "show FoxRoom/SkinName", "click FoxRoom/btn_Buy", "frames 2", "show \"InfficientPopup(Clone)/txt_Description\"");
         Assert.Contains("scene: FoxRoom", output);
         Assert.Equal("T18_R3", GameRun.Shown(output, "SkinName", "UILabel.text"));
         Assert.Equal("T0_R20", GameRun.Shown(output, "txt_Description", "UILabel.text"));
+        Assert.False(game.Player().isSkinPurchased(2));
+
+        // enough gems: skin 2 bought and chosen; only the skins the game can load are offered
+        game.Seed(p => p.AddCash(450));
+        game.Run(Boot, "send MainScene FoxRoom", "frames 60", skin2, "frames 2", "click FoxRoom/btn_Buy", "frames 2",
+            "click FoxRoom/btn_Select", "frames 2", "hit Skins/Skin3 CenterCollider", "frames 2",
+            "click FoxRoom/btn_Buy", "frames 2", "click FoxRoom/btn_Select", "frames 2");
         PlayerData player = game.Player();
         Assert.True(player.isSkinPurchased(2));
         Assert.False(player.isSkinPurchased(3));
-        Assert.Equal(50, player.GetCash());
+        Assert.Equal(400, player.GetCash());
         Assert.Equal("2", game.Pref("Skin"));
     }
 
