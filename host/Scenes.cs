@@ -117,7 +117,7 @@ public static class Scenes
             ("StageBGM", new[] { "BGMPlayer", "UnityEngine.AudioSource" }),
             Popups, Camera }),
         ("MapEditorLevel", new[] {
-            ("LevelManager", new[] { "LevelManager" }),
+            ("LevelManager", new[] { "LevelManager NoneSelectLevel=NonSelect/NoneSelectLevel" }),
             Popups, Camera }),
         ("StoryScene", new[] {
             ("StoryScene", new[] { "StoryScene", "StoryStringManager", "UnityEngine.AudioSource" }),

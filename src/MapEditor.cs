@@ -2641,6 +2641,7 @@ public class MapEditor : MonoBehaviour
             bErase = false;
         }
         Global.nPreviousScene = SceneManager.GetActiveScene().buildIndex;
+        Global.C_Type = Global.CustomMapLevelSelectType.MyMap;
         SceneManager.LoadScene("MapEditorLevel");
     }
 

@@ -20,7 +20,7 @@ public class CustomTests
     }
 
     // The player's uuid, as the server stand-in gave it (the key of its user record).
-    static string Uuid(GameRun game)
+    internal static string Uuid(GameRun game)
     {
         var server = JsonNode.Parse(File.ReadAllText(Path.Combine(game.DataFolder, "game_server.json")));
         foreach (var account in server["accounts"].AsObject())
@@ -29,7 +29,7 @@ public class CustomTests
     }
 
     // A published map: its record (as UpdateNewMap writes it) and its file in storage.
-    static void Publish(GameRun game, string id, string user, string name, int plays, int threeStars, bool file = true)
+    internal static void Publish(GameRun game, string id, string user, string name, int plays, int threeStars, bool file = true)
     {
         var map = new MapData(id, user, name, "Ann", "flag3") { playcount = plays, threestar = threeStars, good = 4, bad = 1 };
         Db(game, db => db["map"] = db["map"] ?? new JsonObject());

@@ -72,11 +72,17 @@ public class EditorTests
         int[] link = wip.GetWarpLink(wip.FindObject_type(9, 2, 15).id);
         Assert.Equal(new[] { 9, 2, wip.FindObject_type(7, 2, 14).id, 7, 2 }, new[] { link[1], link[2], link[3], link[4], link[5] });
 
-        // the editor opens the work in progress again; exit leads to Main
+        // the editor opens the work in progress again; its Load lists the player's maps and opens the one picked; exit leads to Main
+        CustomTests.Publish(game, "-m1", CustomTests.Uuid(game), "Mine", 2, 0);
         output = game.Run("frames 400", "key Escape", "frames 100", "send MainScene LoadEditor", "frames 200", "show Player(Clone)_0",
-            "send EditorEngine Exit", "frames 100", "scene");
+            "send EditorEngine LoadLevels", "frames 100", "show Spacer/customLevelbutton(Clone)/MapName",
+            "click Spacer/customLevelbutton(Clone)", "frames 5", "send LevelManager LoadLevel_CustomMap", "wait 3", "scene",
+            "show Goal(Clone)_2", "send EditorEngine Exit", "frames 100", "scene");
         Assert.Contains("Player(Clone)_0 (active)", output);
         Assert.Contains("Transform.position = (1, 0, 0)", output);
+        Assert.Equal("Mine", GameRun.Shown(output, "Spacer/customLevelbutton(Clone)/MapName", "UILabel.text", 0));
+        Assert.Contains("scene: MapEditor", output);
+        Assert.Contains("Goal(Clone)_2 (active)", output);
         Assert.EndsWith("scene: Main", output.Trim());
     }
 
