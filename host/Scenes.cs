@@ -65,6 +65,8 @@ public static class Scenes
             ("btn_ShowAD", new[] { "ADButtonAlarm" }),
             // the random list's difficulty buttons, passed to SelectDifficulties by name
             ("btn_Easy", new string[0]), ("btn_Normal", new string[0]), ("btn_Hard", new string[0]),
+            // the Glory hall's All and Daily buttons, passed to DailyRanking by name
+            ("btn_All", new[] { "UIButton", "UISprite" }), ("btn_Daily", new[] { "UIButton", "UISprite" }),
             Popups, Camera }),
         ("Loading", new[] {
             ("Loading", new[] { "Loading" }),

@@ -59,9 +59,13 @@ public class CustomTests
         using var game = new GameRun();
         Started(game);
         Publish(game, "-m1", "99", "Hills", 10, 8);
+        Publish(game, "-m2", "98", "Dunes", 3, 1);
+        Db(game, db => db["dailymax"] = new JsonObject { [DateTime.Now.ToString("yyyyMMddHHmmss")] = new JsonArray("-m2") });
         string output = game.Run("frames 400", Hall, "show " + Row + "/MapName", "show " + Row + "/Rating",
             "show " + Row + "/PlayTime", "show " + Row + "/Like", "click " + Row, "frames 5", "show Map(Clone)",
-            "send LevelManager ShareMap", "show ShareURL");
+            "send LevelManager ShareMap", "show ShareURL",
+            "send LevelManager DailyRanking btn_Daily", "frames 5", "show " + Row + "/MapName", "show btn_All",
+            "send LevelManager DailyRanking btn_All", "frames 5", "show " + Row + "/MapName", "show btn_Daily");
         Assert.Equal("Hills", GameRun.Shown(output, Row + "/MapName", "UILabel.text", 0));
         Assert.Equal("80%", GameRun.Shown(output, Row + "/Rating", "UILabel.text", 0));
         Assert.Equal("10", GameRun.Shown(output, Row + "/PlayTime", "UILabel.text", 0));
@@ -70,6 +74,11 @@ public class CustomTests
         Assert.Contains("  - Goal(Clone)", output.Substring(output.IndexOf("Map(Clone) (active)")));
         Assert.True(File.Exists(Path.Combine(game.DataFolder, "Levels", "CustomMap", "-m1.xml")));
         Assert.EndsWith("id%3D-m1&apn=YOUR_BUNDLE_ID&ibi=YOUR_BUNDLE_ID", GameRun.Shown(output, "PopupManager/ShareURL", "UILabel.text", 0));
+        // the hall's Daily lists the day's maps, All those most played; each button switches the other's look
+        Assert.Equal("Dunes", GameRun.Shown(output, Row + "/MapName", "UILabel.text", 1));
+        Assert.Equal("CustomLevelListSelectBtn_False", GameRun.Shown(output, "btn_All", "UISprite.spriteName", 0));
+        Assert.Equal("Hills", GameRun.Shown(output, Row + "/MapName", "UILabel.text", 2));
+        Assert.Equal("CustomLevelListSelectBtn_False", GameRun.Shown(output, "btn_Daily", "UISprite.spriteName", 0));
     }
 
     [Fact]
