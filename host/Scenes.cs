@@ -59,8 +59,11 @@ public static class Scenes
             ("GloryHall", new string[0]), ("RandomLevel", new string[0]), ("Favorites", new string[0]),
             Popups, Camera }),
         ("LevelSelect", new[] {
-            ("LevelManager", new[] { "LevelManager NoneSelectLevel=NonSelect/NoneSelectLevel Arcade_Reward=ArcadeReward" }),
+            ("LevelManager", new[] { "LevelManager NoneSelectLevel=NonSelect/NoneSelectLevel Arcade_Reward=ArcadeReward"
+                + " Daily_Reward=Custom_DailyReward" }),
             ("ArcadeReward", new[] { "ChapterReward" }),
+            // the daily list's star rewards, as the Custom_DailyReward prefab that ParsingTime puts in its place after a reset
+            ("Custom_DailyReward", new[] { "ChapterReward" }),
             ("BannerAD", new[] { "BannerAD" }),
             ("btn_ShowAD", new[] { "ADButtonAlarm" }),
             // the random list's difficulty buttons, passed to SelectDifficulties by name

@@ -163,9 +163,17 @@ public class CustomTests
         Assert.Equal(1, (int)map["twostar"]);
         Assert.Equal(2, (int)Db(game)["user"][Uuid(game)]["star"]);
 
-        output = game.Run("frames 400", daily, "show " + Row + "/MapName");
+        // a later visit the same day: the reward panel with the day's stars; the 15-star reward is given once
+        player = game.Seed(p => { for (int i = 0; i < 5; i++) p.SetDailyStar(3, "-d" + i); });
+        output = game.Run("frames 400", daily, "show " + Row + "/MapName", "show Custom_DailyReward/TotalStar",
+            "click Custom_DailyReward/Reward_1", "frames 5", "click DailyChallengeReward(Clone)/Confirm", "frames 5",
+            "click Custom_DailyReward/Reward_1", "frames 5");
         Assert.DoesNotContain("ResetDaily!", output);
         Assert.Equal("Hills", GameRun.Shown(output, Row + "/MapName", "UILabel.text", 0));
+        Assert.Equal("17/45", GameRun.Shown(output, "Custom_DailyReward/TotalStar", "UILabel.text", 0));
+        Assert.Contains("inactive Reward_1", output);
+        Assert.True(game.Player().CheckDailyMapReward(0));
+        Assert.Equal(player.GetCash() + 20, game.Player().GetCash());
     }
 
     [Fact]
