@@ -60,12 +60,17 @@ public static class Scenes
             ("GloryHall", new string[0]), ("RandomLevel", new string[0]), ("Favorites", new string[0]),
             Popups, Camera }),
         ("LevelSelect", new[] {
-            ("LevelManager", new[] { "LevelManager NoneSelectLevel=NonSelect/NoneSelectLevel Arcade_Reward=ArcadeReward" }),
+            ("LevelManager", new[] { "LevelManager NoneSelectLevel=NonSelect/NoneSelectLevel Arcade_Reward=ArcadeReward"
+                + " Daily_Reward=Custom_DailyReward" }),
             ("ArcadeReward", new[] { "ChapterReward" }),
+            // the daily list's star rewards, as the Custom_DailyReward prefab that ParsingTime puts in its place after a reset
+            ("Custom_DailyReward", new[] { "ChapterReward" }),
             ("BannerAD", new[] { "BannerAD" }),
             ("btn_ShowAD", new[] { "ADButtonAlarm" }),
             // the random list's difficulty buttons, passed to SelectDifficulties by name
             ("btn_Easy", new string[0]), ("btn_Normal", new string[0]), ("btn_Hard", new string[0]),
+            // the Glory hall's All and Daily buttons, passed to DailyRanking by name
+            ("btn_All", new[] { "UIButton", "UISprite" }), ("btn_Daily", new[] { "UIButton", "UISprite" }),
             Popups, Camera }),
         ("Loading", new[] {
             ("Loading", new[] { "Loading" }),
@@ -118,7 +123,7 @@ public static class Scenes
             ("StageBGM", new[] { "BGMPlayer", "UnityEngine.AudioSource" }),
             Popups, Camera }),
         ("MapEditorLevel", new[] {
-            ("LevelManager", new[] { "LevelManager" }),
+            ("LevelManager", new[] { "LevelManager NoneSelectLevel=NonSelect/NoneSelectLevel" }),
             Popups, Camera }),
         ("StoryScene", new[] {
             ("StoryScene", new[] { "StoryScene", "StoryStringManager", "UnityEngine.AudioSource" }),
