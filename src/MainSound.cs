@@ -1,6 +1,6 @@
 /*
- * Keeps the first instance's object alive across scene loads; each instance's Start points the
- * shared static BGM at its own AudioSource.
+ * Keeps the first instance's object alive across scene loads and points the shared static BGM at its
+ * AudioSource; a later instance (the scene loaded again) destroys itself.
  */
 using UnityEngine;
 
@@ -16,11 +16,15 @@ public class MainSound : MonoBehaviour
 	public static AudioClip PrologueClip = null;
 	// Use this for initialization
 	void Start () {
-		BGM = GetComponent<AudioSource>();
 		if (!bCreated)
 		{
+			BGM = GetComponent<AudioSource>();
 			DontDestroyOnLoad(transform.gameObject);
 			bCreated = true;
+		}
+		else
+		{
+			Destroy(transform.gameObject);
 		}
 	}
 }

@@ -10,12 +10,15 @@ public class PrologueSound : MonoBehaviour
 	
 	void Start()
 	{
-		BGM = GetComponent<AudioSource>();
-		
 		if(!bCreated)
 		{
+			BGM = GetComponent<AudioSource>();
 			DontDestroyOnLoad(transform.gameObject);
 			bCreated = true;
+		}
+		else
+		{
+			Destroy(transform.gameObject);
 		}
 	}
 }
