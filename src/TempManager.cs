@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 
 public class TempManager : MonoBehaviour
 { 
-	GameObject ExitPopup;
+	public GameObject ExitPopup;
 
 	public static float intervalTimer;
 	public static float backbuttonInterval = 0.5f;
