@@ -155,7 +155,10 @@ public class BackgroundEffects : MonoBehaviour
 			}
 		}
 		backgroundBGM.enabled = Global.isBGM;
-		TweenVolume.Begin(backgroundBGM.gameObject, 5.0f, 1.0f);
+		if (Global.isBGM)
+		{
+			TweenVolume.Begin(backgroundBGM.gameObject, 5.0f, 1.0f);
+		}
 	}
     public void Weather()
     {

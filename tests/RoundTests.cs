@@ -73,6 +73,24 @@ public class RoundTests
     }
 
     [Fact]
+    public void MusicTurnedOffWhileTheDayNightMusicFadesStaysOff()
+    {
+        using var game = new GameRun();
+        game.Run("frames 400");
+        game.Seed(p => { p.SetLevelClear(0, 0, 3, 0); p.UnlockChapter(2, 0); });
+        // 3-1 (after chapter 3's story): its background, without weather, fades the music out and in at the
+        // first day/night check; the music is turned off in the pause menu meanwhile
+        string output = game.Run("frames 400", "send MainScene OnClickChapter Chapter_3", "wait 2", "send StoryScene Skip",
+            "wait 2", "click \"UI_Camera/levelbutton(Clone)#0/LevelButton\"", "frames 90", "show \"Background_3(Clone)\"",
+            "send GameEngine HomeButton", "frames 2", "send GameEngine BGMOnOff HomePopup/btn_BGM",
+            "send GameEngine Back HomePopup", "wait 6", "show \"Background_3(Clone)\"");
+
+        Assert.Equal("True", GameRun.Shown(output, "Background_3(Clone)", "AudioSource.enabled", 0));
+        Assert.Equal("False", game.Pref("BGM"));
+        Assert.Equal("False", GameRun.Shown(output, "Background_3(Clone)", "AudioSource.enabled", 1));
+    }
+
+    [Fact]
     public void NextLevelWithoutStaminaShowsTheLackStaminaPopup()
     {
         using var game = new GameRun();
