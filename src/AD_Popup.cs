@@ -105,6 +105,7 @@ public class AD_Popup : MonoBehaviour
 
                 if (!bBackPressed)
                 {
+                    bBackPressed = true;
                     this.Exit();
                 }
 

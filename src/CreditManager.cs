@@ -63,7 +63,7 @@ public class CreditManager : MonoBehaviour
 	{
 		if (Input.GetKey(KeyCode.Escape))
 		{
-			if (!this.bBackPressed)
+			if (!this.bBackPressed && this.closeButton.GetComponent<UIButton>().enabled)
 			{
 				this.bBackPressed = true;
 				this.Exit(this.closeButton);
