@@ -84,6 +84,7 @@ public class Prologue : MonoBehaviour
 			skipped = true;
 			skip.gameObject.SetActive(false);
 			next.gameObject.SetActive(false);
+			StopAllCoroutines();
 			StartCoroutine(SkipFadeOut());
 		}
 	}
