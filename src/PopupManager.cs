@@ -1907,7 +1907,10 @@ public class PopupManager : MonoBehaviour
 
         bGem = true;
         GetPopup(30, 0, 0, false, true);
-        GameObject.Find("SettingPopup(Clone)").GetComponent<PopupInformation>().ShareReward.SetActive(false);
+        if (GameObject.Find("SettingPopup(Clone)") != null)
+        {
+            GameObject.Find("SettingPopup(Clone)").GetComponent<PopupInformation>().ShareReward.SetActive(false);
+        }
     }
 
     public void Contact()
@@ -2159,6 +2162,7 @@ public class PopupManager : MonoBehaviour
         {
             if (bFailed || bLoggedIn)
             { break; }
+            yield return null;
         }
         Debug.Log("Wait Finished");
         if (bLoggedIn)
