@@ -60,7 +60,7 @@ public class ADButtonAlarm : MonoBehaviour
         }
 
         yield return new WaitForSeconds(30);
-        yield return StartCoroutine(Check());
+        StartCoroutine(Check());
     }
 
     public void CheckAlarm()
