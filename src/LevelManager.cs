@@ -1042,7 +1042,7 @@ public class LevelManager : MonoBehaviour
         
         if (!CheckMyMap(mapid))
         {
-            if (Data.pData.GetStamina() <= 0)
+            if ((Data.pData.GetStamina() <= 0) && !Data.pData.IsInfStamina())
                 popupManager.LackStaminaPopup();
 
             else

@@ -209,6 +209,17 @@ public class CustomTests
     }
 
     [Fact]
+    public void InfiniteStaminaPlaysAnotherUsersMapWithNoStaminaLeft()
+    {
+        using var game = new GameRun();
+        Started(game);
+        Publish(game, "-m1", "99", "Hills", 10, 8);
+        game.Seed(p => { while (p.GetStamina() > 0) p.UseStamina(); p.SetStaminaUpdateTime(); p.SIPurchaseSpcItem("stellarfox_item_infinity_energy_permanent"); });
+        string output = game.Run("frames 400", Hall, "click " + Row, "frames 5", "send LevelManager LoadLevel_CustomMap", "wait 2", "scene");
+        Assert.Contains("scene: GameScene", output);
+    }
+
+    [Fact]
     public void ShareLinkOpensTheMapAndSharingItGivesItsId()
     {
         using var game = new GameRun();
