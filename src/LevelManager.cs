@@ -544,7 +544,7 @@ public class LevelManager : MonoBehaviour
                 if (i == MapList.Count - 1)
                     CancelLoading();
 
-                if (i >= 40)
+                if (i + 1 >= 40)
                 {
                     CancelLoading();
                     break;
