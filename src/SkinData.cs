@@ -42,11 +42,14 @@ public class SkinData : MonoBehaviour
 
 	void OnTriggerExit2D ( Collider2D col ) 
 	{
-		bCurrent = false;
-		GetComponent<TweenScale>().from = new Vector3(1.3f, 1.3f, 1.3f);
-		GetComponent<TweenScale>().to = new Vector3(1, 1, 1);
-		GetComponent<TweenScale>().ResetToBeginning();
-		GetComponent<TweenScale>().enabled = true;
+		if(col.gameObject.name == "CenterCollider")
+		{
+			bCurrent = false;
+			GetComponent<TweenScale>().from = new Vector3(1.3f, 1.3f, 1.3f);
+			GetComponent<TweenScale>().to = new Vector3(1, 1, 1);
+			GetComponent<TweenScale>().ResetToBeginning();
+			GetComponent<TweenScale>().enabled = true;
+		}
 	}
 	
 	private void CheckSkinData()
