@@ -65,6 +65,28 @@ public class LobbyTests
         Assert.Equal(68, sounds.Length);
     }
 
+    // A table saved with Windows line ends and one after its last row, read in the third language
+    [Fact]
+    public void TextTableWithWindowsLineEndsAndALastLineEndReadsItsRows()
+    {
+        string table = Path.Combine(AppContext.BaseDirectory, "Resources", "Text", "Strings_0.csv");
+        string saved = File.ReadAllText(table);
+        using var game = new GameRun();
+        game.Seed(GameRun.Returning);
+        UnityEngine.PlayerPrefs.SetInt("Language", 3);
+        try
+        {
+            File.WriteAllText(table, saved.Replace("\n", "\r\n") + "\r\n");
+            string output = game.Run(Boot, "show MainScene/txt_tapToStart");
+            NoExceptions(output);
+            Assert.Contains("UILabel.text = T0_R34\n", output);
+        }
+        finally
+        {
+            File.WriteAllText(table, saved);
+        }
+    }
+
     [Fact]
     public void PrologueShowsSixPanelsOneNextAtATimeThenMain()
     {

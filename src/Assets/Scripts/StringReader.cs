@@ -19,7 +19,7 @@ namespace Assets.Scripts
         {
             TextAsset data = Resources.Load<TextAsset>(sFilePath);
             string content = data.ToString();
-            string[] lines = content.Split(new string[] { Environment.NewLine }, System.StringSplitOptions.None);
+            string[] lines = content.Split(new string[] { "\r\n", "\r", "\n" }, System.StringSplitOptions.None);
 
             string[,] returnString = null;
             for (int i = 0; i < lines.Length; i++)
@@ -42,13 +42,13 @@ namespace Assets.Scripts
         {   
             TextAsset data = Resources.Load<TextAsset>(sFilePath);
             string content = data.ToString();
-            string[] lines = content.Split(new string[] { Environment.NewLine }, System.StringSplitOptions.None);
+            string[] lines = content.Split(new string[] { "\r\n", "\r", "\n" }, System.StringSplitOptions.None);
 
             string[] values = new string[lines.Length];
             for (int i = 0; i < lines.Length; i++)
             {
                 string[] value = Regex.Split(lines[i].Substring(0, lines[i].Length), pattern);
-                values[i] = value[language].Replace("\"", string.Empty);
+                values[i] = language < value.Length ? value[language].Replace("\"", string.Empty) : string.Empty;
             }
 
             return values;
