@@ -544,7 +544,7 @@ public class LevelManager : MonoBehaviour
                 if (i == MapList.Count - 1)
                     CancelLoading();
 
-                if (i >= 40)
+                if (i + 1 >= 40)
                 {
                     CancelLoading();
                     break;
@@ -1042,7 +1042,7 @@ public class LevelManager : MonoBehaviour
         
         if (!CheckMyMap(mapid))
         {
-            if (Data.pData.GetStamina() <= 0)
+            if ((Data.pData.GetStamina() <= 0) && !Data.pData.IsInfStamina())
                 popupManager.LackStaminaPopup();
 
             else
