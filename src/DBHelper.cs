@@ -2,15 +2,16 @@
  * Keeps player and level records in the Firebase Realtime Database: levels under "map/<key>",
  * players under "user/<id>", daily picks under "dailymax" and "dailymap". Writes and counter
  * transactions are started but never awaited, so callers regain control before the server has the
- * data. Reads finish in task continuations that pass results to CallbackUser or CallbackMap
- * delegates and start or cancel the LevelSelect loading indicator. The daily lists fetch map ids
- * first and resolve them through the id-list SearchMap, and getMapData completes a share-link open
- * after StorageHelper has saved the level file.
+ * data. Reads finish in task continuations on the main thread that pass results to CallbackUser or
+ * CallbackMap delegates and start or cancel the LevelSelect loading indicator. The daily lists fetch
+ * map ids first and resolve them through the id-list SearchMap, and getMapData completes a share-link
+ * open after StorageHelper has saved the level file.
  */
 using System;
 using Firebase.Unity.Editor;
 using Firebase;
 using Firebase.Database;
+using Firebase.Extensions;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -168,7 +169,7 @@ public class DBHelper : Singleton<DBHelper>
         // receives a record, possibly a freshly created one.
         FirebaseDatabase.DefaultInstance
           .GetReference("user/" + userId)
-          .GetValueAsync().ContinueWith(task => {
+          .GetValueAsync().ContinueWithOnMainThread(task => {
               if (task.IsFaulted)
               {
                   Debug.Log("User Error");
@@ -200,7 +201,7 @@ public class DBHelper : Singleton<DBHelper>
         // the level file is on disk while Global.bDynamic is set.
         FirebaseDatabase.DefaultInstance
           .GetReference("map/" + mapid)
-          .GetValueAsync().ContinueWith(task => {
+          .GetValueAsync().ContinueWithOnMainThread(task => {
               // A failed read does nothing, so StartPreLoad.FinishedLoading is not reached.
               if (task.IsFaulted)
               {
@@ -249,7 +250,7 @@ public class DBHelper : Singleton<DBHelper>
         int i = 0;
         foreach (string id in mapids)
         {
-            FirebaseDatabase.DefaultInstance.GetReference("map/" + id).GetValueAsync().ContinueWith(task =>
+            FirebaseDatabase.DefaultInstance.GetReference("map/" + id).GetValueAsync().ContinueWithOnMainThread(task =>
             {
                 if (task.IsFaulted)
                 {
@@ -300,7 +301,7 @@ public class DBHelper : Singleton<DBHelper>
         FirebaseDatabase.DefaultInstance
             .GetReference("map/")
             .OrderByChild("userid").EqualTo(userid)
-            .GetValueAsync().ContinueWith(task => {
+            .GetValueAsync().ContinueWithOnMainThread(task => {
                 // StartLoading runs before the result is checked, and only in LevelSelect with the
                 // MyMap tab chosen; an empty result cancels it again, while a failed read does
                 // not.
@@ -347,7 +348,7 @@ public class DBHelper : Singleton<DBHelper>
        .GetReference("map/")
      .OrderByChild("playcount")
      .LimitToLast(40)
-     .GetValueAsync().ContinueWith(task => {
+     .GetValueAsync().ContinueWithOnMainThread(task => {
          if (task.IsFaulted)
          {
              callback(null);
@@ -389,7 +390,7 @@ public class DBHelper : Singleton<DBHelper>
        .GetReference("map/")
      .OrderByKey()
      .LimitToLast(40)
-     .GetValueAsync().ContinueWith(task => {
+     .GetValueAsync().ContinueWithOnMainThread(task => {
          if (task.IsFaulted)
          {
              callback(null);
@@ -447,7 +448,7 @@ public class DBHelper : Singleton<DBHelper>
        .GetReference("dailymax/")
        .OrderByKey()
        .LimitToLast(1)
-       .GetValueAsync().ContinueWith(task => {
+       .GetValueAsync().ContinueWithOnMainThread(task => {
            if (task.IsFaulted)
            {
                callback(null);
@@ -493,7 +494,7 @@ public class DBHelper : Singleton<DBHelper>
           .GetReference("dailymap/")
         .OrderByKey()
         .LimitToLast(1)
-        .GetValueAsync().ContinueWith(task => {
+        .GetValueAsync().ContinueWithOnMainThread(task => {
             if (task.IsFaulted)
             {
                 Debug.Log("rank Error");
@@ -544,7 +545,7 @@ public class DBHelper : Singleton<DBHelper>
     {
         FirebaseDatabase.DefaultInstance
           .GetReference("reward")
-        .GetValueAsync().ContinueWith(task => {
+        .GetValueAsync().ContinueWithOnMainThread(task => {
             if (task.IsFaulted)
             {
             }

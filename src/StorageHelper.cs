@@ -5,6 +5,7 @@
  * DBHelper.getMapData, otherwise it loads the level and opens its preview. UploadMap sends a local
  * file and, once done, switches the editor to its publish panel.
  */
+using Firebase.Extensions;
 using Firebase.Storage;
 using System.Collections.Generic;
 using UnityEngine;
@@ -69,7 +70,7 @@ public class StorageHelper
         }
 
         // Canceled and failed downloads both report false.
-        mapRef.GetFileAsync(mappath).ContinueWith(task => {
+        mapRef.GetFileAsync(mappath).ContinueWithOnMainThread(task => {
             if (!task.IsFaulted && !task.IsCanceled)
             {
                 Debug.Log("File downloaded.");
@@ -121,7 +122,7 @@ public class StorageHelper
         }
             
         
-        mapRef.GetFileAsync(mappath).ContinueWith(task => {
+        mapRef.GetFileAsync(mappath).ContinueWithOnMainThread(task => {
             if (!task.IsFaulted && !task.IsCanceled)
             {
                 Debug.Log("File downloaded.");
@@ -157,7 +158,7 @@ public class StorageHelper
 
         StorageReference mapRef = maplist.Child(mapid);
 
-        mapRef.PutFileAsync(mapPath).ContinueWith(task => {
+        mapRef.PutFileAsync(mapPath).ContinueWithOnMainThread(task => {
             if (task.IsFaulted || task.IsCanceled) {
                Debug.Log(task.Exception.ToString());
 
