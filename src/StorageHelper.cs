@@ -128,8 +128,8 @@ public class StorageHelper
                 Debug.Log("File downloaded.");
 
                 // In the share-link flow DBHelper.getMapData reads the record and loads this file;
-                // otherwise the level is loaded here and its preview opened. A failed download
-                // does nothing further.
+                // otherwise the level is loaded here and its preview opened. A failed preview
+                // download does nothing further.
                 if(Global.bDynamic)
                 {
                     Debug.Log("File Load");
@@ -144,6 +144,15 @@ public class StorageHelper
                     LevelManager.levelManager.ScenePreview();
                 }
                 
+            }
+            else if (Global.bDynamic)
+            {
+                // A failed download drops the share link; in PreLoad the start goes on without it.
+                Global.bDynamic = false;
+                if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "PreLoad")
+                {
+                    StartPreLoad.FinishedLoading();
+                }
             }
 
         });

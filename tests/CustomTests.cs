@@ -220,4 +220,15 @@ public class CustomTests
         Assert.Equal("Hills", GameRun.Shown(output, "GameEngine/CustomMapName", "UILabel.text", 0));
         Assert.Contains("id%3D-m1&", GameRun.Shown(output, "PopupManager/ShareURL", "UILabel.text", 0));
     }
+
+    // A link opened while the game starts, to a map whose level file is not in storage: the start goes on.
+    [Fact]
+    public void ShareLinkToAMapWithoutItsFileLetsTheStartGoOn()
+    {
+        using var game = new GameRun();
+        Started(game);
+        Publish(game, "-m1", "99", "Hills", 10, 8, file: false);
+        string output = game.Run("frames 5", "link https://links.example/map?id=-m1", "frames 400", "scene");
+        Assert.Contains("scene: Main", output);
+    }
 }
