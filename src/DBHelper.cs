@@ -202,10 +202,14 @@ public class DBHelper : Singleton<DBHelper>
         FirebaseDatabase.DefaultInstance
           .GetReference("map/" + mapid)
           .GetValueAsync().ContinueWithOnMainThread(task => {
-              // A failed read does nothing, so StartPreLoad.FinishedLoading is not reached.
+              // A failed read drops the share link; in PreLoad the start goes on without it.
               if (task.IsFaulted)
               {
-
+                  Global.bDynamic = false;
+                  if (SceneManager.GetActiveScene().name == "PreLoad")
+                  {
+                      StartPreLoad.FinishedLoading();
+                  }
               }
               else if (task.IsCompleted)
               {
