@@ -58,11 +58,13 @@ public class StorageHelper
 
         StorageReference mapRef = maplist.Child(mapid);
 
-        // Always writes under Application.dataPath and, unlike the other overload, does not create
-        // the folder first.
-        string mappath = Application.dataPath + "/Levels/CustomMap/" + mapid + ".xml";
+        // Writes to the map folder Level_IO reads (the data folder on desktop, persistentDataPath
+        // elsewhere), created first as the other overload does.
+        string mapfolder = Assets.Scripts.Level_IO.sFileLocation + "/Levels/CustomMap/";
+        System.IO.Directory.CreateDirectory(mapfolder);
+        string mappath = mapfolder + mapid + ".xml";
 
-        if (!IsInsideFolder(Application.dataPath + "/Levels/CustomMap/", mappath))
+        if (!IsInsideFolder(mapfolder, mappath))
         {
             Debug.Log("File fail.");
             callback(mapid, false);
