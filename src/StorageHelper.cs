@@ -171,8 +171,11 @@ public class StorageHelper
 
         mapRef.PutFileAsync(mapPath).ContinueWithOnMainThread(task => {
             if (task.IsFaulted || task.IsCanceled) {
-               Debug.Log(task.Exception.ToString());
+               Debug.Log(task.IsFaulted ? task.Exception.ToString() : "Upload canceled.");
 
+               // The waiting panel closes on the map name panel, and the notice tells why.
+               GameEngine.engine.WaitingPanel.SetActive(false);
+               PopupManager.popupManager.DisconnectNetwork();
             }
             else {
                 Debug.Log("Finished uploading...");
@@ -181,7 +184,7 @@ public class StorageHelper
 
                 // On success the waiting panel is hidden, the last entry of
                 // GameEngine.loadedObjects goes to Back, and the publish panel is shown and pushed
-                // onto that list; a failure only logs.
+                // onto that list.
                 GameEngine.engine.WaitingPanel.SetActive(false);
 
                 GameEngine.engine.Back(GameEngine.loadedObjects[GameEngine.loadedObjects.Count - 1]);

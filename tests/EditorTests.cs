@@ -277,6 +277,23 @@ public class EditorTests
         Assert.Equal(link, File.ReadAllText(Path.Combine(game.DataFolder, "clipboard.txt")));
     }
 
+    // Storage refuses the level file (a file stands where its folder goes): the wait ends on the notice.
+    [Fact]
+    public void AFailedUploadClosesTheWaitingPanelAndShowsTheNotice()
+    {
+        using var game = new GameRun();
+        Directory.CreateDirectory(game.DataFolder);
+        File.WriteAllText(Path.Combine(game.DataFolder, "storage"), "");
+        string output = game.Run(Clear.Concat(new[] {
+            "send GameEngine PublishMap", "send GameEngine/SetUserName_MapEditor/UserName set_value Foxy",
+            "send PopupManager SetUserName GameEngine/SetUserName_MapEditor", "frames 20",
+            "send GameEngine/nameSpace set_value Hills", "send GameEngine SetCustomMapName", "frames 30",
+            "show GameEngine/WaitingPanel", "show UI_Camera/NoticePopup(Clone)/txt_Description" }).ToArray());
+
+        Assert.Equal("(inactive)", Activity(output, "GameEngine/WaitingPanel"));
+        Assert.Equal("T0_R25", GameRun.Shown(output, "UI_Camera/NoticePopup(Clone)/txt_Description", "text", 0));
+    }
+
     [Fact]
     public void AnEmptyUserNameIsRefusedAndAnEmptyMapNameBecomesTheUsersNextLevel()
     {
