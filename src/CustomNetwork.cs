@@ -1246,6 +1246,9 @@ public class CustomNetwork : MonoBehaviour{
     {
         var parse = SimpleJSON.JSON.Parse(data);
 
+        if (parse["result"].AsInt != (int)Network.ErrorCode.SUCCESS_RESTORE_PLAYER && CheckErrorCode(parse))
+            return;
+
         Data.pData.SetID(Global.pTP_GPS.Get_GPGS_ID());
         Data.pData.SetUUID(parse["uuid"].AsInt);
 
