@@ -683,6 +683,9 @@ public class CustomNetwork : MonoBehaviour{
             return;
         }
 
+        if (CheckErrorCode(parse))
+            return;
+
         if (parse["version"].AsInt > Data.pData.GetDataVersion())
         {
             var userData = parse["user_data"];
