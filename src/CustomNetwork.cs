@@ -1363,6 +1363,6 @@ public class CustomNetwork : MonoBehaviour{
             Decrypted = msEncrypt.ToArray();
         }
 
-        return System.Text.Encoding.UTF8.GetString(Decrypted);
+        return System.Text.Encoding.UTF8.GetString(Decrypted).TrimEnd('\0');
     }
 }
