@@ -82,7 +82,7 @@ public class ThirdParty_GPS : MonoBehaviour {
         }
     }
 
-    public void Login()
+    public void Login(System.Action onLogin = null)
     {
         if (Social.localUser.authenticated == false)
         {
@@ -92,6 +92,8 @@ public class ThirdParty_GPS : MonoBehaviour {
                 {
                     isLogin = true;
                     PopupManager.bLoggedIn = true;
+                    if (onLogin != null)
+                        onLogin();
                     if(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "PreLoad")
                     {
                         GameObject.Find("PreLoad").GetComponent<StartPreLoad>().bFinishLogin = true;
@@ -174,15 +176,20 @@ public class ThirdParty_GPS : MonoBehaviour {
         });
     }
 
+    // Sign-in answers later, so a player not yet signed in sees the board once it succeeds.
     public void ShowLeaderBoard()
     {
-        Login();
-        Social.ShowLeaderboardUI(); // 리더보드 화면으로 이동
+        if (Social.localUser.authenticated)
+            Social.ShowLeaderboardUI(); // 리더보드 화면으로 이동
+        else
+            Login(Social.ShowLeaderboardUI);
     }
 
     public void ShowAchieveBoard()
     {
-        Login();
-        Social.ShowAchievementsUI(); // 업적 화면으로 이동
+        if (Social.localUser.authenticated)
+            Social.ShowAchievementsUI(); // 업적 화면으로 이동
+        else
+            Login(Social.ShowAchievementsUI);
     }
 }
