@@ -34,7 +34,7 @@ public class CheckNetwork : MonoBehaviour
 			this.count = 0;
 		}
 		yield return new WaitForSeconds(5f);
-		yield return this.NetworkChecking();
+		base.StartCoroutine("NetworkChecking");
 		yield break;
 	}
 }
