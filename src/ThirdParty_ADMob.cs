@@ -122,7 +122,8 @@ public class ThirdParty_ADMob : MonoBehaviour
         float fRatio = Screen.width / 1280.0f;
 
         float fBannerHeight = 80.0f * fRatio;
-        float fRealBannerHeight = fBannerHeight * 160 / Screen.dpi;
+        // Screen.dpi is 0 when unknown; the baseline 160 then keeps the height as it is.
+        float fRealBannerHeight = fBannerHeight * 160 / (Screen.dpi > 0 ? Screen.dpi : 160);
 
 
         BannerView_AdMob = new BannerView(adUnitId, new AdSize((int)(fRealBannerHeight * 6.4f), (int)fRealBannerHeight), AdPosition.Bottom);
