@@ -683,6 +683,9 @@ public class CustomNetwork : MonoBehaviour{
             return;
         }
 
+        if (CheckErrorCode(parse))
+            return;
+
         if (parse["version"].AsInt > Data.pData.GetDataVersion())
         {
             var userData = parse["user_data"];
@@ -1246,6 +1249,9 @@ public class CustomNetwork : MonoBehaviour{
     {
         var parse = SimpleJSON.JSON.Parse(data);
 
+        if (parse["result"].AsInt != (int)Network.ErrorCode.SUCCESS_RESTORE_PLAYER && CheckErrorCode(parse))
+            return;
+
         Data.pData.SetID(Global.pTP_GPS.Get_GPGS_ID());
         Data.pData.SetUUID(parse["uuid"].AsInt);
 
@@ -1357,6 +1363,6 @@ public class CustomNetwork : MonoBehaviour{
             Decrypted = msEncrypt.ToArray();
         }
 
-        return System.Text.Encoding.UTF8.GetString(Decrypted);
+        return System.Text.Encoding.UTF8.GetString(Decrypted).TrimEnd('\0');
     }
 }

@@ -5,6 +5,7 @@
  * DBHelper.getMapData, otherwise it loads the level and opens its preview. UploadMap sends a local
  * file and, once done, switches the editor to its publish panel.
  */
+using Firebase.Extensions;
 using Firebase.Storage;
 using System.Collections.Generic;
 using UnityEngine;
@@ -57,11 +58,13 @@ public class StorageHelper
 
         StorageReference mapRef = maplist.Child(mapid);
 
-        // Always writes under Application.dataPath and, unlike the other overload, does not create
-        // the folder first.
-        string mappath = Application.dataPath + "/Levels/CustomMap/" + mapid + ".xml";
+        // Writes to the map folder Level_IO reads (the data folder on desktop, persistentDataPath
+        // elsewhere), created first as the other overload does.
+        string mapfolder = Assets.Scripts.Level_IO.sFileLocation + "/Levels/CustomMap/";
+        System.IO.Directory.CreateDirectory(mapfolder);
+        string mappath = mapfolder + mapid + ".xml";
 
-        if (!IsInsideFolder(Application.dataPath + "/Levels/CustomMap/", mappath))
+        if (!IsInsideFolder(mapfolder, mappath))
         {
             Debug.Log("File fail.");
             callback(mapid, false);
@@ -69,7 +72,7 @@ public class StorageHelper
         }
 
         // Canceled and failed downloads both report false.
-        mapRef.GetFileAsync(mappath).ContinueWith(task => {
+        mapRef.GetFileAsync(mappath).ContinueWithOnMainThread(task => {
             if (!task.IsFaulted && !task.IsCanceled)
             {
                 Debug.Log("File downloaded.");
@@ -121,14 +124,14 @@ public class StorageHelper
         }
             
         
-        mapRef.GetFileAsync(mappath).ContinueWith(task => {
+        mapRef.GetFileAsync(mappath).ContinueWithOnMainThread(task => {
             if (!task.IsFaulted && !task.IsCanceled)
             {
                 Debug.Log("File downloaded.");
 
                 // In the share-link flow DBHelper.getMapData reads the record and loads this file;
-                // otherwise the level is loaded here and its preview opened. A failed download
-                // does nothing further.
+                // otherwise the level is loaded here and its preview opened. A failed preview
+                // download does nothing further.
                 if(Global.bDynamic)
                 {
                     Debug.Log("File Load");
@@ -144,6 +147,15 @@ public class StorageHelper
                 }
                 
             }
+            else if (Global.bDynamic)
+            {
+                // A failed download drops the share link; in PreLoad the start goes on without it.
+                Global.bDynamic = false;
+                if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "PreLoad")
+                {
+                    StartPreLoad.FinishedLoading();
+                }
+            }
 
         });
     }
@@ -157,10 +169,13 @@ public class StorageHelper
 
         StorageReference mapRef = maplist.Child(mapid);
 
-        mapRef.PutFileAsync(mapPath).ContinueWith(task => {
+        mapRef.PutFileAsync(mapPath).ContinueWithOnMainThread(task => {
             if (task.IsFaulted || task.IsCanceled) {
-               Debug.Log(task.Exception.ToString());
+               Debug.Log(task.IsFaulted ? task.Exception.ToString() : "Upload canceled.");
 
+               // The waiting panel closes on the map name panel, and the notice tells why.
+               GameEngine.engine.WaitingPanel.SetActive(false);
+               PopupManager.popupManager.DisconnectNetwork();
             }
             else {
                 Debug.Log("Finished uploading...");
@@ -169,7 +184,7 @@ public class StorageHelper
 
                 // On success the waiting panel is hidden, the last entry of
                 // GameEngine.loadedObjects goes to Back, and the publish panel is shown and pushed
-                // onto that list; a failure only logs.
+                // onto that list.
                 GameEngine.engine.WaitingPanel.SetActive(false);
 
                 GameEngine.engine.Back(GameEngine.loadedObjects[GameEngine.loadedObjects.Count - 1]);
