@@ -109,7 +109,9 @@ namespace Assets.Scripts
             {
                 if (triggerobj == null)
                 {
-                    triggermap.Add(new Trigger(obj, -1));
+                    triggerobj = new Trigger(obj, -1);
+                    triggerobj.type = trigger_type;
+                    triggermap.Add(triggerobj);
                 }
                 else
                 {
