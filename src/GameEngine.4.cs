@@ -514,13 +514,15 @@ public partial class GameEngine : MonoBehaviour {
 	public void NextLevel(GameObject pressed)
 	{
 		int terrainCount = 0;
+		int[][] levelCount = Global.chapterLevelCount;
 		if (Global.LevelType == 0) {
 			terrainCount = Global.chapterLevelCount.Length;
 		} else if (Global.LevelType == 1) {
 			terrainCount = Global.challengeLevelCount.Length;
+			levelCount = Global.challengeLevelCount;
 		}
 		
-		if (Global.selectedChapter == terrainCount && Global.selectedLevel == 18) {
+		if (Global.selectedChapter == terrainCount && Global.selectedLevel == levelCount[Global.selectedChapter - 1][0]) {
 			if (Global.LevelType == 0) {
 				Global.bViewStoryPopup = false;
 				Global.bViewStoryGameScene = true;
@@ -532,7 +534,7 @@ public partial class GameEngine : MonoBehaviour {
 		}
 		else {
 		if(Data.pData.GetStamina() > 0 || Data.pData.IsInfStamina()){
-		if(Global.selectedLevel < Global.chapterLevelCount[Global.selectedChapter - 1][0]){
+		if(Global.selectedLevel < levelCount[Global.selectedChapter - 1][0]){
 			((ButtonSFX)pressed.GetComponent (typeof(ButtonSFX))).OnClick ();
 			pressed.GetComponent<UIButton>().enabled = false;
 					
@@ -551,7 +553,7 @@ public partial class GameEngine : MonoBehaviour {
 			loadedObjects.Clear ();
 
 			StartCoroutine(StartNextLevel());
-		}else if(Global.selectedLevel == Global.chapterLevelCount[Global.selectedChapter-1][0]){
+		}else if(Global.selectedLevel == levelCount[Global.selectedChapter-1][0]){
 			
 			if (Global.LevelType == 0 && Data.pData.isChapterAllClear (Global.selectedChapter - 1, 0))
 			{
