@@ -627,7 +627,7 @@ public partial class GameEngine : MonoBehaviour
 		// true, every curve row is sent to checkTouch as a drawn position.
 		if (Global.LevelType == 0 && Global.selectedChapter == 1 && Global.selectedLevel == 2)
 		{ // 1-2 스테이지에만 최초의 한 획만!!
-			tutorialInkPos = new Vector3[4];
+			tutorialInkPos = new Vector3[3];
 
 			tutorialInkPos[0] = new Vector3(9.15f, -15.42f, 0);
 			tutorialInkPos[1] = new Vector3(16.4f, -8.755f, 0);

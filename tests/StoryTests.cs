@@ -72,6 +72,16 @@ public class StoryTests
     }
 
     [Fact]
+    public void Tutorial12DrawsItsStrokeToTheThirdPoint()
+    {
+        using var game = new GameRun();
+        // 1-1, then Next: 1-2 opens with its scripted stroke; the fox fire stays at the stroke's last dot
+        string output = game.Run("frames 400", "key Escape", "frames 120", "send MainScene TouchStart", "frames 200",
+            "send GameEngine NextLevel nextButton", "wait 3", "show \"FoxFire(Clone)\"");
+        Assert.Equal("(23.65, -2.09, 0)", GameRun.Shown(output, "FoxFire(Clone)", "Transform.position"));
+    }
+
+    [Fact]
     public void ChallengeTutorialShowsOnceChapter1IsAllClear()
     {
         using var game = new GameRun();
