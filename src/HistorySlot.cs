@@ -170,7 +170,13 @@ public class HistorySlot : MonoBehaviour
 
                         }
                         break;
-                    default: break;
+                    default:
+                        if (!button.enabled)
+                        {
+                            button.enabled = true;
+                            GetComponent<UISprite>().alpha = 1;
+                        }
+                        break;
                 }
             }
         }

@@ -87,6 +87,20 @@ public class EditorTests
     }
 
     [Fact]
+    public void AHistorySlotIsDimmedWhileMovingAndUsableAfter()
+    {
+        using var game = new GameRun();
+        string output = game.Run(OpenEditor.Concat(new[] {
+            "send EditorEngine ToggleObjectMode btn_ObjectMode", "send EditorEngine ToggleObjectMove", "frames 2",
+            "show HistoryGrid/HistorySlot_4", "send EditorEngine ToggleObjectMove", "frames 2",
+            "show HistoryGrid/HistorySlot_4" }).ToArray());
+        // the fourth slot holds the spike
+        Assert.Equal("(1, 1, 1, 0.5)", GameRun.Shown(output, "HistoryGrid/HistorySlot_4", "UISprite.color", 0));
+        Assert.Equal("(1, 1, 1, 1)", GameRun.Shown(output, "HistoryGrid/HistorySlot_4", "UISprite.color", 1));
+        Assert.Equal("True", GameRun.Shown(output, "HistoryGrid/HistorySlot_4", "UIButton.enabled", 1));
+    }
+
+    [Fact]
     public void PlayTestNeedsThreeStarsAFoxAndAGoal()
     {
         using var game = new GameRun();
