@@ -543,14 +543,20 @@ public class Player : MonoBehaviour
                         BlackStarCollision(c.obj);
                         break;
                     case "WhiteBar(Clone)":
-                        GameObject WhitebounceBar = Instantiate(bounceBarEffect, c.col.contacts[0].point, Quaternion.identity);
-                        WhitebounceBar.GetComponent<Animator>().SetTrigger("White");
-                        BounceBar();
+                        if (c.type == 1)
+                        {
+                            GameObject WhitebounceBar = Instantiate(bounceBarEffect, c.col.contacts[0].point, Quaternion.identity);
+                            WhitebounceBar.GetComponent<Animator>().SetTrigger("White");
+                            BounceBar();
+                        }
                         break;
                     case "YellowBar(Clone)":
-                        GameObject YellowbounceBar = Instantiate(bounceBarEffect, c.col.contacts[0].point, Quaternion.identity);
-                        YellowbounceBar.GetComponent<Animator>().SetTrigger("Yellow");
-                        BounceBar();
+                        if (c.type == 1)
+                        {
+                            GameObject YellowbounceBar = Instantiate(bounceBarEffect, c.col.contacts[0].point, Quaternion.identity);
+                            YellowbounceBar.GetComponent<Animator>().SetTrigger("Yellow");
+                            BounceBar();
+                        }
                         break;
                     default:
                         break;
