@@ -749,28 +749,28 @@ public class Player : MonoBehaviour
     void AcquireStar(Transform col)
     {
         Instantiate(StarGetEffect, col.gameObject.transform.position, Quaternion.identity);
-        Data.SaveData("StarsCollected");
         if (col.gameObject != null)
         {
             if (!GameEngine.nStars.Contains(col.gameObject.GetInstanceID())) //если не собираем звезду повторно
             {
                 GameEngine.nStars.Add(col.gameObject.GetInstanceID());
-            }
-            switch (GameEngine.nStars.Count)
-            {
-                case 1:
-                    if (Global.isSFX)
-                        Global.SFX.PlayOneShot(SoundManager.audioResource[38]);
-                    break;
-                case 2:
-                    if (Global.isSFX)
-                        Global.SFX.PlayOneShot(SoundManager.audioResource[39]);
-                    break;
+                Data.SaveData("StarsCollected");
+                switch (GameEngine.nStars.Count)
+                {
+                    case 1:
+                        if (Global.isSFX)
+                            Global.SFX.PlayOneShot(SoundManager.audioResource[38]);
+                        break;
+                    case 2:
+                        if (Global.isSFX)
+                            Global.SFX.PlayOneShot(SoundManager.audioResource[39]);
+                        break;
 
-                case 3:
-                    if (Global.isSFX)
-                        Global.SFX.PlayOneShot(SoundManager.audioResource[40]);
-                    break;
+                    case 3:
+                        if (Global.isSFX)
+                            Global.SFX.PlayOneShot(SoundManager.audioResource[40]);
+                        break;
+                }
             }
             Destroy(col.gameObject);
 
