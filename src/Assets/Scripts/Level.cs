@@ -188,7 +188,8 @@ namespace Assets.Scripts
 
 		public MapObject FindObject_type (int x, int y, int type)
 		{
-			return layout [y].layer [x].Objects.Find (r => r.type == type);
+			Cell cell = GetCell (x, y);
+			return cell == null ? null : cell.Objects.Find (r => r.type == type);
 		}
 
         public Level_EX Convert_Level_EX()
