@@ -119,14 +119,14 @@ public partial class GameEngine : MonoBehaviour {
       else if (Global.LevelType == 1)
       {
           Everyplay.SetMetadata("level", "[CHALLENGE] " + Global.selectedChapter + "-" + Global.selectedLevel);
-          Everyplay.SetMetadata("Level_name", Global.Strings[14][(Global.selectedLevel) + ((Global.selectedChapter - 1) * 18)]);
+          Everyplay.SetMetadata("level_name", Global.Strings[14][(Global.selectedLevel) + ((Global.selectedChapter - 1) * 18)]);
           Everyplay.SetMetadata("score", nStars.Count);
           Everyplay.SetMetadata("score_num", nStars.Count);
       }
       else if (Global.LevelType == 2)
       {
           Everyplay.SetMetadata("level", "[CREATIVE MODE]");
-          Everyplay.SetMetadata("Level_name", CurrentCustomMapData.mapname);
+          Everyplay.SetMetadata("level_name", CurrentCustomMapData.mapname);
           Everyplay.SetMetadata("score", nStars.Count);
           Everyplay.SetMetadata("score_num", nStars.Count);
       }
@@ -140,9 +140,13 @@ public partial class GameEngine : MonoBehaviour {
       {
           Everyplay.SetMetadata("level", Global.selectedChapter + "-" + Global.selectedLevel);
       }
-      else
+      else if (Global.LevelType == 1)
       {
           Everyplay.SetMetadata("level", "[CHALLENGE] "+Global.selectedChapter+"-"+ Global.selectedLevel);
+      }
+      else if (Global.LevelType == 2)
+      {
+          Everyplay.SetMetadata("level", "[CREATIVE MODE]");
       }
       Everyplay.ShowWithPath("/feed/game");
   }
