@@ -808,7 +808,7 @@ public partial class GameEngine : MonoBehaviour
             retryModeCheck_Menu_MapEditor.transform.parent.gameObject.SetActive(true);
         }
 
-        if (Data.pData.IsInfStamina() || Data.pData.GetStamina() > 0)
+        if (Data.pData.IsInfStamina() || Data.pData.GetStamina() > 0 || Global.nMode == Global.Mode.CustomMap_Play)
         {
             StartCoroutine(StartRestart_Dirty());
         }
