@@ -41,7 +41,7 @@ public class Orb : MonoBehaviour {
 			if (!bCooldown) {
 				for (int j = 0; j < linkedList.Count; j++) {
 					if (type == 0) {
-						if (Global.isSFX) {
+						if (Global.isSFX && j == 0) {
 							Global.SFX.PlayOneShot(SoundManager.audioResource[14]);
 						}
 						if (linkedList[j].GetComponent<BoxCollider2D>().enabled) {
@@ -64,7 +64,7 @@ public class Orb : MonoBehaviour {
 							linkedList[j].transform.FindChild("WaterJet").GetComponent<ParticleSystem>().emissionRate = 7;
 						}
 					} else if (type == 1) {
-						if (Global.isSFX) {
+						if (Global.isSFX && j == 0) {
 							Global.SFX.PlayOneShot(SoundManager.audioResource[37]);
 						}
 						if (linkedList[j].GetComponent<BoxCollider2D>().enabled) {
