@@ -475,10 +475,8 @@ public class MapEditor : MonoBehaviour
         int temp = Global.btnSelected;
         Global.btnSelected = type;
 
-        if (PlaceObject_edit(selected_x, selected_y, map_selected_x, map_selected_y))
-        {
-            Global.btnSelected = temp;
-        }
+        PlaceObject_edit(selected_x, selected_y, map_selected_x, map_selected_y);
+        Global.btnSelected = temp;
     }
 
     public void ToggleObject()
