@@ -1041,7 +1041,7 @@ public class MapEditor : MonoBehaviour
         {
             if (Object_Director.activeInHierarchy)
             {
-                Object_Director.SetActive(true);
+                Object_Director.SetActive(false);
             }
             Debug.Log("Move Mode: " + map_x + ", " + map_y);
             selectedObject.transform.position = new Vector3(x, y);
