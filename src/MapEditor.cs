@@ -2477,57 +2477,66 @@ public class MapEditor : MonoBehaviour
     {
         Debug.Log(pressed);
         Global.btnname = pressed.gameObject.name;
+        int value;
 
         switch (Global.btnname)
         {
             case "CloneInput":
-                Global.activeLevel.nCloneCount = Int32.Parse(buttons[6].gameObject.transform.FindChild("CloneInput").GetComponent<UIInput>().value);
+                if (!Int32.TryParse(buttons[6].gameObject.transform.FindChild("CloneInput").GetComponent<UIInput>().value, out value)) break;
+                Global.activeLevel.nCloneCount = value;
                 buttons[6].gameObject.transform.FindChild("Text").gameObject.GetComponent<UILabel>().text = Global.activeLevel.nCloneCount.ToString();
                 break;
             case "ToggleWhiteInput":
-                Global.activeLevel.nInkAmount[0] = Int32.Parse(buttons[0].gameObject.transform.FindChild("ToggleWhiteInput").GetComponent<UIInput>().label.text);
+                if (!Int32.TryParse(buttons[0].gameObject.transform.FindChild("ToggleWhiteInput").GetComponent<UIInput>().label.text, out value)) break;
+                Global.activeLevel.nInkAmount[0] = value;
                 if (Global.activeLevel.nInkAmount[0] == -1)
                 {
                     Global.activeLevel.bActiveInk[0] = false;
                 }
                 break;
             case "ToggleBlueInput":
-                Global.activeLevel.nInkAmount[1] = Int32.Parse(buttons[1].gameObject.transform.FindChild("ToggleBlueInput").GetComponent<UIInput>().label.text);
+                if (!Int32.TryParse(buttons[1].gameObject.transform.FindChild("ToggleBlueInput").GetComponent<UIInput>().label.text, out value)) break;
+                Global.activeLevel.nInkAmount[1] = value;
                 if (Global.activeLevel.nInkAmount[1] == -1)
                 {
                     Global.activeLevel.bActiveInk[1] = false;
                 }
                 break;
             case "ToggleRedInput":
-                Global.activeLevel.nInkAmount[2] = Int32.Parse(buttons[2].gameObject.transform.FindChild("ToggleRedInput").GetComponent<UIInput>().label.text);
+                if (!Int32.TryParse(buttons[2].gameObject.transform.FindChild("ToggleRedInput").GetComponent<UIInput>().label.text, out value)) break;
+                Global.activeLevel.nInkAmount[2] = value;
                 if (Global.activeLevel.nInkAmount[2] == -1)
                 {
                     Global.activeLevel.bActiveInk[2] = false;
                 }
                 break;
             case "ToggleYellowInput":
-                Global.activeLevel.nInkAmount[3] = Int32.Parse(buttons[3].gameObject.transform.FindChild("ToggleYellowInput").GetComponent<UIInput>().label.text);
+                if (!Int32.TryParse(buttons[3].gameObject.transform.FindChild("ToggleYellowInput").GetComponent<UIInput>().label.text, out value)) break;
+                Global.activeLevel.nInkAmount[3] = value;
                 if (Global.activeLevel.nInkAmount[3] == -1)
                 {
                     Global.activeLevel.bActiveInk[3] = false;
                 }
                 break;
             case "ToggleGreenInput":
-                Global.activeLevel.nInkAmount[4] = Int32.Parse(buttons[4].gameObject.transform.FindChild("ToggleGreenInput").GetComponent<UIInput>().label.text);
+                if (!Int32.TryParse(buttons[4].gameObject.transform.FindChild("ToggleGreenInput").GetComponent<UIInput>().label.text, out value)) break;
+                Global.activeLevel.nInkAmount[4] = value;
                 if (Global.activeLevel.nInkAmount[4] == -1)
                 {
                     Global.activeLevel.bActiveInk[4] = false;
                 }
                 break;
             case "ToggleOrangeInput":
-                Global.activeLevel.nInkAmount[5] = Int32.Parse(buttons[5].gameObject.transform.FindChild("ToggleOrangeInput").GetComponent<UIInput>().label.text);
+                if (!Int32.TryParse(buttons[5].gameObject.transform.FindChild("ToggleOrangeInput").GetComponent<UIInput>().label.text, out value)) break;
+                Global.activeLevel.nInkAmount[5] = value;
                 if (Global.activeLevel.nInkAmount[5] == -1)
                 {
                     Global.activeLevel.bActiveInk[5] = false;
                 }
                 break;
             case "WidthInput":
-                Global.activeLevel.setWidth(Int32.Parse(pressed.GetComponent<UIInput>().value));
+                if (!Int32.TryParse(pressed.GetComponent<UIInput>().value, out value)) break;
+                Global.activeLevel.setWidth(value);
                 buttons[7].gameObject.transform.FindChild("Text").gameObject.GetComponent<UILabel>().text = Global.activeLevel.width.ToString();
                 pressed.GetComponent<UIInput>().value = Global.activeLevel.width.ToString();
                 x_bound = Global.activeLevel.width - 27f;
