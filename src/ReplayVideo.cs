@@ -67,6 +67,8 @@ public class ReplayVideo : MonoBehaviour {
 			shareTexture.Apply();
 			RenderTexture.active = previousActive;
 			SPShareUtility.ShareMedia(caption, description, shareTexture);
+			Destroy(renderTexture);
+			Destroy(shareTexture);
 		}
 	}
 
