@@ -12,6 +12,7 @@ public class ReplayVideo : MonoBehaviour {
 	private bool thumbnailReady = false;
 	private int thumbnailWidth = 450;
 	private int thumbnailHeight = 254;
+	private Sprite thumbnailSprite;
 	
 	void Awake () {
 		if(!Global.bEveryplayInit) {
@@ -81,12 +82,16 @@ public class ReplayVideo : MonoBehaviour {
 	// Update thumbnail UI sprite
 	void UpdateSprite () {
 		Debug.Log("Create Thumbnail Sprite");
-		Sprite spriteFromTexture = Sprite.Create(Global.gThumbnail, new Rect(0, 0, thumbnailWidth, thumbnailHeight), new Vector2(0.5f, 0.5f));
+		if (thumbnailSprite != null) {
+			Destroy(thumbnailSprite);
+		}
+		thumbnailSprite = Sprite.Create(Global.gThumbnail, new Rect(0, 0, thumbnailWidth, thumbnailHeight), new Vector2(0.5f, 0.5f));
 		Debug.Log("Update Sprite");
-		UI2DSprite thumbImage = GameObject.Find("img_EveryPlay").GetComponent<UI2DSprite>();
+		GameObject thumbObject = GameObject.Find("img_EveryPlay");
+		UI2DSprite thumbImage = thumbObject != null ? thumbObject.GetComponent<UI2DSprite>() : null;
 		if(thumbImage != null)
 		{
-			thumbImage.sprite2D = spriteFromTexture;
+			thumbImage.sprite2D = thumbnailSprite;
 		}
 	}
 }
