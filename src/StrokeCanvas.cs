@@ -68,8 +68,11 @@ public class StrokeCanvas : MonoBehaviour {
     {
         if (bStroke)
         {
-            texture = new Texture2D(rend.sprite.texture.width, rend.sprite.texture.height);
-            sprite = Sprite.Create(texture, rend.sprite.rect, new Vector2(0.5f, 0.5f));
+            if (texture == null)
+            {
+                texture = new Texture2D(rend.sprite.texture.width, rend.sprite.texture.height);
+                sprite = Sprite.Create(texture, rend.sprite.rect, new Vector2(0.5f, 0.5f));
+            } // if
 
             bRender = true;
             bStroke = false;
