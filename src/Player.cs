@@ -543,14 +543,20 @@ public class Player : MonoBehaviour
                         BlackStarCollision(c.obj);
                         break;
                     case "WhiteBar(Clone)":
-                        GameObject WhitebounceBar = Instantiate(bounceBarEffect, c.col.contacts[0].point, Quaternion.identity);
-                        WhitebounceBar.GetComponent<Animator>().SetTrigger("White");
-                        BounceBar();
+                        if (c.type == 1)
+                        {
+                            GameObject WhitebounceBar = Instantiate(bounceBarEffect, c.col.contacts[0].point, Quaternion.identity);
+                            WhitebounceBar.GetComponent<Animator>().SetTrigger("White");
+                            BounceBar();
+                        }
                         break;
                     case "YellowBar(Clone)":
-                        GameObject YellowbounceBar = Instantiate(bounceBarEffect, c.col.contacts[0].point, Quaternion.identity);
-                        YellowbounceBar.GetComponent<Animator>().SetTrigger("Yellow");
-                        BounceBar();
+                        if (c.type == 1)
+                        {
+                            GameObject YellowbounceBar = Instantiate(bounceBarEffect, c.col.contacts[0].point, Quaternion.identity);
+                            YellowbounceBar.GetComponent<Animator>().SetTrigger("Yellow");
+                            BounceBar();
+                        }
                         break;
                     default:
                         break;
@@ -743,28 +749,28 @@ public class Player : MonoBehaviour
     void AcquireStar(Transform col)
     {
         Instantiate(StarGetEffect, col.gameObject.transform.position, Quaternion.identity);
-        Data.SaveData("StarsCollected");
         if (col.gameObject != null)
         {
             if (!GameEngine.nStars.Contains(col.gameObject.GetInstanceID())) //если не собираем звезду повторно
             {
                 GameEngine.nStars.Add(col.gameObject.GetInstanceID());
-            }
-            switch (GameEngine.nStars.Count)
-            {
-                case 1:
-                    if (Global.isSFX)
-                        Global.SFX.PlayOneShot(SoundManager.audioResource[38]);
-                    break;
-                case 2:
-                    if (Global.isSFX)
-                        Global.SFX.PlayOneShot(SoundManager.audioResource[39]);
-                    break;
+                Data.SaveData("StarsCollected");
+                switch (GameEngine.nStars.Count)
+                {
+                    case 1:
+                        if (Global.isSFX)
+                            Global.SFX.PlayOneShot(SoundManager.audioResource[38]);
+                        break;
+                    case 2:
+                        if (Global.isSFX)
+                            Global.SFX.PlayOneShot(SoundManager.audioResource[39]);
+                        break;
 
-                case 3:
-                    if (Global.isSFX)
-                        Global.SFX.PlayOneShot(SoundManager.audioResource[40]);
-                    break;
+                    case 3:
+                        if (Global.isSFX)
+                            Global.SFX.PlayOneShot(SoundManager.audioResource[40]);
+                        break;
+                }
             }
             Destroy(col.gameObject);
 
