@@ -1907,9 +1907,10 @@ public class PopupManager : MonoBehaviour
 
         bGem = true;
         GetPopup(30, 0, 0, false, true);
-        if (GameObject.Find("SettingPopup(Clone)") != null)
+        GameObject settingPopup = GameObject.Find("SettingPopup(Clone)");
+        if (settingPopup != null)
         {
-            GameObject.Find("SettingPopup(Clone)").GetComponent<PopupInformation>().ShareReward.SetActive(false);
+            settingPopup.GetComponent<PopupInformation>().ShareReward.SetActive(false);
         }
     }
 
