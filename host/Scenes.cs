@@ -115,7 +115,7 @@ public static class Scenes
             ("HistoryGrid/HistorySlot_3", HistorySlot),
             ("HistoryGrid/HistorySlot_4", HistorySlot),
             ("Tools/btn_Brush", new string[0]), ("Tools/btn_Eraser", new string[0]), ("Tools/btn_ObjectMode", new string[0]),
-            // the palette's buttons (brushes and objects) that the jobs use
+            // the palette's buttons (brushes and objects) that are clicked by name
             ("Palette/Ground", Palette), ("Palette/Obj_Fox", Palette), ("Palette/Obj_Goal", Palette),
             ("Palette/Obj_Star", Palette), ("Palette/Obj_Warp_Orange", Palette), ("Palette/Obj_Warp_Blue", Palette),
             ("Palette/Obj_Orb_Blue", Palette), ("Palette/Obj_WaterJet", Palette), ("Palette/Obj_MagicStone", Palette),

@@ -1,7 +1,7 @@
 // The engine stand-in's core (Unity's player loop), with the host API: the scene table, Boot, Frame, Run
 // and the frame scheduler that the game's task continuations run on. Also the script lifecycle, coroutines,
 // scene loading, end-of-frame destruction and the placeholders that stand for unwritten scene and prefab
-// content (DESIGN.md, "The engine stand-in").
+// content.
 using System;
 using System.Collections;
 using System.Collections.Generic;
