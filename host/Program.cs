@@ -22,10 +22,10 @@ static class Program
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
         {
-            string[] a = Regex.Matches(line, "\"([^\"]*)\"|(\\S+)").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToArray();
-            if (a.Length == 0 || a[0].StartsWith("#")) continue;
-            if (a[0] == "quit") break;
-            try { Command(a); }
+            string[] words = Regex.Matches(line, "\"([^\"]*)\"|(\\S+)").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToArray();
+            if (words.Length == 0 || words[0].StartsWith("#")) continue;
+            if (words[0] == "quit") break;
+            try { Command(words); }
             catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
             {
                 Console.WriteLine("bad command: " + line.Trim());
@@ -33,57 +33,57 @@ static class Program
         }
     }
 
-    static void Command(string[] a)
+    static void Command(string[] words)
     {
-        switch (a[0])
+        switch (words[0])
         {
             case "frames":
-                for (int i = int.Parse(a[1]); i > 0 && !Engine.QuitRequested; i--) Engine.Frame();
+                for (int i = int.Parse(words[1]); i > 0 && !Engine.QuitRequested; i--) Engine.Frame();
                 break;
             case "wait":
                 // Game seconds; when time stands still (timeScale 0), real seconds.
-                float s = float.Parse(a[1], Inv), end = Time.time + s, realEnd = Time.realtimeSinceStartup + s;
+                float s = float.Parse(words[1], Inv), end = Time.time + s, realEnd = Time.realtimeSinceStartup + s;
                 while (Time.time < end - 1e-4f && !Engine.QuitRequested && (Time.timeScale > 0f || Time.realtimeSinceStartup < realEnd - 1e-4f))
                     Engine.Frame();
                 break;
             case "send":
-                With(a[1], go => go.SendMessage(a[2], a.Length > 3 ? Arg(a[3]) : null));
+                With(words[1], go => go.SendMessage(words[2], words.Length > 3 ? Arg(words[3]) : null));
                 break;
             case "click":
-                With(a[1], Click);
+                With(words[1], Click);
                 break;
             case "mouse":
-                int phase = Array.IndexOf(new[] { "down", "drag", "up" }, a[3]);
-                Input.SetMouse(new Vector3(float.Parse(a[1], Inv), float.Parse(a[2], Inv), 0f), phase);
+                int phase = Array.IndexOf(new[] { "down", "drag", "up" }, words[3]);
+                Input.SetMouse(new Vector3(float.Parse(words[1], Inv), float.Parse(words[2], Inv), 0f), phase);
                 Engine.Frame();
                 break;
             case "key":
-                Input.PressKey(Enum.Parse<KeyCode>(a[1], true));
+                Input.PressKey(Enum.Parse<KeyCode>(words[1], true));
                 Engine.Frame();
                 break;
             case "hit":
-                With(a[1], x => With(a[2], y => { Meet(x, y, "OnTriggerEnter2D"); Meet(x, y, "OnCollisionEnter2D"); }));
+                With(words[1], x => With(words[2], y => { Meet(x, y, "OnTriggerEnter2D"); Meet(x, y, "OnCollisionEnter2D"); }));
                 break;
             case "link":
-                Engine.Run(() => Firebase.DynamicLinks.DynamicLinks.Receive(a[1]));
+                Engine.Run(() => Firebase.DynamicLinks.DynamicLinks.Receive(words[1]));
                 break;
             case "pause":
                 // the app is left (true) or comes back (false): every script hears it, as in Unity
-                bool pause = bool.Parse(a[1]);
+                bool pause = bool.Parse(words[1]);
                 Engine.Run(() => { Engine.Broadcast("OnApplicationFocus", !pause); Engine.Broadcast("OnApplicationPause", pause); });
                 break;
             case "show":
-                With(a[1], go => Show(go, Path(go)));
+                With(words[1], go => Show(go, Path(go)));
                 break;
             case "offline":
                 // the network drops (on) or comes back (off): Application.internetReachability reads GAME_OFFLINE
-                Environment.SetEnvironmentVariable("GAME_OFFLINE", a[1] == "on" ? "1" : "0");
+                Environment.SetEnvironmentVariable("GAME_OFFLINE", words[1] == "on" ? "1" : "0");
                 break;
             case "scene":
                 Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
                 break;
             default:
-                Console.WriteLine("unknown command: " + a[0]);
+                Console.WriteLine("unknown command: " + words[0]);
                 break;
         }
     }
