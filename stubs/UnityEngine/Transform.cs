@@ -93,8 +93,7 @@ namespace UnityEngine
         public void Translate(float x, float y, float z)
         {
             Vector3 d = RotateZ(new Vector3(x, y, z), WorldEuler().z);
-            Vector3 p = position;
-            position = p + d;
+            position += d;
         }
 
         internal void CopyLocal(Transform t)
