@@ -119,8 +119,8 @@ public class TweenAlpha : UITweener
 // Color of the object's widget, else of its SpriteRenderer (looked up without adding one).
 public class TweenColor : UITweener
 {
-    public Color from = new Color(1f, 1f, 1f, 1f);
-    public Color to = new Color(1f, 1f, 1f, 1f);
+    public Color from = Color.white;
+    public Color to = Color.white;
 
     protected override void OnUpdate(float factor)
     {

@@ -10,7 +10,7 @@ public class UIWidgetContainer : MonoBehaviour
 public class UIButtonColor : UIWidgetContainer
 {
     public Color disabledColor = new Color(0.5f, 0.5f, 0.5f, 1f);
-    public Color defaultColor { get; set; } = new Color(1f, 1f, 1f, 1f);
+    public Color defaultColor { get; set; } = Color.white;
 }
 
 public class UIButton : UIButtonColor

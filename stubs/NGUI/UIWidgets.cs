@@ -9,7 +9,7 @@ public abstract class UIRect : MonoBehaviour
 
 public class UIWidget : UIRect
 {
-    public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
+    public Color color { get; set; } = Color.white;
 
     public override float alpha
     {

@@ -330,7 +330,7 @@ namespace UnityEngine
             Camera cam = Camera.main;
             if (cam == null) return;
             Vector3 p = cam.ScreenToWorldPoint(Input.mousePosition);
-            RaycastHit2D[] hits = Physics2D.RaycastAll(new Vector2(p.x, p.y), new Vector2(0f, 0f));
+            RaycastHit2D[] hits = Physics2D.RaycastAll(new Vector2(p.x, p.y), Vector2.zero);
             if (hits.Length == 0) return;
             foreach (MonoBehaviour m in hits[0].collider.gameObject.components.OfType<MonoBehaviour>().ToArray())
                 Call(m, "OnMouseDown");

@@ -19,7 +19,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size { get; set; } = new Vector2(1f, 1f);
+        public Vector2 size { get; set; } = Vector2.one;
 
         internal override bool Contains(Vector2 p)
         {
