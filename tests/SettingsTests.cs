@@ -1,4 +1,4 @@
-// Jobs 22 (Settings), 24 (cloud save) and 25 (notifications), run through the host.
+// Settings, cloud save and notifications, run through the host.
 using System;
 using System.IO;
 using System.Linq;
@@ -109,7 +109,7 @@ public class SettingsTests
         Assert.Equal(2, output.Split("SettingPopup(Clone)/SettingMenu2 (active)").Length - 1);
     }
 
-    // Job 24: the saved player goes to the server at start, the newer copy wins.
+    // The saved player goes to the server at start, the newer copy wins.
     [Fact]
     public void TheNewerOfTheSavedAndTheServerCopyWinsAtStart()
     {
@@ -133,7 +133,7 @@ public class SettingsTests
         Assert.Equal(800, game.Player().GetCash());
     }
 
-    // Job 24 and Settings' Google login: a second device signing in to the same Google account gets its player.
+    // Cloud save and Settings' Google login: a second device signing in to the same Google account gets its player.
     [Fact]
     public void ASecondDeviceLinkingTheGoogleAccountGetsItsPlayerBack()
     {
@@ -161,7 +161,7 @@ public class SettingsTests
         Assert.EndsWith("scene: Main", output.TrimEnd());
     }
 
-    // Job 25: leaving the game sets the stamina and reminder notifications, coming back cancels them;
+    // Leaving the game sets the stamina and reminder notifications, coming back cancels them;
     // with push off, none.
     [Fact]
     public void LeavingSetsNotificationsAndComingBackCancelsThem()

@@ -1,4 +1,4 @@
-// Jobs 11 (tutorials), 12 (stories and credits) and 26 (replay and share), run through the host.
+// Tutorials, stories and credits, and replay and share, run through the host.
 using Xunit;
 
 public class StoryTests
