@@ -70,18 +70,18 @@ public class StaminaTimer : MonoBehaviour
 			StaminaGrid.enabled = true;
 			img_Timer.SetActive(true);
 			txt_Timer.transform.localPosition = new Vector3(11f, -22f, 0f);
-			int num = Data.staminaMax - Global.currentUIStamina;
-			int num2 = Data.staminaMax - Data.pData.GetStamina();
-			int num3 = num - 1;
-			while (num3 >= num2)
+			int emptyBefore = Data.staminaMax - Global.currentUIStamina;
+			int emptyNow = Data.staminaMax - Data.pData.GetStamina();
+			int slot = emptyBefore - 1;
+			while (slot >= emptyNow)
 			{
-				Stamina[num3].color = new Color(1f, 1f, 1f, 1f);
-				Stamina[num3].transform.FindChild("Glow").gameObject.SetActive(true);
-				GameObject gameObject = UnityEngine.Object.Instantiate(chargeStaminaEffect);
-				gameObject.transform.SetParent(Stamina[num3].transform);
-				gameObject.transform.localPosition = new Vector3(-5.5f, -8.5f, 0f);
-				gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-				num3--;
+				Stamina[slot].color = new Color(1f, 1f, 1f, 1f);
+				Stamina[slot].transform.FindChild("Glow").gameObject.SetActive(true);
+				GameObject effect = UnityEngine.Object.Instantiate(chargeStaminaEffect);
+				effect.transform.SetParent(Stamina[slot].transform);
+				effect.transform.localPosition = new Vector3(-5.5f, -8.5f, 0f);
+				effect.transform.localScale = new Vector3(1f, 1f, 1f);
+				slot--;
 			}
 		}
 
@@ -128,12 +128,12 @@ public class StaminaTimer : MonoBehaviour
 			StaminaGrid.enabled = true;
 			img_Timer.SetActive(false);
 			txt_Timer.transform.localPosition = new Vector3(0f, -22f, 0f);
-			int num = 0;
-			while (num < Data.staminaMax)
+			int i = 0;
+			while (i < Data.staminaMax)
 			{
-				Stamina[num].color = new Color(1f, 1f, 1f, 1f);
-				Stamina[num].transform.FindChild("Glow").gameObject.SetActive(true);
-				num++;
+				Stamina[i].color = new Color(1f, 1f, 1f, 1f);
+				Stamina[i].transform.FindChild("Glow").gameObject.SetActive(true);
+				i++;
 			}
 		}
 		else if (Global.currentUIStamina > Data.staminaMax)
