@@ -38,11 +38,11 @@ public class ADButtonAlarm : MonoBehaviour
                 }
                 else if (!Data.pData.IsInfStamina() && !Data.pData.IsPermInfStamina())
                 {
-                    if (Data.GetRewardCap() > 0 || Data.pData.GetStamina() < 5)
+                    if (Data.GetRewardCap() > 0 || Data.pData.GetStamina() < Data.staminaMax)
                     {
                         Alarm.SetActive(true);
                     }
-                    else if (Data.GetRewardCap() <= 0 && Data.pData.GetStamina() >= 5)
+                    else if (Data.GetRewardCap() <= 0 && Data.pData.GetStamina() >= Data.staminaMax)
                     {
                         Alarm.SetActive(false);
                     }
@@ -70,11 +70,11 @@ public class ADButtonAlarm : MonoBehaviour
         {
             if (Global.pTP_ADMOB.RewardVideoIsLoaded())
             {
-                if (Data.GetRewardCap() > 0 || Data.pData.GetStamina() < 5)
+                if (Data.GetRewardCap() > 0 || Data.pData.GetStamina() < Data.staminaMax)
                 {
                     Alarm.SetActive(true);
                 }
-                else if (Data.GetRewardCap() <= 0 && Data.pData.GetStamina() >= 5)
+                else if (Data.GetRewardCap() <= 0 && Data.pData.GetStamina() >= Data.staminaMax)
                 {
                     Alarm.SetActive(false);
                 }
