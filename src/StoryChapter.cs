@@ -41,7 +41,7 @@ public class StoryChapter : MonoBehaviour {
                 img_Lock.SetActive(false);
             }
         }
-        else if (Data.pData.isChapterAllClear(4, 0))
+        else if (Data.pData.isChapterAllClear(CHAPTER.chapter4, MAIN.ADVENTURE))
         {
             Unlock = false;
             ChapterName.gameObject.SetActive(true);
@@ -55,7 +55,7 @@ public class StoryChapter : MonoBehaviour {
         {
             GameObject.Find("PopupManager").GetComponent<PopupManager>().ViewStory(num - 1);
         }
-        else if (!Unlock && Data.pData.isChapterAllClear(4,0))
+        else if (!Unlock && Data.pData.isChapterAllClear(CHAPTER.chapter4, MAIN.ADVENTURE))
             GameObject.Find("PopupManager").GetComponent<PopupManager>().ViewStory(5);
     }
 }
