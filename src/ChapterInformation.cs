@@ -14,9 +14,9 @@ public class ChapterInformation : MonoBehaviour
 
         if(ChapterNum == 5 && !isChallenge)
         {
-            if (Data.pData.isChapterAllClear(4, 0))
+            if (Data.pData.isChapterAllClear(CHAPTER.chapter4, MAIN.ADVENTURE))
             {
-                Global.mainState = 1;
+                Global.mainState = MainState.FromLevel;
                 
                 GameObject.Find("PopupManager").GetComponent<PopupManager>().UpdateChapter();
             }

@@ -104,7 +104,7 @@ public class Prologue : MonoBehaviour
 		else
 		{
 			PrologueSound.BGM.enabled = false;
-			Global.mainState = 1;
+			Global.mainState = MainState.FromLevel;
 			SceneManager.LoadScene(Global.nPreviousScene);
 		}
 	}
@@ -145,7 +145,7 @@ public class Prologue : MonoBehaviour
 			else
 			{
 				PrologueSound.BGM.enabled = false;
-				Global.mainState = 1;
+				Global.mainState = MainState.FromLevel;
 				SceneManager.LoadScene(Global.nPreviousScene);
 			}
 		}
