@@ -36,11 +36,6 @@ public static class eMainState
     public const int MAIN_LOGO = 0;
 }
 
-public static class eTernaryState
-{
-    public const int Zero = 0;
-}
-
 // Global.nMapEditorDifficulty
 public enum GameDifficulty
 {

@@ -4,7 +4,7 @@ public class LogoTitleSound : MonoBehaviour
 {
 	public void SoundPlay()
 	{
-		if (Global.isBGM && Global.finishPrologue != eTernaryState.Zero && Global.mainState == eMainState.MAIN_LOGO && Global.isSFX)
+		if (Global.isBGM && Global.finishPrologue != 0 && Global.mainState == eMainState.MAIN_LOGO && Global.isSFX)
 		{
 			Global.SFX.PlayOneShot(SoundManager.audioResource[66], 0.5f);
 		}
