@@ -95,7 +95,7 @@ public class ChapterReward : MonoBehaviour
 				this.Reward_2.gameObject.SetActive(false);
 				this.Reward_3.gameObject.SetActive(false);
 				this.currentStar -= GameEngine.nStars.Count - this.getStar;
-				this.startStar = (float)this.currentStar;
+				this.startStar = this.currentStar;
 				this.sb.Remove(0, this.sb.Length);
 				this.TotalStar.text = this.sb.AppendFormat("{0}/{1}", this.currentStar, this.totalStar).ToString();
 				this.Progress.fillAmount = (float)this.currentStar / (float)this.totalStar;
@@ -240,7 +240,7 @@ public class ChapterReward : MonoBehaviour
 				this.Reward_2.gameObject.SetActive(false);
 				this.Reward_3.gameObject.SetActive(false);
 				this.currentStar -= GameEngine.nStars.Count - this.getStar;
-				this.startStar = (float)this.currentStar;
+				this.startStar = this.currentStar;
 				this.sb.Remove(0, this.sb.Length);
 				this.TotalStar.text = this.sb.AppendFormat("{0}/{1}", this.currentStar, this.totalStar).ToString();
 				this.Progress.fillAmount = (float)this.currentStar / (float)this.totalStar;
@@ -378,9 +378,9 @@ public class ChapterReward : MonoBehaviour
 		if (this.bCalculate)
 		{
 			this.CalculateTime += Time.deltaTime / 1f;
-			this.starGuage = Mathf.Lerp(this.startStar, (float)this.currentStar, this.CalculateTime);
-			this.Progress.fillAmount = this.starGuage / (float)this.totalStar;
-			if (this.starGuage == (float)this.currentStar)
+			this.starGuage = Mathf.Lerp(this.startStar, this.currentStar, this.CalculateTime);
+			this.Progress.fillAmount = this.starGuage / this.totalStar;
+			if (this.starGuage == this.currentStar)
 			{
 				this.bCalculate = false;
 			}

@@ -121,7 +121,7 @@ public class ChapterRewardPopup : MonoBehaviour
 				"/",
 				45
 			});
-			this.Progress.fillAmount = (float)allDailyStars / 45f;
+			this.Progress.fillAmount = allDailyStars / 45f;
 			switch (this.Type)
 			{
 			case 0:
