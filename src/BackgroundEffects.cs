@@ -192,9 +192,9 @@ public class BackgroundEffects : MonoBehaviour
         }
         if (sunmoon !=null)
         {
-            float another = sunmoon.transform.eulerAngles.z;
-            another = Random.Range(0, 360);
-            sunmoon.eulerAngles = new Vector3(0, 0, another);
+            float angle = sunmoon.transform.eulerAngles.z;
+            angle = Random.Range(0, 360);
+            sunmoon.eulerAngles = new Vector3(0, 0, angle);
             if (sunmoon.transform.eulerAngles.z <= 360)
             {
                 if (sunmoon.transform.eulerAngles.z > 180)
@@ -418,28 +418,28 @@ public class BackgroundEffects : MonoBehaviour
                         bDay = true;
                         bNight = false;
 
-                        Color s_color = moonLight.color;
-                        Color d_color = sunLight.color;
-                        if (s_color.a > 0.0f)
+                        Color moonColor = moonLight.color;
+                        Color sunColor = sunLight.color;
+                        if (moonColor.a > 0.0f)
                         {
-                            s_color.a -= 1.0f / 10.0f * Time.deltaTime;
-                            moonLight.color = s_color;
-                            if (s_color.a <= 0.0f)
+                            moonColor.a -= 1.0f / 10.0f * Time.deltaTime;
+                            moonLight.color = moonColor;
+                            if (moonColor.a <= 0.0f)
                             {
-                                s_color.a = 0.0f;
-                                moonLight.color = s_color;
+                                moonColor.a = 0.0f;
+                                moonLight.color = moonColor;
                                 moonLight.gameObject.SetActive(false);
                             }
                         }
-                        if (d_color.a >= 0.0f)
+                        if (sunColor.a >= 0.0f)
                         {
                             sunLight.gameObject.SetActive(true);
-                            d_color.a += 1.0f / 10.0f * Time.deltaTime;
-                            sunLight.color = d_color;
-                            if (d_color.a > 0.3f)
+                            sunColor.a += 1.0f / 10.0f * Time.deltaTime;
+                            sunLight.color = sunColor;
+                            if (sunColor.a > 0.3f)
                             {
-                                d_color.a = 0.3f;
-                                sunLight.color = d_color;
+                                sunColor.a = 0.3f;
+                                sunLight.color = sunColor;
                             }
                         }
 
@@ -452,28 +452,28 @@ public class BackgroundEffects : MonoBehaviour
                         bDay = false;
                         bNight = true;
 
-                        Color s_color = moonLight.color;
-                        Color d_color = sunLight.color;
-                        if (s_color.a >= 0.0f)
+                        Color moonColor = moonLight.color;
+                        Color sunColor = sunLight.color;
+                        if (moonColor.a >= 0.0f)
                         {
                             moonLight.gameObject.SetActive(true);
-                            s_color.a += 1.0f / 10.0f * Time.deltaTime;
-                            moonLight.color = s_color;
+                            moonColor.a += 1.0f / 10.0f * Time.deltaTime;
+                            moonLight.color = moonColor;
 
-                            if (s_color.a > 0.3f)
+                            if (moonColor.a > 0.3f)
                             {
-                                s_color.a = 0.3f;
-                                moonLight.color = s_color;
+                                moonColor.a = 0.3f;
+                                moonLight.color = moonColor;
                             }
                         }
-                        if (d_color.a > 0.0f)
+                        if (sunColor.a > 0.0f)
                         {
-                            d_color.a -= 1.0f / 10.0f * Time.deltaTime;
-                            sunLight.color = d_color;
-                            if (d_color.a <= 0.0f)
+                            sunColor.a -= 1.0f / 10.0f * Time.deltaTime;
+                            sunLight.color = sunColor;
+                            if (sunColor.a <= 0.0f)
                             {
-                                d_color.a = 0.0f;
-                                sunLight.color = d_color;
+                                sunColor.a = 0.0f;
+                                sunLight.color = sunColor;
                                 sunLight.gameObject.SetActive(false);
                             }
                         }
