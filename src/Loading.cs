@@ -89,10 +89,10 @@ public class Loading : MonoBehaviour
 				}
 				else
 				{
-					for (int j = 0; j < this.stars.Length; j++)
+					for (int i = 0; i < this.stars.Length; i++)
 					{
-						this.stars[j].spriteName = "Img_Star_Gray";
-						this.stars[j].transform.FindChild("Glow").gameObject.SetActive(false);
+						this.stars[i].spriteName = "Img_Star_Gray";
+						this.stars[i].transform.FindChild("Glow").gameObject.SetActive(false);
 					}
 				}
 				this.sb.Remove(0, this.sb.Length);
@@ -100,10 +100,10 @@ public class Loading : MonoBehaviour
 			}
 			else if (Global.LevelType == 1)
 			{
-				GameObject clone2 = Instantiate<GameObject>(Backgrounds[Global.selectedChapter - 1]);
-				clone2.transform.SetParent(GameObject.Find("StageInformation").transform);
-				clone2.transform.localPosition = new Vector3(0f, 0f, 0f);
-				clone2.transform.localScale = new Vector3(1f, 1f, 1f);
+				GameObject clone = Instantiate<GameObject>(Backgrounds[Global.selectedChapter - 1]);
+				clone.transform.SetParent(GameObject.Find("StageInformation").transform);
+				clone.transform.localPosition = new Vector3(0f, 0f, 0f);
+				clone.transform.localScale = new Vector3(1f, 1f, 1f);
 				switch (Global.levelDifficulties_Challenge[Global.selectedChapter - 1][Global.selectedLevel - 1])
 				{
 				case 1:
@@ -140,19 +140,19 @@ public class Loading : MonoBehaviour
 				}
 				if (Data.pData.GetLevelRating(Global.selectedChapter - 1, Global.selectedLevel - 1, Global.LevelType) > 0)
 				{
-					for (int k = 0; k < Data.pData.GetLevelRating(Global.selectedChapter - 1, Global.selectedLevel - 1, Global.LevelType); k++)
+					for (int i = 0; i < Data.pData.GetLevelRating(Global.selectedChapter - 1, Global.selectedLevel - 1, Global.LevelType); i++)
 					{
-						this.stars[k].spriteName = "Img_Star_Challenge";
-						this.stars[k].transform.FindChild("Glow").gameObject.SetActive(true);
-						this.stars[k].transform.FindChild("Glow").GetComponent<UISprite>().spriteName = "Img_StarGlow_Challenge";
+						this.stars[i].spriteName = "Img_Star_Challenge";
+						this.stars[i].transform.FindChild("Glow").gameObject.SetActive(true);
+						this.stars[i].transform.FindChild("Glow").GetComponent<UISprite>().spriteName = "Img_StarGlow_Challenge";
 					}
 				}
 				else
 				{
-					for (int l = 0; l < this.stars.Length; l++)
+					for (int i = 0; i < this.stars.Length; i++)
 					{
-						this.stars[l].spriteName = "Img_Star_Gray";
-						this.stars[l].transform.FindChild("Glow").gameObject.SetActive(false);
+						this.stars[i].spriteName = "Img_Star_Gray";
+						this.stars[i].transform.FindChild("Glow").gameObject.SetActive(false);
 					}
 				}
 				this.sb.Remove(0, this.sb.Length);
