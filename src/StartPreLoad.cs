@@ -27,9 +27,6 @@ public class StartPreLoad : MonoBehaviour
     bool phase_1 = false;
     bool phase_2 = false;
 
-    private static EventDelegate.Callback awp;
-    private static Spine.AnimationState.TrackEntryEventDelegate awq;
-
     static SkeletonAnimation spineAnim = null;
 
     void Start()
