@@ -113,8 +113,8 @@ public partial class GameEngine : MonoBehaviour
                     {
                         for (int i = 0; i < cCurve.Curve.GetLength(0); i++)
                         {
-                            Vector3 pos = new Vector3((float)cCurve.Curve[i, 0], (float)cCurve.Curve[i, 1], 0);
-                            checkTouch(pos, (float)cCurve.Curve[i, 2], (float)cCurve.Curve[i, 3], true);
+                            Vector3 pos = new Vector3(cCurve.Curve[i, 0], cCurve.Curve[i, 1], 0);
+                            checkTouch(pos, cCurve.Curve[i, 2], cCurve.Curve[i, 3], true);
                         }
                     }
                     FoxFire.GetComponent<FoxfireParticle>().ToggleParticle(false);
@@ -165,8 +165,8 @@ public partial class GameEngine : MonoBehaviour
                     {
                         for (int i = 0; i < cCurve.Curve.GetLength(0); i++)
                         {
-                            Vector3 pos = new Vector3((float)cCurve.Curve[i, 0], (float)cCurve.Curve[i, 1], 0);
-                            checkTouch(pos, (float)cCurve.Curve[i, 2], (float)cCurve.Curve[i, 3], false);
+                            Vector3 pos = new Vector3(cCurve.Curve[i, 0], cCurve.Curve[i, 1], 0);
+                            checkTouch(pos, cCurve.Curve[i, 2], cCurve.Curve[i, 3], false);
                         }
                     }
                 }
@@ -313,7 +313,7 @@ public partial class GameEngine : MonoBehaviour
     void DrawDot(Vector3 pos, bool bEnd)
     {
         // instantiate ink                                                                                              
-        Transform ink_clone = Instantiate(ink[nCurrentInk], pos, Quaternion.identity) as Transform;
+        Transform ink_clone = Instantiate(ink[nCurrentInk], pos, Quaternion.identity);
         ink_clone.name = ink_clone.name + "_" + currentSlot;
 
         if (nCurrentInk < 3)

@@ -535,7 +535,7 @@ public partial class GameEngine : MonoBehaviour {
 		else {
 		if(Data.pData.GetStamina() > 0 || Data.pData.IsInfStamina()){
 		if(Global.selectedLevel < levelCount[Global.selectedChapter - 1][0]){
-			((ButtonSFX)pressed.GetComponent (typeof(ButtonSFX))).OnClick ();
+			pressed.GetComponent<ButtonSFX>().OnClick ();
 			pressed.GetComponent<UIButton>().enabled = false;
 					
 			Global.selectedLevel ++;
@@ -548,7 +548,7 @@ public partial class GameEngine : MonoBehaviour {
 			} 
 			
 			string stageName = Global.selectedChapter.ToString () + "_" + Global.selectedLevel.ToString ();
-			Global.activeLevel = (Assets.Scripts.Level_EX)Level_IO.LoadLevel_Game (stageName);
+			Global.activeLevel = Level_IO.LoadLevel_Game (stageName);
 			
 			loadedObjects.Clear ();
 
@@ -561,7 +561,7 @@ public partial class GameEngine : MonoBehaviour {
 			}
 
 				if(Data.pData.GetChapterAvailability(Global.selectedChapter, Global.LevelType)){
-					((ButtonSFX)pressed.GetComponent (typeof(ButtonSFX))).OnClick ();
+					pressed.GetComponent<ButtonSFX>().OnClick ();
 					pressed.GetComponent<UIButton>().enabled = false;
 						
 					Global.selectedChapter ++;
@@ -581,7 +581,7 @@ public partial class GameEngine : MonoBehaviour {
 					} 
 					
 					string stageName = Global.selectedChapter.ToString () + "_" + Global.selectedLevel.ToString ();
-					Global.activeLevel = (Assets.Scripts.Level_EX)Level_IO.LoadLevel_Game (stageName);
+					Global.activeLevel = Level_IO.LoadLevel_Game (stageName);
 					
 					loadedObjects.Clear ();
 					

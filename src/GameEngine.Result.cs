@@ -178,7 +178,7 @@ public partial class GameEngine : MonoBehaviour {
 		if(startdraw == true)
 		{
 			InkBar_obj.SetActive(true);
-			InkRemain_bar.fillAmount = (float)remaining_ink/(float)allowed_ink; 
+			InkRemain_bar.fillAmount = (float)remaining_ink/allowed_ink; 
 		}
 		else
 		{

@@ -311,7 +311,7 @@ public partial class GameEngine : MonoBehaviour {
                 }
                 else
                 {
-                    GameObject Last_GameObj = (GameObject)loadedObjects[loadedObjects.Count - 1];
+                    GameObject Last_GameObj = loadedObjects[loadedObjects.Count - 1];
                     switch (Last_GameObj.name)
                     {
                         case "Result_Fail":

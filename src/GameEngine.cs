@@ -460,7 +460,7 @@ public partial class GameEngine : MonoBehaviour
 
 		// 배경
 		if (Global.nMode == Global.Mode.ADVENTURE && Global.LevelType == 0) {
-			GameObject newImg = Instantiate(Backgrounds[(Global.selectedChapter-1)]) as GameObject;
+			GameObject newImg = Instantiate(Backgrounds[(Global.selectedChapter-1)]);
 			newImg.transform.SetParent(GameObject.Find("StageInformation").transform);
 			newImg.transform.localPosition = new Vector3(0,0,0);
 			newImg.transform.localScale = new Vector3(1,1,1);
@@ -473,7 +473,7 @@ public partial class GameEngine : MonoBehaviour
 			newImg.GetComponent<TweenAlpha>().enabled = true;
 		}
 		else if (Global.nMode == Global.Mode.ADVENTURE && Global.LevelType == 1){
-			GameObject newImg = Instantiate(Backgrounds[(Global.selectedChapter-1)]) as GameObject;
+			GameObject newImg = Instantiate(Backgrounds[(Global.selectedChapter-1)]);
 			newImg.transform.SetParent(GameObject.Find("StageInformation").transform);
 			newImg.transform.localPosition = new Vector3(0,0,0);
 			newImg.transform.localScale = new Vector3(1,1,1);
@@ -486,7 +486,7 @@ public partial class GameEngine : MonoBehaviour
 			newImg.GetComponent<TweenAlpha>().enabled = true;
 		}
 		else if (Global.nMode == Global.Mode.MapEditor_Play || Global.nMode == Global.Mode.CustomMap_Play) {
-			GameObject newImg = Instantiate(ChallengeBackgrounds[0]) as GameObject;
+			GameObject newImg = Instantiate(ChallengeBackgrounds[0]);
 			newImg.transform.SetParent(GameObject.Find("StageInformation").transform);
 			newImg.transform.localPosition = new Vector3(0,0,0);
 			newImg.transform.localScale = new Vector3(1,1,1);
@@ -659,8 +659,8 @@ public partial class GameEngine : MonoBehaviour
 				{
 					for (int j = 0; j < cCurve.Curve.GetLength(0); j++)
 					{
-						Vector3 pos = new Vector3((float)cCurve.Curve[j, 0], (float)cCurve.Curve[j, 1], 0);
-						checkTouch(pos, (float)cCurve.Curve[j, 2], (float)cCurve.Curve[j, 3], prev);
+						Vector3 pos = new Vector3(cCurve.Curve[j, 0], cCurve.Curve[j, 1], 0);
+						checkTouch(pos, cCurve.Curve[j, 2], cCurve.Curve[j, 3], prev);
 					}
 
 					
