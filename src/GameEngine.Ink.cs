@@ -531,10 +531,10 @@ public partial class GameEngine : MonoBehaviour
                     ShrinkStrokeSize();
 
                     // reselect recent current ink                                                                 
-                    Global.Ink nTransform = (Global.Ink)nCurrentInk;
+                    Global.Ink currentInk = (Global.Ink)nCurrentInk;
                     if (ink_cnt[nCurrentInk] > 0)
                     {
-                        Global.btnname = nTransform.ToString();
+                        Global.btnname = currentInk.ToString();
                         ToggleInk();
                     }
                     else // remove ink effect if none left on the selected ink                                       
@@ -578,10 +578,10 @@ public partial class GameEngine : MonoBehaviour
             ShrinkStrokeSize();
 
             // reselect recent current ink                                                                 
-            Global.Ink nTransform = (Global.Ink)nCurrentInk;
+            Global.Ink currentInk = (Global.Ink)nCurrentInk;
             if (ink_cnt[nCurrentInk] > 0)
             {
-                Global.btnname = nTransform.ToString();
+                Global.btnname = currentInk.ToString();
                 ToggleInk();
             }
             else // remove ink effect if none left on the selected ink                                   

@@ -916,12 +916,12 @@ public partial class GameEngine : MonoBehaviour
                 bIsObject = temp.GetComponent<Destroy>().bIsObject = true;
                 // Appends the code to the BlackStar child's name, for example giving "<child
                 // name>_69".
-                var t1 = temp.FindChild("BlackStar").GetComponent<Transform>();
-                t1.name = t1.name + "_" + item;
-                var t2 = temp.FindChild("Star").GetComponent<Transform>();
+                Transform blackStarChild = temp.FindChild("BlackStar");
+                blackStarChild.name = blackStarChild.name + "_" + item;
+                Transform starChild = temp.FindChild("Star");
                 // Gives the Star child the same "(Clone)_<code>" suffix that a top-level
                 // Instantiate produces, so it reads like an instantiated star of code 69.
-                t2.name = t2.name + "(Clone)_" + item;
+                starChild.name = starChild.name + "(Clone)_" + item;
                 // Sets the black star's type to Single before any linking takes place.
                 temp.GetComponent<BlackStar>().setType((int)BlackStar.Type.Single);
 

@@ -30,23 +30,23 @@ public partial class GameEngine : MonoBehaviour {
 
 	public static string getStageString()
 	{
-		string leveltemp = Global.selectedLevel.ToString();
+		string level = Global.selectedLevel.ToString();
 
-		for (int i = leveltemp.Length; i < 4; i++)
+		for (int i = level.Length; i < 4; i++)
 		{
-			leveltemp = "0" + leveltemp;
+			level = "0" + level;
 
 		}
 
-		string leveltempct = Global.selectedChapter.ToString();
+		string chapter = Global.selectedChapter.ToString();
 
-		for (int i = leveltempct.Length; i < 4; i++)
+		for (int i = chapter.Length; i < 4; i++)
 		{
-			leveltempct = "0" + leveltempct;
+			chapter = "0" + chapter;
 
 		}
 
-		return leveltempct + "/Level: " + leveltemp;
+		return chapter + "/Level: " + level;
 	}
 
 	public void ResetMap()
@@ -385,7 +385,7 @@ public partial class GameEngine : MonoBehaviour {
 
 	public static void RemoveStroke(string type, int index)
 	{
-		bool flag = false;
+		bool bInkStroke = false;
 		switch(type)
 		{
 		case "BlackInk(Clone)":
@@ -394,7 +394,7 @@ public partial class GameEngine : MonoBehaviour {
 			} else {
 				bEraseRainbow = true;
 			}
-			flag = true;
+			bInkStroke = true;
 			break;
 			
 		case "BlueInk(Clone)":
@@ -403,7 +403,7 @@ public partial class GameEngine : MonoBehaviour {
 			} else {
 				bEraseRainbow = true;
 			}
-			flag = true;
+			bInkStroke = true;
 			break;
 		case "RedInk(Clone)":
 			if (index != nRainbowID) {
@@ -411,7 +411,7 @@ public partial class GameEngine : MonoBehaviour {
 			} else {
 				bEraseRainbow = true;
 			}
-			flag = true;
+			bInkStroke = true;
 			break;
 
 		case "YellowInk(Clone)":
@@ -421,7 +421,7 @@ public partial class GameEngine : MonoBehaviour {
 				nCloneMax--;
 				bEraseRainbow = true;
 			}
-			flag = true;
+			bInkStroke = true;
 			break;
 			
 		case "GreenInk(Clone)":
@@ -431,7 +431,7 @@ public partial class GameEngine : MonoBehaviour {
 				nCloneMax--;
 				bEraseRainbow = true;
 			}
-			flag = true;
+			bInkStroke = true;
 			break;
 			
 		case "OrangeInk(Clone)":
@@ -441,12 +441,12 @@ public partial class GameEngine : MonoBehaviour {
 				nCloneMax--;
 				bEraseRainbow = true;
 			}
-			flag = true;
+			bInkStroke = true;
 			break;
 			
 		}
 		
-		if (flag)
+		if (bInkStroke)
 		{
 			if (index == nRainbowID){
 				nRainbowID = -1;

@@ -892,12 +892,12 @@ public partial class GameEngine : MonoBehaviour
 					int i;
 					// Grid rows grow downward while world y grows upward, so cell (0,0) maps to
 					// (-4, 2) and cell (6,5) maps to (2, -3).
-					int a = x - 4;
-					int b = -(y - 2);
+					int worldX = x - 4;
+					int worldY = -(y - 2);
 
 					for (i = 0; i < currentCell.nObjectCount;i++)
 					{
-						PlaceObject(currentCell.Objects[i].type, a, b);
+						PlaceObject(currentCell.Objects[i].type, worldX, worldY);
 					}
 				}
 			}
