@@ -623,8 +623,6 @@ public partial class GameEngine : MonoBehaviour
     {
         EraseClose();
 
-        Scene scene = SceneManager.GetActiveScene();
-
         if (!bGameStart)
         {
             // game mode on                                                                                             
