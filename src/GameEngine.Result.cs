@@ -222,11 +222,11 @@ public partial class GameEngine : MonoBehaviour {
                 }
                 else if (!Data.pData.IsInfStamina() && !Data.pData.IsPermInfStamina())
                 {
-                    if (Data.GetRewardCap() > 0 || Data.pData.GetStamina() < 5)
+                    if (Data.GetRewardCap() > 0 || Data.pData.GetStamina() < Data.staminaMax)
                     {
                         Result_ADButton.SetActive(true);
                     }
-                    else if (Data.GetRewardCap() <= 0 && Data.pData.GetStamina() >= 5)
+                    else if (Data.GetRewardCap() <= 0 && Data.pData.GetStamina() >= Data.staminaMax)
                     {
                         Result_ADButton.SetActive(false);
                     }

@@ -421,45 +421,45 @@ public partial class GameEngine : MonoBehaviour
         {
             if (Global.selectedChapter == 1 && Global.selectedLevel == 1)
             {
-                // Resolution mode 2 loads the copy of the prefab under LowModeBackground. Every
+                // Low resolution mode loads the copy of the prefab under LowModeBackground. Every
                 // background is placed at (18, -9, 0), and 18 is also the camera's lowest x
                 // position.
-                if (Global.bResolutionMode == 2)
+                if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
                     Instantiate(Resources.Load("Prefabs/LowModeBackground/StartBackground"), new Vector3(18, -9, 0), Quaternion.identity);
                 else
                     Instantiate(Resources.Load("Prefabs/StartBackground"), new Vector3(18, -9, 0), Quaternion.identity);
             }
             else if (Global.selectedChapter == 1)
             {
-                if (Global.bResolutionMode == 2)
+                if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
                     Instantiate(Resources.Load("Prefabs/LowModeBackground/Tuto_Background_1"), new Vector3(18, -9, 0), Quaternion.identity);
                 else
                     Instantiate(Resources.Load("Prefabs/Tuto_Background_1"), new Vector3(18, -9, 0), Quaternion.identity);
             }
             else if (Global.selectedChapter == 2)
             {
-                if (Global.bResolutionMode == 2)
+                if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
                     Instantiate(Resources.Load("Prefabs/LowModeBackground/Tuto_Background_2"), new Vector3(18, -9, 0), Quaternion.identity);
                 else
                     Instantiate(Resources.Load("Prefabs/Tuto_Background_2"), new Vector3(18, -9, 0), Quaternion.identity);
             }
             else if (Global.selectedChapter == 3)
             {
-                if (Global.bResolutionMode == 2)
+                if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
                     Instantiate(Resources.Load("Prefabs/LowModeBackground/Tuto_Background_3"), new Vector3(18, -9, 0), Quaternion.identity);
                 else
                     Instantiate(Resources.Load("Prefabs/Tuto_Background_3"), new Vector3(18, -9, 0), Quaternion.identity);
             }
             else if (Global.selectedChapter == 4)
             {
-                if (Global.bResolutionMode == 2)
+                if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
                     Instantiate(Resources.Load("Prefabs/LowModeBackground/Tuto_Background_4"), new Vector3(18, -9, 0), Quaternion.identity);
                 else
                     Instantiate(Resources.Load("Prefabs/Tuto_Background_4"), new Vector3(18, -9, 0), Quaternion.identity);
             }
             else if (Global.selectedChapter == 5)
             {
-                if (Global.bResolutionMode == 2)
+                if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
                     Instantiate(Resources.Load("Prefabs/LowModeBackground/Tuto_Background_5"), new Vector3(18, -9, 0), Quaternion.identity);
                 else
                     Instantiate(Resources.Load("Prefabs/Tuto_Background_5"), new Vector3(18, -9, 0), Quaternion.identity);
@@ -473,73 +473,73 @@ public partial class GameEngine : MonoBehaviour
             switch (Global.activeLevel.nTerrain)
             {
                 case 0:
-                    if (Global.bResolutionMode == 2)
+                    if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
                         Instantiate(Resources.Load("Prefabs/LowModeBackground/Background"), new Vector3(18, -9, 0), Quaternion.identity);
                     else
                         Instantiate(Resources.Load("Prefabs/Background"), new Vector3(18, -9, 0), Quaternion.identity);
                     break;
                 case 1:
-                    if (Global.bResolutionMode == 2)
+                    if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
                         Instantiate(Resources.Load("Prefabs/LowModeBackground/Background_2"), new Vector3(18, -9, 0), Quaternion.identity);
                     else
                         Instantiate(Resources.Load("Prefabs/Background_2"), new Vector3(18, -9, 0), Quaternion.identity);
                     break;
                 case 2:
-                    if (Global.bResolutionMode == 2)
+                    if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
                         Instantiate(Resources.Load("Prefabs/LowModeBackground/Background_3"), new Vector3(18, -9, 0), Quaternion.identity);
                     else
                         Instantiate(Resources.Load("Prefabs/Background_3"), new Vector3(18, -9, 0), Quaternion.identity);
                     break;
                 case 3:
-                    if (Global.bResolutionMode == 2)
+                    if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
                         Instantiate(Resources.Load("Prefabs/LowModeBackground/Background_4"), new Vector3(18, -9, 0), Quaternion.identity);
                     else
                         Instantiate(Resources.Load("Prefabs/Background_4"), new Vector3(18, -9, 0), Quaternion.identity);
                     break;
                 case 4:
-                    if (Global.bResolutionMode == 2)
+                    if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
                         Instantiate(Resources.Load("Prefabs/LowModeBackground/Background_5"), new Vector3(18, -9, 0), Quaternion.identity);
                     else
                         Instantiate(Resources.Load("Prefabs/Background_5"), new Vector3(18, -9, 0), Quaternion.identity);
                     break;
                 case 5:
-                    if (Global.bResolutionMode == 2)
+                    if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
                         Instantiate(Resources.Load("Prefabs/LowModeBackground/Tuto_Background_1"), new Vector3(18, -9, 0), Quaternion.identity);
                     else
                         Instantiate(Resources.Load("Prefabs/Tuto_Background_1"), new Vector3(18, -9, 0), Quaternion.identity);
                     break;
                 case 6:
-                    if (Global.bResolutionMode == 2)
+                    if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
                         Instantiate(Resources.Load("Prefabs/LowModeBackground/Tuto_Background_2"), new Vector3(18, -9, 0), Quaternion.identity);
                     else
                         Instantiate(Resources.Load("Prefabs/Tuto_Background_2"), new Vector3(18, -9, 0), Quaternion.identity);
                     break;
                 case 7:
-                    if (Global.bResolutionMode == 2)
+                    if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
                         Instantiate(Resources.Load("Prefabs/LowModeBackground/Tuto_Background_3"), new Vector3(18, -9, 0), Quaternion.identity);
                     else
                         Instantiate(Resources.Load("Prefabs/Tuto_Background_3"), new Vector3(18, -9, 0), Quaternion.identity);
                     break;
                 case 8:
-                    if (Global.bResolutionMode == 2)
+                    if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
                         Instantiate(Resources.Load("Prefabs/LowModeBackground/Tuto_Background_4"), new Vector3(18, -9, 0), Quaternion.identity);
                     else
                         Instantiate(Resources.Load("Prefabs/Tuto_Background_4"), new Vector3(18, -9, 0), Quaternion.identity);
                     break;
                 case 9:
-                    if (Global.bResolutionMode == 2)
+                    if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
                         Instantiate(Resources.Load("Prefabs/LowModeBackground/Tuto_Background_5"), new Vector3(18, -9, 0), Quaternion.identity);
                     else
                         Instantiate(Resources.Load("Prefabs/Tuto_Background_5"), new Vector3(18, -9, 0), Quaternion.identity);
                     break;
                 case 10:
-                    if (Global.bResolutionMode == 2)
+                    if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
                         Instantiate(Resources.Load("Prefabs/LowModeBackground/StartBackground"), new Vector3(18, -9, 0), Quaternion.identity);
                     else
                         Instantiate(Resources.Load("Prefabs/StartBackground"), new Vector3(18, -9, 0), Quaternion.identity);
                     break;
                 default:
-                    if (Global.bResolutionMode == 2)
+                    if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
                         Instantiate(Resources.Load("Prefabs/LowModeBackground/Background"), new Vector3(18, -9, 0), Quaternion.identity);
                     else
                         Instantiate(Resources.Load("Prefabs/Background"), new Vector3(18, -9, 0), Quaternion.identity);
@@ -649,22 +649,22 @@ public partial class GameEngine : MonoBehaviour
         Global.isUpdateAcheive = true;
 
         // Without selectRetry, a dirty restart is possible only when bRestartDirty is set.
-        // CheckRetryMode then sets Global.retryMode, with 0 restarting fresh and 1 keeping the
-        // drawing. If neither flag is set, nothing restarts.
+        // CheckRetryMode then sets Global.retryMode, with Disable restarting fresh and Enable keeping
+        // the drawing. If neither flag is set, nothing restarts.
         if (!selectRetry)
         {
             if (bRestartDirty)
             {
                 CheckRetryMode();
 
-                if (Global.retryMode == 0)
+                if (Global.retryMode == (int)Global.Retry.Disable)
                 {
                     // The game is paused before each restart call, so nothing moves while the
                     // restart runs.
                     Time.timeScale = 0;
                     Restart_Fresh();
                 }
-                else if (Global.retryMode == 1)
+                else if (Global.retryMode == (int)Global.Retry.Enable)
                 {
                     Time.timeScale = 0;
                     Restart_Dirty();
@@ -678,16 +678,16 @@ public partial class GameEngine : MonoBehaviour
         }
         else
         {
-            // With selectRetry, mode 1 opens the SelectRetry popup instead of restarting at once,
+            // With selectRetry, Enable opens the SelectRetry popup instead of restarting at once,
             // so the player can choose.
             CheckRetryMode();
 
-            if (Global.retryMode == 0)
+            if (Global.retryMode == (int)Global.Retry.Disable)
             {
                 Time.timeScale = 0;
                 Restart_Fresh();
             }
-            else if (Global.retryMode == 1)
+            else if (Global.retryMode == (int)Global.Retry.Enable)
             {
                 Time.timeScale = 0;
                 // The game is paused and drawing is blocked while the popup is open. Back turns
