@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 public class HistorySlot : MonoBehaviour
@@ -14,10 +13,6 @@ public class HistorySlot : MonoBehaviour
 
     public int type;
     public GameObject Selected;
-
-    private static Dictionary<string, int> bdr;
-
-    private static Dictionary<string, int> bds;
 
     private void Start()
     {
