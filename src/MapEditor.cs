@@ -1013,11 +1013,11 @@ public class MapEditor : MonoBehaviour
         if (Input.GetMouseButtonDown(0))
         {
             Vector2 inpos_2d = new Vector2(inpos.x, inpos.y);
-            RaycastHit2D[] hits_1 = Physics2D.RaycastAll(inpos_2d, Vector2.zero);
+            RaycastHit2D[] hits = Physics2D.RaycastAll(inpos_2d, Vector2.zero);
             
-            if (hits_1.Length != 0 && bObjectMode)
+            if (hits.Length != 0 && bObjectMode)
             {
-                foreach(RaycastHit2D hit in hits_1)
+                foreach(RaycastHit2D hit in hits)
                 {
                     if (hit.transform.gameObject == selectedObject)
                     {
@@ -1105,13 +1105,13 @@ public class MapEditor : MonoBehaviour
                 objectSelectSquare.transform.localPosition = new Vector3(0, 0, 0);
                 NGUITools.DestroyChildren(objectSelectGrid);
                 int num_obj = 0;
-                GameObject ha = null;
+                GameObject final_object = null;
                 foreach (RaycastHit2D hit in hits)
                 {
                     Destroy obj_layer = hit.transform.GetComponent<Destroy>();
                     if (obj_layer != null && obj_layer.bIsObject && CheckLinkable(hit.transform.GetComponent<Destroy>().objectType))
                     {
-                        ha = hit.transform.gameObject;
+                        final_object = hit.transform.gameObject;
 
                         num_obj++;
                         GameObject objectbutton = Instantiate(objectButton, Vector3.zero, Quaternion.identity) as GameObject;
@@ -1171,7 +1171,7 @@ public class MapEditor : MonoBehaviour
                 else
                 {
                     SetLinkText();
-                    ha.GetComponent<Destroy>().Link();
+                    final_object.GetComponent<Destroy>().Link();
                     objectSelectPanel.SetActive(false);
                     bObjectSelect = false;
                 }   
@@ -1199,16 +1199,16 @@ public class MapEditor : MonoBehaviour
         {
             checkCollider = false;
             Vector2 inpos_2d = new Vector2(inpos.x, inpos.y);
-            RaycastHit2D[] hits_1 = Physics2D.RaycastAll(inpos_2d, Vector2.zero);
+            RaycastHit2D[] hits = Physics2D.RaycastAll(inpos_2d, Vector2.zero);
             objectSelectArrow.SetActive(false);
             objectSelectSquare.SetActive(false);
             EventObject = null;
 
-            if (hits_1.Length > 0 && Global.btnSelected == (int)TerrainSelect.ObjectSelect)
+            if (hits.Length > 0 && Global.btnSelected == (int)TerrainSelect.ObjectSelect)
             {
-                for (int i = 0; i < hits_1.Length; i++)
+                for (int i = 0; i < hits.Length; i++)
                 {
-                    if (hits_1[i].collider.gameObject.layer == 5)
+                    if (hits[i].collider.gameObject.layer == 5)
                     {
                         checkCollider = true;
                     }
@@ -1230,7 +1230,7 @@ public class MapEditor : MonoBehaviour
                 }
             }
 
-            if (hits_1.Length == 0)
+            if (hits.Length == 0)
             {
                 ToggleObjectControlPanel(-1);
                 HideWarpLinks();
@@ -1244,7 +1244,7 @@ public class MapEditor : MonoBehaviour
                 NGUITools.DestroyChildren(objectSelectGrid);
                 int num_obj = 0;
                 GameObject final_object = null;
-                foreach (RaycastHit2D hit in hits_1)
+                foreach (RaycastHit2D hit in hits)
                 {
                     if (hit.collider.gameObject.layer == 5 && hit.collider.gameObject.name != "DraggablePanel")
                     {
@@ -2784,8 +2784,8 @@ public class MapEditor : MonoBehaviour
 
     public void ChangeGravity()
     {
-        int temp = (int)(((float)slider_gravity.value * (gravityRange*2)) + 0.5f);
-        float gravity = (float)((temp - gravityRange) * fgravity_incr);
+        int step = (int)(((float)slider_gravity.value * (gravityRange*2)) + 0.5f);
+        float gravity = (float)((step - gravityRange) * fgravity_incr);
         Global.activeLevel.fGravity = gravity;
         label_gravity.text = Global.activeLevel.fGravity.ToString();
     }
@@ -2805,30 +2805,30 @@ public class MapEditor : MonoBehaviour
     public void ChangeInkCount(GameObject ink)
     {
         string[] name = ink.name.Split('_');
-        int num = int.Parse(name[2]);
-        Global.activeLevel.nInkAmount[num] = (int)(inksliders[num].value * 9f);
-        inklabels[num].text = Global.activeLevel.nInkAmount[num].ToString();
+        int inkIndex = int.Parse(name[2]);
+        Global.activeLevel.nInkAmount[inkIndex] = (int)(inksliders[inkIndex].value * 9f);
+        inklabels[inkIndex].text = Global.activeLevel.nInkAmount[inkIndex].ToString();
     }
 
     public void ChangeInkCount_Minus(GameObject ink)
     {
         string[] name = ink.name.Split('_');
-        int num = int.Parse(name[2]);
-        if (Global.activeLevel.nInkAmount[num] > 0)
+        int inkIndex = int.Parse(name[2]);
+        if (Global.activeLevel.nInkAmount[inkIndex] > 0)
         {
-            Global.activeLevel.nInkAmount[num]--;
-            inklabels[num].text = Global.activeLevel.nInkAmount[num].ToString();
+            Global.activeLevel.nInkAmount[inkIndex]--;
+            inklabels[inkIndex].text = Global.activeLevel.nInkAmount[inkIndex].ToString();
         }
     }
 
     public void ChangeInkCount_Plus(GameObject ink)
     {
         string[] name = ink.name.Split('_');
-        int num = int.Parse(name[2]);
-        if (Global.activeLevel.nInkAmount[num] < 9)
+        int inkIndex = int.Parse(name[2]);
+        if (Global.activeLevel.nInkAmount[inkIndex] < 9)
         {
-            Global.activeLevel.nInkAmount[num]++;
-            inklabels[num].text = Global.activeLevel.nInkAmount[num].ToString();
+            Global.activeLevel.nInkAmount[inkIndex]++;
+            inklabels[inkIndex].text = Global.activeLevel.nInkAmount[inkIndex].ToString();
         }
     }
 
@@ -2893,14 +2893,14 @@ public class MapEditor : MonoBehaviour
     public void SwapStars(GameObject passedObj, int type)
     {
         GameObject delObj = passedObj;
-        int temp = -1;
+        int newType = -1;
         if (type == 3)
         {
-            temp = 69;
+            newType = 69;
         }
         else if (type == 69)
         {
-            temp = 3;
+            newType = 3;
             if (passedObj.transform.parent != null)
             {
                 delObj = passedObj.transform.parent.gameObject;
@@ -2910,7 +2910,7 @@ public class MapEditor : MonoBehaviour
         {
             return;
         }
-        replaceObject(delObj, temp);
+        replaceObject(delObj, newType);
     }
 
     public void SetWarpLink()
@@ -3025,9 +3025,9 @@ public class MapEditor : MonoBehaviour
         MapObject mapObj = Global.activeLevel.FindObject_type(map_x, map_y, type);
         MapObject mapSelected = Global.activeLevel.FindObject_id(selectedWarp[0], selectedWarp[1], selectedWarp[2]);
         
-        int num = Global.activeLevel.RemoveWarpLink(mapSelected.id);
+        int previousTarget = Global.activeLevel.RemoveWarpLink(mapSelected.id);
 
-        if (mapSelected.id != mapObj.id && mapObj.id != num)
+        if (mapSelected.id != mapObj.id && mapObj.id != previousTarget)
         {
             Global.activeLevel.AddWarpLink(mapSelected.id, selectedWarp[0], selectedWarp[1], mapObj.id, map_x, map_y);
             Debug.Log("Linked Warp holes - " + mapSelected.id + "(" + type + "), " + mapObj.id + "(" + type + ")");
@@ -3042,8 +3042,8 @@ public class MapEditor : MonoBehaviour
     public void ShowWarpLinks_Selected()
     {
         HideWarpLinks();
-        MapObject selectedObject = Global.activeLevel.FindObject_id(selectedWarp[0], selectedWarp[1], selectedWarp[2]);
-        ShowWarpLinks(selectedObject);
+        MapObject mapSelected = Global.activeLevel.FindObject_id(selectedWarp[0], selectedWarp[1], selectedWarp[2]);
+        ShowWarpLinks(mapSelected);
     }
 
     public void ShowWarpLinks_Type(Vector3 position, int type)
@@ -3063,26 +3063,26 @@ public class MapEditor : MonoBehaviour
         if (mo.type == (int)TerrainSelect.WarpOrange || mo.type == (int)TerrainSelect.WarpBlue)
         {
             List<int[]> allLinks = Global.activeLevel.GetAllWarpLinks(mo.id);
-            foreach (int[] lks in allLinks)
+            foreach (int[] warpLink in allLinks)
             {
-                Vector3[] points2 = { new Vector3((float)(lks[1] - 4), -(float)(lks[2] - 2)), new Vector3((float)(lks[4] - 4), -(float)(lks[5] - 2)) };
-                Transform newArrow = Instantiate(linkArrow, new Vector3(points2[0].x, points2[0].y), Quaternion.identity);
+                Vector3[] points = { new Vector3((float)(warpLink[1] - 4), -(float)(warpLink[2] - 2)), new Vector3((float)(warpLink[4] - 4), -(float)(warpLink[5] - 2)) };
+                Transform newArrow = Instantiate(linkArrow, new Vector3(points[0].x, points[0].y), Quaternion.identity);
                 LineRenderer newArrowLine = newArrow.GetComponent<LineRenderer>();
                 if (linkArrows.Count > 0)
                 {
                     for (int i = 0; i < linkArrows.Count; i++)
                     {
-                        if (linkArrows[i].GetComponent<LineRenderer>().GetPosition(0) == points2[1] &&
-                            linkArrows[i].GetComponent<LineRenderer>().GetPosition(1) == points2[0])
+                        if (linkArrows[i].GetComponent<LineRenderer>().GetPosition(0) == points[1] &&
+                            linkArrows[i].GetComponent<LineRenderer>().GetPosition(1) == points[0])
                         {
-                            float deltaX = points2[0].x - points2[1].x;
-                            float deltaY = points2[0].y - points2[1].y;
+                            float deltaX = points[0].x - points[1].x;
+                            float deltaY = points[0].y - points[1].y;
                             float inclination = Mathf.Atan(deltaY / deltaX);
                             float arrowOffsetX = Mathf.Sin(inclination) / 2f;
                             float arrowOffsetY = Mathf.Cos(inclination) / 2f;
                             LineRenderer alreadyLine = linkArrows[i].GetComponent<LineRenderer>();
-                            points2[0] = new Vector3(points2[0].x + arrowOffsetX, points2[0].y - arrowOffsetY);
-                            points2[1] = new Vector3(points2[1].x + arrowOffsetX, points2[1].y - arrowOffsetY);
+                            points[0] = new Vector3(points[0].x + arrowOffsetX, points[0].y - arrowOffsetY);
+                            points[1] = new Vector3(points[1].x + arrowOffsetX, points[1].y - arrowOffsetY);
                             alreadyLine.SetPosition(0, new Vector3(alreadyLine.GetPosition(0).x - arrowOffsetX, alreadyLine.GetPosition(0).y + arrowOffsetY));
                             alreadyLine.SetPosition(1, new Vector3(alreadyLine.GetPosition(1).x - arrowOffsetX, alreadyLine.GetPosition(1).y + arrowOffsetY));
                         }
@@ -3090,7 +3090,7 @@ public class MapEditor : MonoBehaviour
                 }
                 newArrowLine.sortingOrder = 50;
                 newArrowLine.numPositions = 2;
-                newArrowLine.SetPositions(points2);
+                newArrowLine.SetPositions(points);
                 linkArrows.Add(newArrow);
             }
         }
@@ -3098,24 +3098,24 @@ public class MapEditor : MonoBehaviour
         {
             foreach (Link ln in mo.linkedObjects)
             {
-                Vector3[] points2 = { new Vector3((float)(selectedWarp[0] - 4), -(float)(selectedWarp[1] - 2)), new Vector3((float)(ln.x - 4), -(float)(ln.y - 2)) };
-                Transform newArrow = Instantiate(linkArrow, new Vector3(points2[0].x, points2[0].y), Quaternion.identity);
+                Vector3[] points = { new Vector3((float)(selectedWarp[0] - 4), -(float)(selectedWarp[1] - 2)), new Vector3((float)(ln.x - 4), -(float)(ln.y - 2)) };
+                Transform newArrow = Instantiate(linkArrow, new Vector3(points[0].x, points[0].y), Quaternion.identity);
                 LineRenderer newArrowLine = newArrow.GetComponent<LineRenderer>();
                 if (linkArrows.Count > 0)
                 {
                     for (int i = 0; i < linkArrows.Count; i++)
                     {
-                        if (linkArrows[i].GetComponent<LineRenderer>().GetPosition(0) == points2[1] &&
-                            linkArrows[i].GetComponent<LineRenderer>().GetPosition(1) == points2[0])
+                        if (linkArrows[i].GetComponent<LineRenderer>().GetPosition(0) == points[1] &&
+                            linkArrows[i].GetComponent<LineRenderer>().GetPosition(1) == points[0])
                         {
                             LineRenderer alreadyLine = linkArrows[i].GetComponent<LineRenderer>();
-                            float deltaX = points2[0].x - points2[1].x;
-                            float deltaY = points2[0].y - points2[1].y;
+                            float deltaX = points[0].x - points[1].x;
+                            float deltaY = points[0].y - points[1].y;
                             float inclination = Mathf.Atan(deltaY / deltaX);
                             float arrowOffsetX = Mathf.Sin(inclination) / 2f;
                             float arrowOffsetY = Mathf.Cos(inclination) / 2f;
-                            points2[0] = new Vector3(points2[0].x + arrowOffsetX, points2[0].y - arrowOffsetY);
-                            points2[1] = new Vector3(points2[1].x + arrowOffsetX, points2[1].y - arrowOffsetY);
+                            points[0] = new Vector3(points[0].x + arrowOffsetX, points[0].y - arrowOffsetY);
+                            points[1] = new Vector3(points[1].x + arrowOffsetX, points[1].y - arrowOffsetY);
                             alreadyLine.SetPosition(0, new Vector3(alreadyLine.GetPosition(0).x - arrowOffsetX, alreadyLine.GetPosition(0).y + arrowOffsetY));
                             alreadyLine.SetPosition(1, new Vector3(alreadyLine.GetPosition(1).x - arrowOffsetX, alreadyLine.GetPosition(1).y + arrowOffsetY));
                         }
@@ -3123,7 +3123,7 @@ public class MapEditor : MonoBehaviour
                 }
                 newArrowLine.sortingOrder = 50;
                 newArrowLine.numPositions = 2;
-                newArrowLine.SetPositions(points2);
+                newArrowLine.SetPositions(points);
                 linkArrows.Add(newArrow);
             }
         }
@@ -3156,8 +3156,8 @@ public class MapEditor : MonoBehaviour
         {
             if (type == (int)TerrainSelect.Fox)
             {
-                SpriteRenderer[] sp2 = obj.GetComponentsInChildren<SpriteRenderer>();
-                foreach (SpriteRenderer sp in sp2)
+                SpriteRenderer[] sprites = obj.GetComponentsInChildren<SpriteRenderer>();
+                foreach (SpriteRenderer sp in sprites)
                 {
                     sp.sortingOrder += 25;
                 }
