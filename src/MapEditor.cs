@@ -252,14 +252,14 @@ public class MapEditor : MonoBehaviour
         slider_resistance.value = ((Global.activeLevel.fDrag / fresist_incr) + resistRange) / (resistRange * 2);
         label_resistance.text = Global.activeLevel.fDrag.ToString();
 
-        slider_clones.value = (float)Global.activeLevel.nCloneCount / (float)maxClones;
+        slider_clones.value = (float)Global.activeLevel.nCloneCount / maxClones;
         label_clones.text = Global.activeLevel.nCloneCount.ToString();
 
 
         for (int i = 0; i < 6; i++)
         {
             inklabels[i].text = Global.activeLevel.nInkAmount[i].ToString();
-            inksliders[i].value = (float)Global.activeLevel.nInkAmount[i] / 9f;
+            inksliders[i].value = Global.activeLevel.nInkAmount[i] / 9f;
         }
     }
 
@@ -1079,7 +1079,7 @@ public class MapEditor : MonoBehaviour
             }
             else
             {
-                selectedObject.transform.position = new Vector3((float)map_x - 4, -(float)map_y + 2);
+                selectedObject.transform.position = new Vector3(map_x - 4, -map_y + 2);
             }
         }
     }
@@ -1114,7 +1114,7 @@ public class MapEditor : MonoBehaviour
                         final_object = hit.transform.gameObject;
 
                         num_obj++;
-                        GameObject objectbutton = Instantiate(objectButton, Vector3.zero, Quaternion.identity) as GameObject;
+                        GameObject objectbutton = Instantiate(objectButton, Vector3.zero, Quaternion.identity);
                         objectbutton.transform.SetParent(objectSelectGrid, false);
                         UISprite UIobj = objectbutton.GetComponent<UISprite>();
                         UIobj.spriteName = GetObjectImageName(hit.transform.GetComponent<Destroy>().objectType);
@@ -1255,7 +1255,7 @@ public class MapEditor : MonoBehaviour
                     if (obj_layer!=null && obj_layer.bIsObject)
                     {
                         num_obj++;
-                        GameObject objectbutton = Instantiate(objectButton, Vector3.zero, Quaternion.identity) as GameObject;
+                        GameObject objectbutton = Instantiate(objectButton, Vector3.zero, Quaternion.identity);
                         objectbutton.transform.SetParent(objectSelectGrid, false);
                         UISprite UIobj = objectbutton.GetComponent<UISprite>();
                         int type = int.Parse(hit.transform.gameObject.name.Split('_')[1]);
@@ -2776,7 +2776,7 @@ public class MapEditor : MonoBehaviour
 
     public void ChangeMapSize()
     {
-        mapsize = 45 + (int)(((float)slider_mapsize.value) * (float)maxMapSize);
+        mapsize = 45 + (int)(slider_mapsize.value * maxMapSize);
 
         x_bound = (mapsize - 27);
         label_mapsize.text = mapsize.ToString();
@@ -2784,21 +2784,20 @@ public class MapEditor : MonoBehaviour
 
     public void ChangeGravity()
     {
-        int step = (int)(((float)slider_gravity.value * (gravityRange*2)) + 0.5f);
-        float gravity = (float)((step - gravityRange) * fgravity_incr);
-        Global.activeLevel.fGravity = gravity;
+        int step = (int)((slider_gravity.value * (gravityRange*2)) + 0.5f);
+        Global.activeLevel.fGravity = (step - gravityRange) * fgravity_incr;
         label_gravity.text = Global.activeLevel.fGravity.ToString();
     }
 
     public void ChangeResistance()
     {
-        Global.activeLevel.fDrag = (float)((int)(((float)slider_resistance.value * (float)(resistRange * 2))) - resistRange) * fresist_incr;
+        Global.activeLevel.fDrag = ((int)(slider_resistance.value * (resistRange * 2)) - resistRange) * fresist_incr;
         label_resistance.text = Global.activeLevel.fDrag.ToString();
     }
 
     public void ChangeClones()
     {
-        Global.activeLevel.nCloneCount = (int)((float)slider_clones.value * (float)maxClones);
+        Global.activeLevel.nCloneCount = (int)(slider_clones.value * maxClones);
         label_clones.text = Global.activeLevel.nCloneCount.ToString();
     }
 
