@@ -25,7 +25,7 @@ public class ScalableCamera : MonoBehaviour
 	
 	void Scailing()
 	{
-		aspectRatio = (float)Screen.width / (float)Screen.height;
+		aspectRatio = (float)Screen.width / Screen.height;
 		differSize = currentSize / aspectRatio;
 		resultSize = differSize * baseRatio;
 		transform.GetComponent<Camera>().orthographicSize = resultSize;
