@@ -930,11 +930,11 @@ public class MapEditor : MonoBehaviour
             int map_x = x + 4;   //맵상 x,y로 변환
             int map_y = (-y) + 2;
 
-            if (map_y < 0 || map_y >= 23 || map_x < 0 || map_x >= Global.activeLevel.width)
+            if (map_y < 0 || map_y >= Global.activeLevel.height || map_x < 0 || map_x >= Global.activeLevel.width)
             {
                 //index out of bounds!
                 if (map_y < 0) { map_y = 0; }
-                else if (map_y >= 23) { map_y = 22; }
+                else if (map_y >= Global.activeLevel.height) { map_y = Global.activeLevel.height - 1; }
 
                 if (map_x < 0) { map_x = 0; }
                 else if (map_x >= Global.activeLevel.width) { map_x = Global.activeLevel.width - 1; }
@@ -1589,7 +1589,7 @@ public class MapEditor : MonoBehaviour
     {
         if (selectedObject != null)
         {
-            if (selectedObjectType == 41)   //Star Key
+            if (selectedObjectType == (int)TerrainSelect.StarKey)
             {
                 GameEngine.bBlueStar.RemoveAt(0);
                 if (GameEngine.bBlueStar.Count == 0 && GameEngine.GoalTrigger != null)
@@ -2893,13 +2893,13 @@ public class MapEditor : MonoBehaviour
     {
         GameObject delObj = passedObj;
         int newType = -1;
-        if (type == 3)
+        if (type == (int)TerrainSelect.Star)
         {
-            newType = 69;
+            newType = (int)TerrainSelect.StarGravity;
         }
-        else if (type == 69)
+        else if (type == (int)TerrainSelect.StarGravity)
         {
-            newType = 3;
+            newType = (int)TerrainSelect.Star;
             if (passedObj.transform.parent != null)
             {
                 delObj = passedObj.transform.parent.gameObject;
