@@ -289,9 +289,9 @@ public class ObjectTutorial : MonoBehaviour {
     /// <summary>
     /// WaitForSeconds counts scaled time, so this delay stretches or shrinks with Time.timeScale.
     /// </summary>
-    IEnumerator FadePopup(float time, GameObject parent)
+    IEnumerator FadePopup(float time, GameObject popup)
     {
         yield return new WaitForSeconds(time);
-        parent.SetActive(false);
+        popup.SetActive(false);
     }
 }
