@@ -1,5 +1,5 @@
-// The back key in a level and in the upsell scene (27), the ads between levels and the banner (21), and the
-// lobby's custom-map tabs when the network drops (3), run through the host from the start.
+// The back key in a level and in the upsell scene, the ads between levels and the banner, and the
+// lobby's custom-map tabs when the network drops, run through the host from the start.
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;

@@ -176,7 +176,7 @@ public class LobbyTests
         Assert.DoesNotContain("DailyRewardPopup(Clone)", output);
     }
 
-    // GAPS 20 i: back on Main from another screen before 1-1 is cleared, the tap-to-start collider stays off
+    // Back on Main from another screen before 1-1 is cleared, the tap-to-start collider stays off
     // (the old StopCoroutine(StartCollider()) left the coroutine to switch it on after 11 s).
     [Fact]
     public void TapToStartColliderStaysOffBackOnMainBeforeTheTutorialIsCleared()
