@@ -271,8 +271,8 @@ public class Data
             if (timeDifference >= 10000000)
             {
                 timeSinceLastSave = now;
-                int timeFixed = (int)(timeDifference / 10000000);
-                Data.pData.playData["TotalPlayed"] += timeFixed;
+                int seconds = (int)(timeDifference / 10000000);
+                Data.pData.playData["TotalPlayed"] += seconds;
                 PlayerPrefs.SetInt("TotalPlayed", Data.pData.playData["TotalPlayed"]);
 
                 UpdateStamina(timeDifference);
@@ -289,8 +289,8 @@ public class Data
         else
         {
             Data.bStaminaFull = false;
-            long deltafactTimestamp = System.DateTime.Now.Ticks - Data.pData.GetStaminaUpdateTime();
-            int addedStaminas = System.Math.Min((int)(deltafactTimestamp / staminaUpdateTime), 5 - Data.pData.GetStamina());
+            long elapsed = System.DateTime.Now.Ticks - Data.pData.GetStaminaUpdateTime();
+            int addedStaminas = System.Math.Min((int)(elapsed / staminaUpdateTime), 5 - Data.pData.GetStamina());
 
             if (addedStaminas > 0)
             {
@@ -304,11 +304,11 @@ public class Data
                 Data.pData.SetStaminaUpdateTime();
                 Player_IO.Save();
 
-                staminaCooltime -= deltafactTimestamp % staminaUpdateTime;
+                staminaCooltime -= elapsed % staminaUpdateTime;
             }
             else
             {
-                staminaCooltime -= deltafactTimestamp;
+                staminaCooltime -= elapsed;
             }
         }
     }
@@ -354,16 +354,16 @@ public class Data
         NotificationHelper.CancelAll();
 
         //Receive Stamina
-        short s = Data.pData.GetStamina();
-        if (s < Data.staminaMax)
+        short stamina = Data.pData.GetStamina();
+        if (stamina < Data.staminaMax)
         {
-            int n = Data.staminaMax - s - 1;
+            int laterRefills = Data.staminaMax - stamina - 1;
 
-            long t = n * Data.staminaUpdateTime + Data.staminaCooltime;
+            long untilFull = laterRefills * Data.staminaUpdateTime + Data.staminaCooltime;
 
-            if (t > 0)
+            if (untilFull > 0)
             {
-                NotificationHelper.SendWithAppIcon(System.TimeSpan.FromTicks(t), Global.Strings[0][38], Global.Strings[0][37], new Color(0, 0.6f, 1), NotificationIcon.Star);
+                NotificationHelper.SendWithAppIcon(System.TimeSpan.FromTicks(untilFull), Global.Strings[0][38], Global.Strings[0][37], new Color(0, 0.6f, 1), NotificationIcon.Star);
                 Data.bNotified = true;
             }
         }
@@ -518,14 +518,14 @@ public class Data
         timeSinceLastSave = System.DateTime.Now.Ticks;
 
 
-        int currslot = pData.getChapterCount(0);
-        if (currslot < Global.chapterLevelCount.Length)
-            for (int c = currslot; c < Global.chapterLevelCount.Length; c++)
+        int chapterCount = pData.getChapterCount(0);
+        if (chapterCount < Global.chapterLevelCount.Length)
+            for (int c = chapterCount; c < Global.chapterLevelCount.Length; c++)
                 pData.AddChapter(Global.chapterLevelCount[c], 0);
 
-        currslot = pData.getChapterCount(1);
-        if (currslot < Global.challengeLevelCount.Length)
-            for (int c = currslot; c < Global.challengeLevelCount.Length; c++)
+        chapterCount = pData.getChapterCount(1);
+        if (chapterCount < Global.challengeLevelCount.Length)
+            for (int c = chapterCount; c < Global.challengeLevelCount.Length; c++)
                 pData.AddChapter(Global.challengeLevelCount[c], 1);
 
         pData.AddSkin(0, 0);//normalskin
