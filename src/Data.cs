@@ -290,7 +290,7 @@ public class Data
         {
             Data.bStaminaFull = false;
             long elapsed = System.DateTime.Now.Ticks - Data.pData.GetStaminaUpdateTime();
-            int addedStaminas = System.Math.Min((int)(elapsed / staminaUpdateTime), 5 - Data.pData.GetStamina());
+            int addedStaminas = System.Math.Min((int)(elapsed / staminaUpdateTime), staminaMax - Data.pData.GetStamina());
 
             if (addedStaminas > 0)
             {
