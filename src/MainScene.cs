@@ -597,13 +597,13 @@ public class MainScene : MonoBehaviour
     public void OnClickChapter(ChapterInformation pressed)
     {
         Vector3 btnPos;
-        Vector2 clickPos;
+        Vector2 screenCorner;
         btnPos = Camera.main.ScreenToWorldPoint(pressed.transform.position);
-        clickPos = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Screen.height));
+        screenCorner = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Screen.height));
 
         Global.nMode = Global.Mode.Game;
 
-        if (btnPos.x > -(clickPos.x + 0.1f) && btnPos.x < -(clickPos.x - 0.1f))
+        if (btnPos.x > -(screenCorner.x + 0.1f) && btnPos.x < -(screenCorner.x - 0.1f))
         {
 			Global.mainState = MainState.FromLevel;
 
@@ -757,9 +757,9 @@ public class MainScene : MonoBehaviour
                 overStamina.SetActive(false);
                 staminaGrid.localPosition = new Vector3(0, 0, 0);
 
-                int number = Data.staminaMax - Global.currentStamina; // 현재 Stamina 개수 빼기
-				int temp = Data.staminaMax - Data.pData.GetStamina();
-                for (int i = number - 1; i >= temp; i--)
+                int emptyShown = Data.staminaMax - Global.currentStamina; // 현재 Stamina 개수 빼기
+				int emptyNow = Data.staminaMax - Data.pData.GetStamina();
+                for (int i = emptyShown - 1; i >= emptyNow; i--)
                 {
                     staminas[i].color = new Color(1.0F, 1.0F, 1.0F, 1f);
                     staminas[i].transform.FindChild("Glow").gameObject.SetActive(true); // 보석 이펙트 ON
