@@ -565,12 +565,12 @@ public class MainScene : MonoBehaviour
 
 		StopCoroutine("StartCollider");
 
-		if(!Global.bDoNotAsk && mainState == 0)
+		if(!Global.bDoNotAsk && mainState == eMainState.MAIN_LOGO)
 		{
 			popupManager.UpdateNoticePopup();
 		}
 
-		if (Data.pData.isRewardAvailable() && mainState == 0)
+		if (Data.pData.isRewardAvailable() && mainState == eMainState.MAIN_LOGO)
 		{
 			StartCoroutine(DailyReward());
 			Data.RefreshRewardCap();
