@@ -169,7 +169,7 @@ public class LevelManager : MonoBehaviour
             popupManager = GameObject.Find("PopupManager").GetComponent<PopupManager>();
             fade = GameObject.Find("FadeBlack").GetComponent<UISprite>();
 
-            if (Global.LevelType == 0)
+            if (Global.LevelType == MAIN.ADVENTURE)
             {
                 Arcade_Reward.SetActive(true);
                 Challenge_Stars.SetActive(false);
@@ -189,7 +189,7 @@ public class LevelManager : MonoBehaviour
                 else if (Global.selectedChapter == 5)
                     Instantiate(Resources.Load("Prefabs/SelectBackground_5"), new Vector3(0, 0+0.9f, 0), Quaternion.identity);
             }
-            else if (Global.LevelType == 1)
+            else if (Global.LevelType == MAIN.CHALLENGE)
             {
                 Arcade_Reward.SetActive(true);
                 Challenge_Stars.SetActive(false);
@@ -210,12 +210,12 @@ public class LevelManager : MonoBehaviour
                     Instantiate(Resources.Load("Prefabs/SelectBackground_5"), new Vector3(0, 0+0.9f, 0), Quaternion.identity);
             }
 
-            if (Global.LevelType == 0)
+            if (Global.LevelType == MAIN.ADVENTURE)
                 ViewStory.SetActive(true);
             else
                 ViewStory.SetActive(false);
 
-            if (Global.selectedChapter > 1 && Global.LevelType == 0 && Global.bViewStories[Global.selectedChapter - 2] == 0)
+            if (Global.selectedChapter > 1 && Global.LevelType == MAIN.ADVENTURE && Global.bViewStories[Global.selectedChapter - 2] == 0)
             {
                 Global.bViewStoryPopup = false;
                 popupManager.ViewStory(Global.selectedChapter - 1);
@@ -351,9 +351,9 @@ public class LevelManager : MonoBehaviour
         var ret = new List<LevelInfo>();
         string dirPath = null;
 
-        if (Global.LevelType == 0)
+        if (Global.LevelType == MAIN.ADVENTURE)
             dirPath = "Levels/Chapter" + Global.selectedChapter + "/";
-        else if (Global.LevelType == 1)
+        else if (Global.LevelType == MAIN.CHALLENGE)
             dirPath = "Levels/Challenge" + Global.selectedChapter + "/";
 
         var files = Resources.LoadAll<TextAsset>(dirPath);
@@ -697,8 +697,8 @@ public class LevelManager : MonoBehaviour
             }
 
             string starFileName = null;
-            if (Global.LevelType == 0) starFileName = "Img_Star";
-            else if (Global.LevelType == 1) starFileName = "Img_Star_Challenge";
+            if (Global.LevelType == MAIN.ADVENTURE) starFileName = "Img_Star";
+            else if (Global.LevelType == MAIN.CHALLENGE) starFileName = "Img_Star_Challenge";
 
             if (Data.pData.GetLevelRating(Global.selectedChapter - 1, i, Global.LevelType) == 0)
             {
@@ -966,14 +966,14 @@ public class LevelManager : MonoBehaviour
         else
         {
             Global.activeLevel = Assets.Scripts.Level_IO.LoadLevel_Game(filename);
-            if (Global.LevelType == 0)
+            if (Global.LevelType == MAIN.ADVENTURE)
             {
                 Global.activeLevel.nTerrain = Global.selectedChapter - 1;
             }
             
             Global.selectedLevel = pressed.GetComponent<LevelButton>().stageNum + 1;
 
-            if (Global.LevelType == 0)
+            if (Global.LevelType == MAIN.ADVENTURE)
             {
                 Global.nLatestStage = Global.selectedLevel;
                 PlayerPrefs.SetInt("LatestPlayStage", Global.nLatestStage);
@@ -981,7 +981,7 @@ public class LevelManager : MonoBehaviour
                 Global.nLatestChapter = Global.selectedChapter;
                 PlayerPrefs.SetInt("LatestPlayChapter", Global.nLatestChapter);
             }
-            else if (Global.LevelType == 1)
+            else if (Global.LevelType == MAIN.CHALLENGE)
             {
                 Global.nLatestChallengeStage = Global.selectedLevel;
                 PlayerPrefs.SetInt("LatestPlayStage_Ch", Global.nLatestChallengeStage);
@@ -1087,7 +1087,7 @@ public class LevelManager : MonoBehaviour
     {
         if (Global.nMode == Global.Mode.Game_Play)
         {
-            if (Global.LevelType == 0)
+            if (Global.LevelType == MAIN.ADVENTURE)
             {
                 for (int i = 0; i < buttonList.Count; i++)
                 {
@@ -1102,7 +1102,7 @@ public class LevelManager : MonoBehaviour
                     }
                 }
             }
-            else if (Global.LevelType == 1)
+            else if (Global.LevelType == MAIN.CHALLENGE)
             {
                 for (int i = 0; i < buttonList.Count; i++)
                 {
@@ -1221,14 +1221,14 @@ public class LevelManager : MonoBehaviour
             Global.chapterLevelCount[Global.selectedChapter - 1][0] * 3)
             .ToString();
 
-        if (Global.LevelType == 0)
+        if (Global.LevelType == MAIN.ADVENTURE)
         {
             chapterNum.bitmapFont = Global.Fonts[Global.Language - 1];
             chapterNum.text = Global.Strings[3][(Global.selectedChapter * 2) + 3];
             chapterTitle.bitmapFont = Global.Fonts[Global.Language - 1];
             chapterTitle.text = Global.Strings[3][(Global.selectedChapter * 2) + 2];
         }
-        else if (Global.LevelType == 1)
+        else if (Global.LevelType == MAIN.CHALLENGE)
         {
             chapterNum.bitmapFont = Global.Fonts[Global.Language - 1];
             chapterNum.text = Global.Strings[3][(Global.selectedChapter * 2) + 17];
@@ -1272,7 +1272,7 @@ public class LevelManager : MonoBehaviour
 
     private IEnumerator StartLoadStory()
     {
-        if (Global.selectedChapter > 1 && Global.LevelType == 0)
+        if (Global.selectedChapter > 1 && Global.LevelType == MAIN.ADVENTURE)
         {
             TweenVolume.Begin(audiosource.gameObject, fadeDuration, 0f);
             TweenAlpha.Begin(fade.gameObject, fadeDuration, 1);
