@@ -1065,7 +1065,7 @@ public class LevelManager : MonoBehaviour
         TweenAlpha.Begin(fade.gameObject, fadeDuration, 1);
         yield return new WaitForSeconds(fadeDuration);
 
-        Global.mainState = 1;
+        Global.mainState = MainState.FromLevel;
         SceneManager.LoadScene("Main");
     }
 
@@ -1078,7 +1078,7 @@ public class LevelManager : MonoBehaviour
 
         else if (SceneManager.GetActiveScene().name == "MapEditorLevel")
         {
-            Global.mainState = 1;
+            Global.mainState = MainState.FromLevel;
             SceneManager.LoadScene("Loading");
         }
     }
@@ -1309,7 +1309,7 @@ public class LevelManager : MonoBehaviour
         yield return new WaitForSeconds(fadeDuration);
 
         Global.nPreviousScene = SceneManager.GetActiveScene().buildIndex;
-        Global.mainState = 4;
+        Global.mainState = MainState.FoxRoom;
         SceneManager.LoadScene("FoxRoom");
     }
 
