@@ -373,14 +373,14 @@ public class LevelManager : MonoBehaviour
     private List<LevelInfo> getLevelList_Editor()
     {
         var ret = new List<LevelInfo>();
-        var androidPath = "";
+        var rootPath = "";
 
         if (SystemInfo.deviceType == DeviceType.Desktop)
-            androidPath = Application.dataPath;
+            rootPath = Application.dataPath;
         else
-            androidPath = Application.persistentDataPath;
+            rootPath = Application.persistentDataPath;
 
-        var directoryInfo = new DirectoryInfo(androidPath + "/map");
+        var directoryInfo = new DirectoryInfo(rootPath + "/map");
         var fileInfo = directoryInfo.GetFiles();
         Array.Sort(fileInfo, new LevelNumberComparer());
 
@@ -737,7 +737,6 @@ public class LevelManager : MonoBehaviour
             GameObject level = Instantiate(customLevelbutton, new Vector3(x, y, -1), Quaternion.identity) as GameObject;
             CustomLevelButton button = level.GetComponent<CustomLevelButton>();
             var filename = MapList[i].mapname;
-            var numtext = filename.Split('_', '.');
 
             switch (Global.C_Type)
             {
@@ -1002,9 +1001,9 @@ public class LevelManager : MonoBehaviour
         }
     }
 
-    private void LoadLevel_MapEditor(string filename, CustomLevelButton data, MapData mapdata, UIButton pressed, int num)
+    private void LoadLevel_MapEditor(string filename, CustomLevelButton data, MapData mapdata, UIButton pressed, int index)
     {
-        Global.nSelectedCustomMap = num;
+        Global.nSelectedCustomMap = index;
 
         for (int i = 0; i < CustomMapButtons.Count; i++)
         {
@@ -1139,9 +1138,9 @@ public class LevelManager : MonoBehaviour
                 overStamina.SetActive(false);
                 staminaGrid.localPosition = new Vector3(0, 0, 0);
 
-                int val = (Data.staminaMax - Global.currentStamina);
+                int emptyShown = Data.staminaMax - Global.currentStamina;
 
-                for (int i = (Data.staminaMax - Data.pData.GetStamina()), j = val - 1; j >= i; j--)
+                for (int i = (Data.staminaMax - Data.pData.GetStamina()), j = emptyShown - 1; j >= i; j--)
                 {
                     staminas[j].color = new Color(1, 1, 1, 1);
                     staminas[j].transform.FindChild("Glow").gameObject.SetActive(true);
