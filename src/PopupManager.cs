@@ -2002,15 +2002,15 @@ public class PopupManager : MonoBehaviour
 
     }
 
-    public void BGMOnOff(UISprite Image_1, UIButton Image_2, PopupInformation info)
+    public void BGMOnOff(UISprite sprite, UIButton button, PopupInformation info)
     {
         if (Global.isBGM)
         {
-            Image_1.spriteName = "Btn_Setting_Off";
-            Image_2.normalSprite = "Btn_Setting_Off";
-            Image_2.hoverSprite = "Btn_Setting_Off";
-            Image_2.pressedSprite = "Btn_Setting_Off";
-            Image_2.disabledSprite = "Btn_Setting_Off";
+            sprite.spriteName = "Btn_Setting_Off";
+            button.normalSprite = "Btn_Setting_Off";
+            button.hoverSprite = "Btn_Setting_Off";
+            button.pressedSprite = "Btn_Setting_Off";
+            button.disabledSprite = "Btn_Setting_Off";
 
             info.SettingStrings_2[0].color = new Color(1f, 1f, 1f, 0.5f);
             info.SettingStrings_2[4].color = new Color(1f, 1f, 1f, 1f);
@@ -2019,11 +2019,11 @@ public class PopupManager : MonoBehaviour
         }
         else
         {
-            Image_1.spriteName = "Btn_Setting_On";
-            Image_2.normalSprite = "Btn_Setting_On";
-            Image_2.hoverSprite = "Btn_Setting_On";
-            Image_2.pressedSprite = "Btn_Setting_On";
-            Image_2.disabledSprite = "Btn_Setting_On";
+            sprite.spriteName = "Btn_Setting_On";
+            button.normalSprite = "Btn_Setting_On";
+            button.hoverSprite = "Btn_Setting_On";
+            button.pressedSprite = "Btn_Setting_On";
+            button.disabledSprite = "Btn_Setting_On";
 
             info.SettingStrings_2[0].color = new Color(1f, 1f, 1f, 1f);
             info.SettingStrings_2[4].color = new Color(1f, 1f, 1f, 0.5f);
@@ -2034,15 +2034,15 @@ public class PopupManager : MonoBehaviour
         PlayerPrefs.SetString("BGM", Global.isBGM.ToString());
     }
 
-    public void SFXOnOff(UISprite Image_1, UIButton Image_2, PopupInformation info)
+    public void SFXOnOff(UISprite sprite, UIButton button, PopupInformation info)
     {
         if (Global.isSFX)
         {
-            Image_1.spriteName = "Btn_Setting_Off";
-            Image_2.normalSprite = "Btn_Setting_Off";
-            Image_2.hoverSprite = "Btn_Setting_Off";
-            Image_2.pressedSprite = "Btn_Setting_Off";
-            Image_2.disabledSprite = "Btn_Setting_Off";
+            sprite.spriteName = "Btn_Setting_Off";
+            button.normalSprite = "Btn_Setting_Off";
+            button.hoverSprite = "Btn_Setting_Off";
+            button.pressedSprite = "Btn_Setting_Off";
+            button.disabledSprite = "Btn_Setting_Off";
 
             info.SettingStrings_2[1].color = new Color(1f, 1f, 1f, 0.5f);
             info.SettingStrings_2[5].color = new Color(1f, 1f, 1f, 1f);
@@ -2052,11 +2052,11 @@ public class PopupManager : MonoBehaviour
         }
         else
         {
-            Image_1.spriteName = "Btn_Setting_On";
-            Image_2.normalSprite = "Btn_Setting_On";
-            Image_2.hoverSprite = "Btn_Setting_On";
-            Image_2.pressedSprite = "Btn_Setting_On";
-            Image_2.disabledSprite = "Btn_Setting_On";
+            sprite.spriteName = "Btn_Setting_On";
+            button.normalSprite = "Btn_Setting_On";
+            button.hoverSprite = "Btn_Setting_On";
+            button.pressedSprite = "Btn_Setting_On";
+            button.disabledSprite = "Btn_Setting_On";
 
             info.SettingStrings_2[1].color = new Color(1f, 1f, 1f, 1f);
             info.SettingStrings_2[5].color = new Color(1f, 1f, 1f, 0.5f);
@@ -2067,15 +2067,15 @@ public class PopupManager : MonoBehaviour
         PlayerPrefs.SetString("SFX", Global.isSFX.ToString());
     }
 
-    public void VideoRecordingOnOff(UISprite Image_1, UIButton Image_2, PopupInformation info)
+    public void VideoRecordingOnOff(UISprite sprite, UIButton button, PopupInformation info)
     {
         if (Global.isRecording)
         {
-            Image_1.spriteName = "Btn_Setting_Off";
-            Image_2.normalSprite = "Btn_Setting_Off";
-            Image_2.hoverSprite = "Btn_Setting_Off";
-            Image_2.pressedSprite = "Btn_Setting_Off";
-            Image_2.disabledSprite = "Btn_Setting_Off";
+            sprite.spriteName = "Btn_Setting_Off";
+            button.normalSprite = "Btn_Setting_Off";
+            button.hoverSprite = "Btn_Setting_Off";
+            button.pressedSprite = "Btn_Setting_Off";
+            button.disabledSprite = "Btn_Setting_Off";
 
             info.SettingStrings_2[2].color = new Color(1f, 1f, 1f, 0.5f);
             info.SettingStrings_2[6].color = new Color(1f, 1f, 1f, 1f);
@@ -2084,11 +2084,11 @@ public class PopupManager : MonoBehaviour
         }
         else
         {
-            Image_1.spriteName = "Btn_Setting_On";
-            Image_2.normalSprite = "Btn_Setting_On";
-            Image_2.hoverSprite = "Btn_Setting_On";
-            Image_2.pressedSprite = "Btn_Setting_On";
-            Image_2.disabledSprite = "Btn_Setting_On";
+            sprite.spriteName = "Btn_Setting_On";
+            button.normalSprite = "Btn_Setting_On";
+            button.hoverSprite = "Btn_Setting_On";
+            button.pressedSprite = "Btn_Setting_On";
+            button.disabledSprite = "Btn_Setting_On";
 
             info.SettingStrings_2[2].color = new Color(1f, 1f, 1f, 1f);
             info.SettingStrings_2[6].color = new Color(1f, 1f, 1f, 0.5f);
@@ -2098,15 +2098,15 @@ public class PopupManager : MonoBehaviour
         PlayerPrefs.SetString("Recording", Global.isRecording.ToString());
     }
 
-    public void Push(UISprite Image_1, UIButton Image_2, PopupInformation info)
+    public void Push(UISprite sprite, UIButton button, PopupInformation info)
     {
         if (Data.bNotify)
         {
-            Image_1.spriteName = "Btn_Setting_Off";
-            Image_2.normalSprite = "Btn_Setting_Off";
-            Image_2.hoverSprite = "Btn_Setting_Off";
-            Image_2.pressedSprite = "Btn_Setting_Off";
-            Image_2.disabledSprite = "Btn_Setting_Off";
+            sprite.spriteName = "Btn_Setting_Off";
+            button.normalSprite = "Btn_Setting_Off";
+            button.hoverSprite = "Btn_Setting_Off";
+            button.pressedSprite = "Btn_Setting_Off";
+            button.disabledSprite = "Btn_Setting_Off";
 
             info.SettingStrings_2[3].color = new Color(1f, 1f, 1f, 0.5f);
             info.SettingStrings_2[7].color = new Color(1f, 1f, 1f, 1f);
@@ -2115,11 +2115,11 @@ public class PopupManager : MonoBehaviour
         }
         else
         {
-            Image_1.spriteName = "Btn_Setting_On";
-            Image_2.normalSprite = "Btn_Setting_On";
-            Image_2.hoverSprite = "Btn_Setting_On";
-            Image_2.pressedSprite = "Btn_Setting_On";
-            Image_2.disabledSprite = "Btn_Setting_On";
+            sprite.spriteName = "Btn_Setting_On";
+            button.normalSprite = "Btn_Setting_On";
+            button.hoverSprite = "Btn_Setting_On";
+            button.pressedSprite = "Btn_Setting_On";
+            button.disabledSprite = "Btn_Setting_On";
 
             info.SettingStrings_2[3].color = new Color(1f, 1f, 1f, 1f);
             info.SettingStrings_2[7].color = new Color(1f, 1f, 1f, 0.5f);
@@ -2217,12 +2217,12 @@ public class PopupManager : MonoBehaviour
         }
     }
 
-    public void ViewStory(int num)
+    public void ViewStory(int story)
     {
-        StartCoroutine(StoryScene(num));
+        StartCoroutine(StoryScene(story));
     }
 
-    private IEnumerator StoryScene(int num)
+    private IEnumerator StoryScene(int story)
     {
         TweenVolume.Begin(MainSound.BGM.gameObject, 0.5f, 0.0f);
         TweenAlpha.Begin(fade.gameObject, 0.5F, 1F);
@@ -2235,7 +2235,7 @@ public class PopupManager : MonoBehaviour
 
         yield return new WaitForSeconds(0.5f);
 
-        switch (num)
+        switch (story)
         {
             case 0:
                 Global.bViewPrologue = true;
