@@ -2807,12 +2807,12 @@ public class PopupManager : MonoBehaviour
         Global.pUnityIAP.Buy_Item(goodsNum, new Global.CALLBACK_INT(BillingSuccess), new Global.CALLBACK_NONE(BillingFailed));
     }
 
-    public void BillingSuccess(int temp)
+    public void BillingSuccess(int goodsNum)
     {
-        Data.pData.AddCash(Data.gemShop[temp].EA_1);
+        Data.pData.AddCash(Data.gemShop[goodsNum].EA_1);
         Player_IO.Save();
         bGem = true;
-        GetPopup(Data.gemShop[temp].EA_1, 0, 0, true, false);
+        GetPopup(Data.gemShop[goodsNum].EA_1, 0, 0, true, false);
 
         Global.pNetwork.SET_USER_DATA();
     }
