@@ -628,7 +628,7 @@ public class PopupManager : MonoBehaviour
         obj.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
         obj.transform.FindChild("txt_Description").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
 
-        if (Global.LevelType < 2)
+        if (Global.LevelType < MAIN.MAPEDITOR)
         {
             obj.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][7];
             obj.transform.FindChild("txt_Description").GetComponent<UILabel>().text = Global.Strings[0][77];
@@ -3230,7 +3230,7 @@ public class PopupManager : MonoBehaviour
         Info.AreaLockStrings[1].text = Global.Strings[0][30];
         Info.AreaLockStrings[2].text = Global.Strings[0][12];
         Info.AreaLockStrings[3].text = Global.Strings[0][13];
-        if (Global.LevelType == 0)
+        if (Global.LevelType == MAIN.ADVENTURE)
         {
             Info.AreaLockStrings[4].text = (Global.Strings[0][11]);
         }
