@@ -3197,7 +3197,7 @@ public class PopupManager : MonoBehaviour
 
     public void WatchAdtoStamina(GameObject pressed)
     {
-        if (Data.pData.GetStamina() < 5)
+        if (Data.pData.GetStamina() < Data.staminaMax)
         {
             Global.pTP_ADMOB.RewardVideoShow(1);
         }
@@ -3420,7 +3420,7 @@ public class PopupManager : MonoBehaviour
             Info.ShowAD_StaminaADButton.transform.FindChild("img_Alarm").gameObject.SetActive(false);
             Global.pTP_ADMOB.RequestRewardAD();
         }
-        else if (Data.pData.GetStamina() >= 5)
+        else if (Data.pData.GetStamina() >= Data.staminaMax)
         {
             Info.ShowAD_ButtonText_Stamina.text = Global.Strings[0][59];
             Info.ShowAD_StaminaAD_Icon.SetActive(false);
@@ -3479,7 +3479,7 @@ public class PopupManager : MonoBehaviour
             Info.ShowAD_StaminaADButton.transform.FindChild("img_Alarm").gameObject.SetActive(false);
             Global.pTP_ADMOB.RequestRewardAD();
         }
-        else if (Data.pData.GetStamina() >= 5)
+        else if (Data.pData.GetStamina() >= Data.staminaMax)
         {
             Info.ShowAD_ButtonText_Stamina.text = Global.Strings[0][59];
             Info.ShowAD_StaminaAD_Icon.SetActive(false);
