@@ -436,13 +436,13 @@ public class PopupManager : MonoBehaviour
 
         EventDelegate.Add(Info.LackStamina_btn_ShopInfinity.onClick, delegate
         {
-            Shop(0);
+            Shop((int)ShopPage.Special);
             Global.FirebaseLog("NoStamina", "EnterShop_Event", string.Empty);
         });
 
         EventDelegate.Add(Info.LackStamina_btn_Shop.onClick, delegate
         {
-            Shop(2);
+            Shop((int)ShopPage.Stamina);
             Global.FirebaseLog("NoStamina", "EnterShop_Common", string.Empty);
         });
 
@@ -966,7 +966,7 @@ public class PopupManager : MonoBehaviour
             });
             EventDelegate.Add(Info.btn_Yes.onClick, delegate
             {
-                Shop(3);
+                Shop((int)ShopPage.Gem);
             });
         }
         else
@@ -1015,7 +1015,7 @@ public class PopupManager : MonoBehaviour
 
         EventDelegate.Add(Info.btn_Yes.onClick, delegate
         {
-            Shop(1);
+            Shop((int)ShopPage.Item);
         });
 
         EventDelegate.Add(Info.btn_No.onClick, delegate
@@ -2390,19 +2390,19 @@ public class PopupManager : MonoBehaviour
                 SpecialTab(Info);
                 switch (type)
                 {
-                    case 0:
+                    case (int)ShopPage.Special:
                         SpecialTab(Info);
                         break;
-                    case 1:
+                    case (int)ShopPage.Item:
                         LevelSolutionTab(Info);
                         break;
-                    case 2:
+                    case (int)ShopPage.Stamina:
                         StaminaTab(Info);
                         break;
-                    case 3:
+                    case (int)ShopPage.Gem:
                         GemTab(Info);
                         break;
-                    case 4:
+                    case (int)ShopPage.Donation:
                         DonationTab(Info);
                         break;
                 }
@@ -3178,7 +3178,7 @@ public class PopupManager : MonoBehaviour
 
             EventDelegate.Add(Info.Stamina_btn_Refill.onClick, delegate
             {
-                Shop(2);
+                Shop((int)ShopPage.Stamina);
             });
             EventDelegate.Add(Info.Stamina_btn_WatchAd.onClick, delegate
             {
@@ -3186,7 +3186,7 @@ public class PopupManager : MonoBehaviour
             });
             EventDelegate.Add(Info.Stamina_btn_BuyInfinity.onClick, delegate
             {
-                Shop(0);
+                Shop((int)ShopPage.Special);
             });
             EventDelegate.Add(Info.Stamina_btn_Exit.onClick, delegate
             {
@@ -3591,7 +3591,7 @@ public class PopupManager : MonoBehaviour
         }
         else
         {
-            Shop(0);
+            Shop((int)ShopPage.Special);
         }
         Global.FirebaseLog("RemoveBannerAD", "Clicked", string.Empty);
     }
