@@ -1725,7 +1725,7 @@ public class PopupManager : MonoBehaviour
 
         switch (Global.bResolutionMode)
         {
-            case 0:
+            case (int)Global.ResolutionMode.Medium:
                 info.Setting_btn_Quality_Medium.GetComponent<UISprite>().spriteName = "Btn_option_medium_rect_on";
                 info.Setting_btn_Quality_Medium.normalSprite = "Btn_option_medium_rect_on";
                 info.Setting_btn_Quality_Medium.hoverSprite = "Btn_option_medium_rect_on";
@@ -1734,7 +1734,7 @@ public class PopupManager : MonoBehaviour
 
                 info.SettingStrings_2[14].color = new Color(1f, 1f, 1f, 1f);
                 break;
-            case 1:
+            case (int)Global.ResolutionMode.High:
                 info.Setting_btn_Quality_High.GetComponent<UISprite>().spriteName = "Btn_option_medium_round_on";
                 info.Setting_btn_Quality_High.normalSprite = "Btn_option_medium_round_on";
                 info.Setting_btn_Quality_High.hoverSprite = "Btn_option_medium_round_on";
@@ -1743,7 +1743,7 @@ public class PopupManager : MonoBehaviour
 
                 info.SettingStrings_2[15].color = new Color(1f, 1f, 1f, 1f);
                 break;
-            case 2:
+            case (int)Global.ResolutionMode.Low:
                 info.Setting_btn_Quality_Low.GetComponent<UISprite>().spriteName = "Btn_option_medium_round_on";
                 info.Setting_btn_Quality_Low.normalSprite = "Btn_option_medium_round_on";
                 info.Setting_btn_Quality_Low.hoverSprite = "Btn_option_medium_round_on";
@@ -1812,7 +1812,7 @@ public class PopupManager : MonoBehaviour
 
                 info.SettingStrings_2[13].color = new Color(1f, 1f, 1f, 1f);
 
-                Global.bResolutionMode = 2;
+                Global.bResolutionMode = (int)Global.ResolutionMode.Low;
                 break;
             case "Resolution_Medium":
                 info.Setting_btn_Quality_Medium.GetComponent<UISprite>().spriteName = "Btn_option_medium_rect_on";
@@ -1823,7 +1823,7 @@ public class PopupManager : MonoBehaviour
 
                 info.SettingStrings_2[14].color = new Color(1f, 1f, 1f, 1f);
 
-                Global.bResolutionMode = 0;
+                Global.bResolutionMode = (int)Global.ResolutionMode.Medium;
                 break;
             case "Resolution_High":
                 info.Setting_btn_Quality_High.GetComponent<UISprite>().spriteName = "Btn_option_medium_round_on";
@@ -1834,12 +1834,12 @@ public class PopupManager : MonoBehaviour
 
                 info.SettingStrings_2[15].color = new Color(1f, 1f, 1f, 1f);
 
-                Global.bResolutionMode = 1;
+                Global.bResolutionMode = (int)Global.ResolutionMode.High;
                 break;
         }
         Data.ChangeResolution();
         PlayerPrefs.SetInt("Resolution", Global.bResolutionMode);
-        if (Global.bResolutionMode == 2)
+        if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
         {
             QualitySettings.SetQualityLevel(0);
         }
