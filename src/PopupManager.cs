@@ -176,8 +176,7 @@ public class PopupManager : MonoBehaviour
 
     public void CheckPermission()
     {
-        GameObject prefab = Resources.Load<GameObject>("Prefabs/Popups/PermissionNotice");
-        GameObject obj = Instantiate(prefab);
+        GameObject obj = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/PermissionNotice"));
         PopupInformation Info = obj.GetComponent<PopupInformation>();
         obj.transform.SetParent(UI_Camera);
         obj.transform.localPosition = new Vector3(0f, 0f, 0f);
