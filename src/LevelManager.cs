@@ -169,7 +169,7 @@ public class LevelManager : MonoBehaviour
             popupManager = GameObject.Find("PopupManager").GetComponent<PopupManager>();
             fade = GameObject.Find("FadeBlack").GetComponent<UISprite>();
 
-            if (Global.LevelType == 0)
+            if (Global.LevelType == MAIN.ADVENTURE)
             {
                 Arcade_Reward.SetActive(true);
                 Challenge_Stars.SetActive(false);
@@ -189,7 +189,7 @@ public class LevelManager : MonoBehaviour
                 else if (Global.selectedChapter == 5)
                     Instantiate(Resources.Load("Prefabs/SelectBackground_5"), new Vector3(0, 0+0.9f, 0), Quaternion.identity);
             }
-            else if (Global.LevelType == 1)
+            else if (Global.LevelType == MAIN.CHALLENGE)
             {
                 Arcade_Reward.SetActive(true);
                 Challenge_Stars.SetActive(false);
@@ -210,12 +210,12 @@ public class LevelManager : MonoBehaviour
                     Instantiate(Resources.Load("Prefabs/SelectBackground_5"), new Vector3(0, 0+0.9f, 0), Quaternion.identity);
             }
 
-            if (Global.LevelType == 0)
+            if (Global.LevelType == MAIN.ADVENTURE)
                 ViewStory.SetActive(true);
             else
                 ViewStory.SetActive(false);
 
-            if (Global.selectedChapter > 1 && Global.LevelType == 0 && Global.bViewStories[Global.selectedChapter - 2] == 0)
+            if (Global.selectedChapter > 1 && Global.LevelType == MAIN.ADVENTURE && Global.bViewStories[Global.selectedChapter - 2] == 0)
             {
                 Global.bViewStoryPopup = false;
                 popupManager.ViewStory(Global.selectedChapter - 1);
@@ -351,9 +351,9 @@ public class LevelManager : MonoBehaviour
         var ret = new List<LevelInfo>();
         string dirPath = null;
 
-        if (Global.LevelType == 0)
+        if (Global.LevelType == MAIN.ADVENTURE)
             dirPath = "Levels/Chapter" + Global.selectedChapter + "/";
-        else if (Global.LevelType == 1)
+        else if (Global.LevelType == MAIN.CHALLENGE)
             dirPath = "Levels/Challenge" + Global.selectedChapter + "/";
 
         var files = Resources.LoadAll<TextAsset>(dirPath);
@@ -373,14 +373,14 @@ public class LevelManager : MonoBehaviour
     private List<LevelInfo> getLevelList_Editor()
     {
         var ret = new List<LevelInfo>();
-        var androidPath = "";
+        var rootPath = "";
 
         if (SystemInfo.deviceType == DeviceType.Desktop)
-            androidPath = Application.dataPath;
+            rootPath = Application.dataPath;
         else
-            androidPath = Application.persistentDataPath;
+            rootPath = Application.persistentDataPath;
 
-        var directoryInfo = new DirectoryInfo(androidPath + "/map");
+        var directoryInfo = new DirectoryInfo(rootPath + "/map");
         var fileInfo = directoryInfo.GetFiles();
         Array.Sort(fileInfo, new LevelNumberComparer());
 
@@ -697,8 +697,8 @@ public class LevelManager : MonoBehaviour
             }
 
             string starFileName = null;
-            if (Global.LevelType == 0) starFileName = "Img_Star";
-            else if (Global.LevelType == 1) starFileName = "Img_Star_Challenge";
+            if (Global.LevelType == MAIN.ADVENTURE) starFileName = "Img_Star";
+            else if (Global.LevelType == MAIN.CHALLENGE) starFileName = "Img_Star_Challenge";
 
             if (Data.pData.GetLevelRating(Global.selectedChapter - 1, i, Global.LevelType) == 0)
             {
@@ -737,7 +737,6 @@ public class LevelManager : MonoBehaviour
             GameObject level = Instantiate(customLevelbutton, new Vector3(x, y, -1), Quaternion.identity) as GameObject;
             CustomLevelButton button = level.GetComponent<CustomLevelButton>();
             var filename = MapList[i].mapname;
-            var numtext = filename.Split('_', '.');
 
             switch (Global.C_Type)
             {
@@ -966,14 +965,14 @@ public class LevelManager : MonoBehaviour
         else
         {
             Global.activeLevel = Assets.Scripts.Level_IO.LoadLevel_Game(filename);
-            if (Global.LevelType == 0)
+            if (Global.LevelType == MAIN.ADVENTURE)
             {
                 Global.activeLevel.nTerrain = Global.selectedChapter - 1;
             }
             
             Global.selectedLevel = pressed.GetComponent<LevelButton>().stageNum + 1;
 
-            if (Global.LevelType == 0)
+            if (Global.LevelType == MAIN.ADVENTURE)
             {
                 Global.nLatestStage = Global.selectedLevel;
                 PlayerPrefs.SetInt("LatestPlayStage", Global.nLatestStage);
@@ -981,7 +980,7 @@ public class LevelManager : MonoBehaviour
                 Global.nLatestChapter = Global.selectedChapter;
                 PlayerPrefs.SetInt("LatestPlayChapter", Global.nLatestChapter);
             }
-            else if (Global.LevelType == 1)
+            else if (Global.LevelType == MAIN.CHALLENGE)
             {
                 Global.nLatestChallengeStage = Global.selectedLevel;
                 PlayerPrefs.SetInt("LatestPlayStage_Ch", Global.nLatestChallengeStage);
@@ -1002,9 +1001,9 @@ public class LevelManager : MonoBehaviour
         }
     }
 
-    private void LoadLevel_MapEditor(string filename, CustomLevelButton data, MapData mapdata, UIButton pressed, int num)
+    private void LoadLevel_MapEditor(string filename, CustomLevelButton data, MapData mapdata, UIButton pressed, int index)
     {
-        Global.nSelectedCustomMap = num;
+        Global.nSelectedCustomMap = index;
 
         for (int i = 0; i < CustomMapButtons.Count; i++)
         {
@@ -1065,7 +1064,7 @@ public class LevelManager : MonoBehaviour
         TweenAlpha.Begin(fade.gameObject, fadeDuration, 1);
         yield return new WaitForSeconds(fadeDuration);
 
-        Global.mainState = 1;
+        Global.mainState = MainState.FromLevel;
         SceneManager.LoadScene("Main");
     }
 
@@ -1078,7 +1077,7 @@ public class LevelManager : MonoBehaviour
 
         else if (SceneManager.GetActiveScene().name == "MapEditorLevel")
         {
-            Global.mainState = 1;
+            Global.mainState = MainState.FromLevel;
             SceneManager.LoadScene("Loading");
         }
     }
@@ -1087,7 +1086,7 @@ public class LevelManager : MonoBehaviour
     {
         if (Global.nMode == Global.Mode.Game_Play)
         {
-            if (Global.LevelType == 0)
+            if (Global.LevelType == MAIN.ADVENTURE)
             {
                 for (int i = 0; i < buttonList.Count; i++)
                 {
@@ -1102,7 +1101,7 @@ public class LevelManager : MonoBehaviour
                     }
                 }
             }
-            else if (Global.LevelType == 1)
+            else if (Global.LevelType == MAIN.CHALLENGE)
             {
                 for (int i = 0; i < buttonList.Count; i++)
                 {
@@ -1139,9 +1138,9 @@ public class LevelManager : MonoBehaviour
                 overStamina.SetActive(false);
                 staminaGrid.localPosition = new Vector3(0, 0, 0);
 
-                int val = (Data.staminaMax - Global.currentStamina);
+                int emptyShown = Data.staminaMax - Global.currentStamina;
 
-                for (int i = (Data.staminaMax - Data.pData.GetStamina()), j = val - 1; j >= i; j--)
+                for (int i = (Data.staminaMax - Data.pData.GetStamina()), j = emptyShown - 1; j >= i; j--)
                 {
                     staminas[j].color = new Color(1, 1, 1, 1);
                     staminas[j].transform.FindChild("Glow").gameObject.SetActive(true);
@@ -1221,14 +1220,14 @@ public class LevelManager : MonoBehaviour
             Global.chapterLevelCount[Global.selectedChapter - 1][0] * 3)
             .ToString();
 
-        if (Global.LevelType == 0)
+        if (Global.LevelType == MAIN.ADVENTURE)
         {
             chapterNum.bitmapFont = Global.Fonts[Global.Language - 1];
             chapterNum.text = Global.Strings[3][(Global.selectedChapter * 2) + 3];
             chapterTitle.bitmapFont = Global.Fonts[Global.Language - 1];
             chapterTitle.text = Global.Strings[3][(Global.selectedChapter * 2) + 2];
         }
-        else if (Global.LevelType == 1)
+        else if (Global.LevelType == MAIN.CHALLENGE)
         {
             chapterNum.bitmapFont = Global.Fonts[Global.Language - 1];
             chapterNum.text = Global.Strings[3][(Global.selectedChapter * 2) + 17];
@@ -1272,7 +1271,7 @@ public class LevelManager : MonoBehaviour
 
     private IEnumerator StartLoadStory()
     {
-        if (Global.selectedChapter > 1 && Global.LevelType == 0)
+        if (Global.selectedChapter > 1 && Global.LevelType == MAIN.ADVENTURE)
         {
             TweenVolume.Begin(audiosource.gameObject, fadeDuration, 0f);
             TweenAlpha.Begin(fade.gameObject, fadeDuration, 1);
@@ -1309,7 +1308,7 @@ public class LevelManager : MonoBehaviour
         yield return new WaitForSeconds(fadeDuration);
 
         Global.nPreviousScene = SceneManager.GetActiveScene().buildIndex;
-        Global.mainState = 4;
+        Global.mainState = MainState.FoxRoom;
         SceneManager.LoadScene("FoxRoom");
     }
 

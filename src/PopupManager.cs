@@ -176,8 +176,7 @@ public class PopupManager : MonoBehaviour
 
     public void CheckPermission()
     {
-        GameObject prefab = Resources.Load<GameObject>("Prefabs/Popups/PermissionNotice");
-        GameObject obj = Instantiate(prefab);
+        GameObject obj = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/PermissionNotice"));
         PopupInformation Info = obj.GetComponent<PopupInformation>();
         obj.transform.SetParent(UI_Camera);
         obj.transform.localPosition = new Vector3(0f, 0f, 0f);
@@ -436,13 +435,13 @@ public class PopupManager : MonoBehaviour
 
         EventDelegate.Add(Info.LackStamina_btn_ShopInfinity.onClick, delegate
         {
-            Shop(0);
+            Shop((int)ShopPage.Special);
             Global.FirebaseLog("NoStamina", "EnterShop_Event", string.Empty);
         });
 
         EventDelegate.Add(Info.LackStamina_btn_Shop.onClick, delegate
         {
-            Shop(2);
+            Shop((int)ShopPage.Stamina);
             Global.FirebaseLog("NoStamina", "EnterShop_Common", string.Empty);
         });
 
@@ -628,7 +627,7 @@ public class PopupManager : MonoBehaviour
         obj.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
         obj.transform.FindChild("txt_Description").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
 
-        if (Global.LevelType < 2)
+        if (Global.LevelType < MAIN.MAPEDITOR)
         {
             obj.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][7];
             obj.transform.FindChild("txt_Description").GetComponent<UILabel>().text = Global.Strings[0][77];
@@ -966,7 +965,7 @@ public class PopupManager : MonoBehaviour
             });
             EventDelegate.Add(Info.btn_Yes.onClick, delegate
             {
-                Shop(3);
+                Shop((int)ShopPage.Gem);
             });
         }
         else
@@ -1015,7 +1014,7 @@ public class PopupManager : MonoBehaviour
 
         EventDelegate.Add(Info.btn_Yes.onClick, delegate
         {
-            Shop(1);
+            Shop((int)ShopPage.Item);
         });
 
         EventDelegate.Add(Info.btn_No.onClick, delegate
@@ -1725,7 +1724,7 @@ public class PopupManager : MonoBehaviour
 
         switch (Global.bResolutionMode)
         {
-            case 0:
+            case (int)Global.ResolutionMode.Medium:
                 info.Setting_btn_Quality_Medium.GetComponent<UISprite>().spriteName = "Btn_option_medium_rect_on";
                 info.Setting_btn_Quality_Medium.normalSprite = "Btn_option_medium_rect_on";
                 info.Setting_btn_Quality_Medium.hoverSprite = "Btn_option_medium_rect_on";
@@ -1734,7 +1733,7 @@ public class PopupManager : MonoBehaviour
 
                 info.SettingStrings_2[14].color = new Color(1f, 1f, 1f, 1f);
                 break;
-            case 1:
+            case (int)Global.ResolutionMode.High:
                 info.Setting_btn_Quality_High.GetComponent<UISprite>().spriteName = "Btn_option_medium_round_on";
                 info.Setting_btn_Quality_High.normalSprite = "Btn_option_medium_round_on";
                 info.Setting_btn_Quality_High.hoverSprite = "Btn_option_medium_round_on";
@@ -1743,7 +1742,7 @@ public class PopupManager : MonoBehaviour
 
                 info.SettingStrings_2[15].color = new Color(1f, 1f, 1f, 1f);
                 break;
-            case 2:
+            case (int)Global.ResolutionMode.Low:
                 info.Setting_btn_Quality_Low.GetComponent<UISprite>().spriteName = "Btn_option_medium_round_on";
                 info.Setting_btn_Quality_Low.normalSprite = "Btn_option_medium_round_on";
                 info.Setting_btn_Quality_Low.hoverSprite = "Btn_option_medium_round_on";
@@ -1812,7 +1811,7 @@ public class PopupManager : MonoBehaviour
 
                 info.SettingStrings_2[13].color = new Color(1f, 1f, 1f, 1f);
 
-                Global.bResolutionMode = 2;
+                Global.bResolutionMode = (int)Global.ResolutionMode.Low;
                 break;
             case "Resolution_Medium":
                 info.Setting_btn_Quality_Medium.GetComponent<UISprite>().spriteName = "Btn_option_medium_rect_on";
@@ -1823,7 +1822,7 @@ public class PopupManager : MonoBehaviour
 
                 info.SettingStrings_2[14].color = new Color(1f, 1f, 1f, 1f);
 
-                Global.bResolutionMode = 0;
+                Global.bResolutionMode = (int)Global.ResolutionMode.Medium;
                 break;
             case "Resolution_High":
                 info.Setting_btn_Quality_High.GetComponent<UISprite>().spriteName = "Btn_option_medium_round_on";
@@ -1834,12 +1833,12 @@ public class PopupManager : MonoBehaviour
 
                 info.SettingStrings_2[15].color = new Color(1f, 1f, 1f, 1f);
 
-                Global.bResolutionMode = 1;
+                Global.bResolutionMode = (int)Global.ResolutionMode.High;
                 break;
         }
         Data.ChangeResolution();
         PlayerPrefs.SetInt("Resolution", Global.bResolutionMode);
-        if (Global.bResolutionMode == 2)
+        if (Global.bResolutionMode == (int)Global.ResolutionMode.Low)
         {
             QualitySettings.SetQualityLevel(0);
         }
@@ -2002,15 +2001,15 @@ public class PopupManager : MonoBehaviour
 
     }
 
-    public void BGMOnOff(UISprite Image_1, UIButton Image_2, PopupInformation info)
+    public void BGMOnOff(UISprite sprite, UIButton button, PopupInformation info)
     {
         if (Global.isBGM)
         {
-            Image_1.spriteName = "Btn_Setting_Off";
-            Image_2.normalSprite = "Btn_Setting_Off";
-            Image_2.hoverSprite = "Btn_Setting_Off";
-            Image_2.pressedSprite = "Btn_Setting_Off";
-            Image_2.disabledSprite = "Btn_Setting_Off";
+            sprite.spriteName = "Btn_Setting_Off";
+            button.normalSprite = "Btn_Setting_Off";
+            button.hoverSprite = "Btn_Setting_Off";
+            button.pressedSprite = "Btn_Setting_Off";
+            button.disabledSprite = "Btn_Setting_Off";
 
             info.SettingStrings_2[0].color = new Color(1f, 1f, 1f, 0.5f);
             info.SettingStrings_2[4].color = new Color(1f, 1f, 1f, 1f);
@@ -2019,11 +2018,11 @@ public class PopupManager : MonoBehaviour
         }
         else
         {
-            Image_1.spriteName = "Btn_Setting_On";
-            Image_2.normalSprite = "Btn_Setting_On";
-            Image_2.hoverSprite = "Btn_Setting_On";
-            Image_2.pressedSprite = "Btn_Setting_On";
-            Image_2.disabledSprite = "Btn_Setting_On";
+            sprite.spriteName = "Btn_Setting_On";
+            button.normalSprite = "Btn_Setting_On";
+            button.hoverSprite = "Btn_Setting_On";
+            button.pressedSprite = "Btn_Setting_On";
+            button.disabledSprite = "Btn_Setting_On";
 
             info.SettingStrings_2[0].color = new Color(1f, 1f, 1f, 1f);
             info.SettingStrings_2[4].color = new Color(1f, 1f, 1f, 0.5f);
@@ -2034,15 +2033,15 @@ public class PopupManager : MonoBehaviour
         PlayerPrefs.SetString("BGM", Global.isBGM.ToString());
     }
 
-    public void SFXOnOff(UISprite Image_1, UIButton Image_2, PopupInformation info)
+    public void SFXOnOff(UISprite sprite, UIButton button, PopupInformation info)
     {
         if (Global.isSFX)
         {
-            Image_1.spriteName = "Btn_Setting_Off";
-            Image_2.normalSprite = "Btn_Setting_Off";
-            Image_2.hoverSprite = "Btn_Setting_Off";
-            Image_2.pressedSprite = "Btn_Setting_Off";
-            Image_2.disabledSprite = "Btn_Setting_Off";
+            sprite.spriteName = "Btn_Setting_Off";
+            button.normalSprite = "Btn_Setting_Off";
+            button.hoverSprite = "Btn_Setting_Off";
+            button.pressedSprite = "Btn_Setting_Off";
+            button.disabledSprite = "Btn_Setting_Off";
 
             info.SettingStrings_2[1].color = new Color(1f, 1f, 1f, 0.5f);
             info.SettingStrings_2[5].color = new Color(1f, 1f, 1f, 1f);
@@ -2052,11 +2051,11 @@ public class PopupManager : MonoBehaviour
         }
         else
         {
-            Image_1.spriteName = "Btn_Setting_On";
-            Image_2.normalSprite = "Btn_Setting_On";
-            Image_2.hoverSprite = "Btn_Setting_On";
-            Image_2.pressedSprite = "Btn_Setting_On";
-            Image_2.disabledSprite = "Btn_Setting_On";
+            sprite.spriteName = "Btn_Setting_On";
+            button.normalSprite = "Btn_Setting_On";
+            button.hoverSprite = "Btn_Setting_On";
+            button.pressedSprite = "Btn_Setting_On";
+            button.disabledSprite = "Btn_Setting_On";
 
             info.SettingStrings_2[1].color = new Color(1f, 1f, 1f, 1f);
             info.SettingStrings_2[5].color = new Color(1f, 1f, 1f, 0.5f);
@@ -2067,15 +2066,15 @@ public class PopupManager : MonoBehaviour
         PlayerPrefs.SetString("SFX", Global.isSFX.ToString());
     }
 
-    public void VideoRecordingOnOff(UISprite Image_1, UIButton Image_2, PopupInformation info)
+    public void VideoRecordingOnOff(UISprite sprite, UIButton button, PopupInformation info)
     {
         if (Global.isRecording)
         {
-            Image_1.spriteName = "Btn_Setting_Off";
-            Image_2.normalSprite = "Btn_Setting_Off";
-            Image_2.hoverSprite = "Btn_Setting_Off";
-            Image_2.pressedSprite = "Btn_Setting_Off";
-            Image_2.disabledSprite = "Btn_Setting_Off";
+            sprite.spriteName = "Btn_Setting_Off";
+            button.normalSprite = "Btn_Setting_Off";
+            button.hoverSprite = "Btn_Setting_Off";
+            button.pressedSprite = "Btn_Setting_Off";
+            button.disabledSprite = "Btn_Setting_Off";
 
             info.SettingStrings_2[2].color = new Color(1f, 1f, 1f, 0.5f);
             info.SettingStrings_2[6].color = new Color(1f, 1f, 1f, 1f);
@@ -2084,11 +2083,11 @@ public class PopupManager : MonoBehaviour
         }
         else
         {
-            Image_1.spriteName = "Btn_Setting_On";
-            Image_2.normalSprite = "Btn_Setting_On";
-            Image_2.hoverSprite = "Btn_Setting_On";
-            Image_2.pressedSprite = "Btn_Setting_On";
-            Image_2.disabledSprite = "Btn_Setting_On";
+            sprite.spriteName = "Btn_Setting_On";
+            button.normalSprite = "Btn_Setting_On";
+            button.hoverSprite = "Btn_Setting_On";
+            button.pressedSprite = "Btn_Setting_On";
+            button.disabledSprite = "Btn_Setting_On";
 
             info.SettingStrings_2[2].color = new Color(1f, 1f, 1f, 1f);
             info.SettingStrings_2[6].color = new Color(1f, 1f, 1f, 0.5f);
@@ -2098,15 +2097,15 @@ public class PopupManager : MonoBehaviour
         PlayerPrefs.SetString("Recording", Global.isRecording.ToString());
     }
 
-    public void Push(UISprite Image_1, UIButton Image_2, PopupInformation info)
+    public void Push(UISprite sprite, UIButton button, PopupInformation info)
     {
         if (Data.bNotify)
         {
-            Image_1.spriteName = "Btn_Setting_Off";
-            Image_2.normalSprite = "Btn_Setting_Off";
-            Image_2.hoverSprite = "Btn_Setting_Off";
-            Image_2.pressedSprite = "Btn_Setting_Off";
-            Image_2.disabledSprite = "Btn_Setting_Off";
+            sprite.spriteName = "Btn_Setting_Off";
+            button.normalSprite = "Btn_Setting_Off";
+            button.hoverSprite = "Btn_Setting_Off";
+            button.pressedSprite = "Btn_Setting_Off";
+            button.disabledSprite = "Btn_Setting_Off";
 
             info.SettingStrings_2[3].color = new Color(1f, 1f, 1f, 0.5f);
             info.SettingStrings_2[7].color = new Color(1f, 1f, 1f, 1f);
@@ -2115,11 +2114,11 @@ public class PopupManager : MonoBehaviour
         }
         else
         {
-            Image_1.spriteName = "Btn_Setting_On";
-            Image_2.normalSprite = "Btn_Setting_On";
-            Image_2.hoverSprite = "Btn_Setting_On";
-            Image_2.pressedSprite = "Btn_Setting_On";
-            Image_2.disabledSprite = "Btn_Setting_On";
+            sprite.spriteName = "Btn_Setting_On";
+            button.normalSprite = "Btn_Setting_On";
+            button.hoverSprite = "Btn_Setting_On";
+            button.pressedSprite = "Btn_Setting_On";
+            button.disabledSprite = "Btn_Setting_On";
 
             info.SettingStrings_2[3].color = new Color(1f, 1f, 1f, 1f);
             info.SettingStrings_2[7].color = new Color(1f, 1f, 1f, 0.5f);
@@ -2217,12 +2216,12 @@ public class PopupManager : MonoBehaviour
         }
     }
 
-    public void ViewStory(int num)
+    public void ViewStory(int story)
     {
-        StartCoroutine(StoryScene(num));
+        StartCoroutine(StoryScene(story));
     }
 
-    private IEnumerator StoryScene(int num)
+    private IEnumerator StoryScene(int story)
     {
         TweenVolume.Begin(MainSound.BGM.gameObject, 0.5f, 0.0f);
         TweenAlpha.Begin(fade.gameObject, 0.5F, 1F);
@@ -2235,7 +2234,7 @@ public class PopupManager : MonoBehaviour
 
         yield return new WaitForSeconds(0.5f);
 
-        switch (num)
+        switch (story)
         {
             case 0:
                 Global.bViewPrologue = true;
@@ -2390,19 +2389,19 @@ public class PopupManager : MonoBehaviour
                 SpecialTab(Info);
                 switch (type)
                 {
-                    case 0:
+                    case (int)ShopPage.Special:
                         SpecialTab(Info);
                         break;
-                    case 1:
+                    case (int)ShopPage.Item:
                         LevelSolutionTab(Info);
                         break;
-                    case 2:
+                    case (int)ShopPage.Stamina:
                         StaminaTab(Info);
                         break;
-                    case 3:
+                    case (int)ShopPage.Gem:
                         GemTab(Info);
                         break;
-                    case 4:
+                    case (int)ShopPage.Donation:
                         DonationTab(Info);
                         break;
                 }
@@ -2807,12 +2806,12 @@ public class PopupManager : MonoBehaviour
         Global.pUnityIAP.Buy_Item(goodsNum, new Global.CALLBACK_INT(BillingSuccess), new Global.CALLBACK_NONE(BillingFailed));
     }
 
-    public void BillingSuccess(int temp)
+    public void BillingSuccess(int goodsNum)
     {
-        Data.pData.AddCash(Data.gemShop[temp].EA_1);
+        Data.pData.AddCash(Data.gemShop[goodsNum].EA_1);
         Player_IO.Save();
         bGem = true;
-        GetPopup(Data.gemShop[temp].EA_1, 0, 0, true, false);
+        GetPopup(Data.gemShop[goodsNum].EA_1, 0, 0, true, false);
 
         Global.pNetwork.SET_USER_DATA();
     }
@@ -3178,7 +3177,7 @@ public class PopupManager : MonoBehaviour
 
             EventDelegate.Add(Info.Stamina_btn_Refill.onClick, delegate
             {
-                Shop(2);
+                Shop((int)ShopPage.Stamina);
             });
             EventDelegate.Add(Info.Stamina_btn_WatchAd.onClick, delegate
             {
@@ -3186,7 +3185,7 @@ public class PopupManager : MonoBehaviour
             });
             EventDelegate.Add(Info.Stamina_btn_BuyInfinity.onClick, delegate
             {
-                Shop(0);
+                Shop((int)ShopPage.Special);
             });
             EventDelegate.Add(Info.Stamina_btn_Exit.onClick, delegate
             {
@@ -3197,7 +3196,7 @@ public class PopupManager : MonoBehaviour
 
     public void WatchAdtoStamina(GameObject pressed)
     {
-        if (Data.pData.GetStamina() < 5)
+        if (Data.pData.GetStamina() < Data.staminaMax)
         {
             Global.pTP_ADMOB.RewardVideoShow(1);
         }
@@ -3230,7 +3229,7 @@ public class PopupManager : MonoBehaviour
         Info.AreaLockStrings[1].text = Global.Strings[0][30];
         Info.AreaLockStrings[2].text = Global.Strings[0][12];
         Info.AreaLockStrings[3].text = Global.Strings[0][13];
-        if (Global.LevelType == 0)
+        if (Global.LevelType == MAIN.ADVENTURE)
         {
             Info.AreaLockStrings[4].text = (Global.Strings[0][11]);
         }
@@ -3420,7 +3419,7 @@ public class PopupManager : MonoBehaviour
             Info.ShowAD_StaminaADButton.transform.FindChild("img_Alarm").gameObject.SetActive(false);
             Global.pTP_ADMOB.RequestRewardAD();
         }
-        else if (Data.pData.GetStamina() >= 5)
+        else if (Data.pData.GetStamina() >= Data.staminaMax)
         {
             Info.ShowAD_ButtonText_Stamina.text = Global.Strings[0][59];
             Info.ShowAD_StaminaAD_Icon.SetActive(false);
@@ -3479,7 +3478,7 @@ public class PopupManager : MonoBehaviour
             Info.ShowAD_StaminaADButton.transform.FindChild("img_Alarm").gameObject.SetActive(false);
             Global.pTP_ADMOB.RequestRewardAD();
         }
-        else if (Data.pData.GetStamina() >= 5)
+        else if (Data.pData.GetStamina() >= Data.staminaMax)
         {
             Info.ShowAD_ButtonText_Stamina.text = Global.Strings[0][59];
             Info.ShowAD_StaminaAD_Icon.SetActive(false);
@@ -3591,7 +3590,7 @@ public class PopupManager : MonoBehaviour
         }
         else
         {
-            Shop(0);
+            Shop((int)ShopPage.Special);
         }
         Global.FirebaseLog("RemoveBannerAD", "Clicked", string.Empty);
     }
