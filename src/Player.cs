@@ -178,7 +178,7 @@ public class Player : MonoBehaviour
             if (Global.activeLevel.nTerrain == 3 || Global.activeLevel.nTerrain == 4 || Global.activeLevel.nTerrain == 8 || Global.activeLevel.nTerrain == 9)
             {
                 bubbleParticle.SetActive(true);
-            };
+            }
             spineAnim = gameObject.transform.FindChild("Player").GetComponent<SkeletonAnimation>();
 
             if (gameObject.layer == 10)
@@ -505,7 +505,7 @@ public class Player : MonoBehaviour
                         SpikeCollision(c.obj);
                         break;
                     case "Star2(Clone)":
-                        AqcuireStarKey(c.obj, name);
+                        AcquireStarKey(c.obj, name);
                         break;
                     case "Magnet(Clone)":
                         ToggleObject(c.obj, 0);
@@ -522,19 +522,16 @@ public class Player : MonoBehaviour
                         break;
                     
                     case "JetTrigger":
-                        Transform TriggerPos = c.obj.parent.transform;
-                        JetAction_Parent(TriggerPos, c.type);
+                        JetAction_Parent(c.obj.parent, c.type);
                         break;
                     case "JetTriggerOff":
                         GetComponent<Rigidbody2D>().gravityScale = Global.activeLevel.fGravity;
                         break;
                     case "RedStarRing":
-                        Transform InRingPos = c.obj.parent.transform;
-                        RedStarAcceleration(InRingPos, c.type);
+                        RedStarAcceleration(c.obj.parent, c.type);
                         break;
                     case "RedStarOuterRing":
-                        Transform OutRingPos = c.obj.parent.transform;
-                        RedStarPull(OutRingPos, c.type);
+                        RedStarPull(c.obj.parent, c.type);
                         break;
                     case "RedStar(Clone)":
                         RedStarCollision(c.obj);
@@ -729,7 +726,7 @@ public class Player : MonoBehaviour
 
         if (!bValid && GameEngine.nCloneMax > 0 && GameEngine.bGameStart)
         {
-            GameObject newClone = Instantiate(Clone, new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, 0f), Quaternion.identity) as GameObject;
+            GameObject newClone = Instantiate(Clone, new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, 0f), Quaternion.identity);
             if (Global.isSFX)
                 Global.SFX.PlayOneShot(SoundManager.audioResource[23]);
             newClone.layer = 8;
@@ -902,7 +899,7 @@ public class Player : MonoBehaviour
         }
     }
 
-    void AqcuireStarKey(Transform col, string[] name)
+    void AcquireStarKey(Transform col, string[] name)
     {
         Instantiate(KeyGetEffect, col.gameObject.transform.position, Quaternion.identity);
         GameEngine.bBlueStar[int.Parse(name[2])] = true;
