@@ -35,9 +35,9 @@ public class Destroy : MonoBehaviour {
 
         if (gameObject.name != "PlayerClone")
         {
-            string[] s = gameObject.name.Split('_');
-            objectname = s[0];
-            objectType = int.Parse(s[1]);
+            string[] nameParts = gameObject.name.Split('_');
+            objectname = nameParts[0];
+            objectType = int.Parse(nameParts[1]);
         }
 
     }
@@ -64,20 +64,20 @@ public class Destroy : MonoBehaviour {
                         MapEditor.mapEditor.Object_Director.SetActive(false);
                         Remove();
                     }
-                    else if(Global.btnSelected == 21)
+                    else if(Global.btnSelected == (int)TerrainSelect.Link)
                     {
                         bLink = true;
                     }
-                    else if(Global.btnSelected == -2)
+                    else if(Global.btnSelected == (int)TerrainSelect.WarpLink)
                     {
                         bLink = true;
                     }
-                    else if (Global.btnSelected == -3)
+                    else if (Global.btnSelected == (int)TerrainSelect.ObjectLink)
                     {
                         bLink = true;
 
                     }
-                    else if (Global.btnSelected == -1 && MapEditor.bObjectMode && bIsObject)
+                    else if (Global.btnSelected == (int)TerrainSelect.ObjectSelect && MapEditor.bObjectMode && bIsObject)
                     {
                         bMouseDown = true;
                     }
@@ -96,7 +96,7 @@ public class Destroy : MonoBehaviour {
                             switch (objectname)
                             {
                                 case "BlackInk(Clone)":
-                                    effect = Instantiate(eraseEffect, new Vector3(mousePos.x, mousePos.y, -10), Quaternion.identity) as GameObject;
+                                    effect = Instantiate(eraseEffect, new Vector3(mousePos.x, mousePos.y, -10), Quaternion.identity);
                                     effect.GetComponent<ParticleSystem>().startColor = new Color(1.0f, 1.0f, 1.0f);
                                     effect.transform.FindChild("Ring_Effect_2").GetComponent<SpriteRenderer>().color = new Color(1.0f, 1.0f, 1.0f);
                                     if (Global.isSFX)
@@ -111,7 +111,7 @@ public class Destroy : MonoBehaviour {
 
                                 break;
                                 case "BlueInk(Clone)":
-                                    effect = Instantiate(eraseEffect, new Vector3(mousePos.x, mousePos.y, -10), Quaternion.identity) as GameObject;
+                                    effect = Instantiate(eraseEffect, new Vector3(mousePos.x, mousePos.y, -10), Quaternion.identity);
                                     effect.GetComponent<ParticleSystem>().startColor = new Color(0.0f, 1.0f, 1f, 1);
                                     effect.transform.FindChild("Ring_Effect_2").GetComponent<SpriteRenderer>().color = new Color(0.0f, 0.5f, 1.0f);
                                     if (Global.isSFX)
@@ -120,7 +120,7 @@ public class Destroy : MonoBehaviour {
                                     }
                                     break;
                                 case "RedInk(Clone)":
-                                    effect = Instantiate(eraseEffect, new Vector3(mousePos.x, mousePos.y, -10), Quaternion.identity) as GameObject;
+                                    effect = Instantiate(eraseEffect, new Vector3(mousePos.x, mousePos.y, -10), Quaternion.identity);
                                     effect.GetComponent<ParticleSystem>().startColor = new Color(1.0f, 0.0f, 0.0f);
                                     effect.transform.FindChild("Ring_Effect_2").GetComponent<SpriteRenderer>().color = new Color(1.0f, 0.0f, 0.0f);
                                     if (Global.isSFX)
@@ -129,7 +129,7 @@ public class Destroy : MonoBehaviour {
                                     }
                                     break;
                                 case "YellowInk(Clone)":
-                                    effect = Instantiate(eraseEffect, new Vector3(mousePos.x, mousePos.y, -10f), Quaternion.identity) as GameObject;
+                                    effect = Instantiate(eraseEffect, new Vector3(mousePos.x, mousePos.y, -10f), Quaternion.identity);
                                     effect.GetComponent<ParticleSystem>().startColor = new Color(1.0f, 1.0f, 0.0f);
                                     effect.transform.FindChild("Ring_Effect_2").GetComponent<SpriteRenderer>().color = new Color(1.0f, 1.0f, 0.0f);
                                     if (Global.isSFX)
@@ -138,7 +138,7 @@ public class Destroy : MonoBehaviour {
                                     }
                                     break;
                                 case "GreenInk(Clone)":
-                                    effect = Instantiate(eraseEffect, new Vector3(mousePos.x, mousePos.y, -10), Quaternion.identity) as GameObject;
+                                    effect = Instantiate(eraseEffect, new Vector3(mousePos.x, mousePos.y, -10), Quaternion.identity);
                                     effect.GetComponent<ParticleSystem>().startColor = new Color(0.0f, 1.0f, 0.0f);
                                     effect.transform.FindChild("Ring_Effect_2").GetComponent<SpriteRenderer>().color = new Color(0.0f, 1.0f, 0.0f);
                                     if (Global.isSFX)
@@ -147,7 +147,7 @@ public class Destroy : MonoBehaviour {
                                     }
                                     break;
                                 case "OrangeInk(Clone)":
-                                    effect = Instantiate(eraseEffect, new Vector3(mousePos.x, mousePos.y, -10), Quaternion.identity) as GameObject;
+                                    effect = Instantiate(eraseEffect, new Vector3(mousePos.x, mousePos.y, -10), Quaternion.identity);
                                     effect.GetComponent<ParticleSystem>().startColor = new Color(1.0f, 0.68f, 0.22f);
                                     effect.transform.FindChild("Ring_Effect_2").GetComponent<SpriteRenderer>().color = new Color(1.0f, 0.5f, 0.0f);
                                     if (Global.isSFX)
@@ -164,19 +164,19 @@ public class Destroy : MonoBehaviour {
 
     public void Link()
     {
-        if (Global.btnSelected == 21)
+        if (Global.btnSelected == (int)TerrainSelect.Link)
         {
             GameObject.Find("EditorEngine").GetComponent<MapEditor>().InitiateLink(gameObject.transform.position, objectType);
         }
-        else if (Global.btnSelected == -2)
+        else if (Global.btnSelected == (int)TerrainSelect.WarpLink)
         {
-            if (objectType == 14 | objectType == 15)
+            if (objectType == (int)TerrainSelect.WarpOrange | objectType == (int)TerrainSelect.WarpBlue)
             {
                 GameObject.Find("EditorEngine").GetComponent<MapEditor>().EndWarpLink(gameObject.transform.position, objectType);
             }
 
         }
-        else if( Global.btnSelected == -3)
+        else if( Global.btnSelected == (int)TerrainSelect.ObjectLink)
         {
             GameObject.Find("EditorEngine").GetComponent<MapEditor>().SwapStars(gameObject, objectType);
 
