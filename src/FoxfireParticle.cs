@@ -13,14 +13,14 @@ public class FoxfireParticle : MonoBehaviour
 
     private void OnEnable()
     {
-        _ps.Simulate((float)Time.unscaledDeltaTime, false, true);
+        _ps.Simulate(Time.unscaledDeltaTime, false, true);
     }
 
     // Update is called once per frame
     void Update()
     {
         {
-            _ps.Simulate((float)Time.unscaledDeltaTime, false, false);
+            _ps.Simulate(Time.unscaledDeltaTime, false, false);
                        
         }
     }

@@ -23,8 +23,8 @@ public class StayObject_Sound : MonoBehaviour
     {
         if (Global.isSFX && GameEngine.bGameStart)
         {
-            string[] audio = col.gameObject.name.Split('_');
-            if (audio[0] == "Player(Clone)" || col.gameObject.layer == 8)
+            string[] nameParts = col.gameObject.name.Split('_');
+            if (nameParts[0] == "Player(Clone)" || col.gameObject.layer == 8)
             {
                 audioSource.clip = clip;
                 audioSource.loop = true;
@@ -37,8 +37,8 @@ public class StayObject_Sound : MonoBehaviour
     {
         if (Global.isSFX && GameEngine.bGameStart)
         {
-            string[] audio = col.gameObject.name.Split('_');
-            if (audio[0] == "Player(Clone)" || col.gameObject.layer == 8)
+            string[] nameParts = col.gameObject.name.Split('_');
+            if (nameParts[0] == "Player(Clone)" || col.gameObject.layer == 8)
             {
                 audioSource.clip = clip;
                 audioSource.loop = true;
@@ -50,8 +50,8 @@ public class StayObject_Sound : MonoBehaviour
     {
         if (Global.isSFX && GameEngine.bGameStart)
         {
-            string[] audio = col.gameObject.name.Split('_');
-            if (audio[0] == "Player(Clone)" || col.gameObject.layer == 8)
+            string[] nameParts = col.gameObject.name.Split('_');
+            if (nameParts[0] == "Player(Clone)" || col.gameObject.layer == 8)
             {
                 audioSource.loop = false;
             }
@@ -62,8 +62,8 @@ public class StayObject_Sound : MonoBehaviour
     {
         if (Global.isSFX && GameEngine.bGameStart)
         {
-            string[] audio = col.gameObject.name.Split('_');
-            if (audio[0] == "Player(Clone)" || col.gameObject.layer == 8)
+            string[] nameParts = col.gameObject.name.Split('_');
+            if (nameParts[0] == "Player(Clone)" || col.gameObject.layer == 8)
             {
                 audioSource.loop = false;
             }
