@@ -236,7 +236,7 @@ namespace Assets.Scripts
 			{
 				for (int y = 0; y < height; y++)
 				{
-					if (FindObject_type(x, y, 0) != null)
+					if (FindObject_type(x, y, (int)TerrainSelect.Fox) != null)
 					{
 						return true;
 					}

@@ -71,7 +71,7 @@ namespace Assets.Scripts
 		// A chapter level "c_l" of the selected chapter, from Resources
 		public static Level_EX LoadLevel_Game(string name)
 		{
-			string folder = Global.LevelType == 1 ? "Levels/Challenge" : "Levels/Chapter";
+			string folder = Global.LevelType == MAIN.CHALLENGE ? "Levels/Challenge" : "Levels/Chapter";
 			TextAsset asset = Resources.Load<TextAsset>(folder + Global.selectedChapter + "/" + name);
 			if (asset == null)
 			{
@@ -79,7 +79,7 @@ namespace Assets.Scripts
 			}
 
 			Level_EX level = Read(new System.IO.StringReader(asset.ToString()));
-			if (Global.LevelType == 0)
+			if (Global.LevelType == MAIN.ADVENTURE)
 			{
 				level.nTerrain = Global.selectedChapter - 1;
 			}
