@@ -62,14 +62,12 @@ namespace Assets.Scripts
 
         public Trigger getTrigger(int id)
         {
-            Trigger temp = this.triggermap.Find(o => o.id == id);
-            return temp;
+            return this.triggermap.Find(o => o.id == id);
         }
 
         public Trigger getTriggerbyType(int type)
         {
-            Trigger temp = this.triggermap.Find(o => o.type == type);
-            return temp;
+            return this.triggermap.Find(o => o.type == type);
         }
 
         public void add(GameObject obj, int trigger_id, bool isTrigger = false)
