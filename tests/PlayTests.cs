@@ -1,4 +1,4 @@
-// Jobs 5-7: level select, the loading card, and playing a level (GameScene), run through the host; the
+// Level select, the loading card, and playing a level (GameScene), run through the host; the
 // progress rules (PlayerData) and the stroke smoothing (NMath_CR) in process.
 using System;
 using System.IO;
