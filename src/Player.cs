@@ -14,16 +14,16 @@ public class Player : MonoBehaviour
         public InteractObject()
         {
         }
-        public InteractObject(Transform col, int type)
+        public InteractObject(Transform obj, int type)
         {
-            this.obj = col;
+            this.obj = obj;
             this.type = type;
         }
-        public InteractObject(Transform col, int type, Collision2D col2d)
+        public InteractObject(Transform obj, int type, Collision2D col)
         {
-            this.obj = col;
+            this.obj = obj;
             this.type = type;
-            this.col = col2d;
+            this.col = col;
         }
     }
     [HideInInspector]
