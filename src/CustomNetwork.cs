@@ -117,15 +117,15 @@ public class CustomNetwork : MonoBehaviour{
         var form = new WWWForm();
         form.AddField("index", "1");
 
-        var url = new WWW(mServerAddress_cer, form);
-        yield return url;
+        var www = new WWW(mServerAddress_cer, form);
+        yield return www;
 
         if (debug)
         {
             Debug.Log("=================> receive Version Check");
         }
 
-        Get_VersionCheck(url.text);
+        Get_VersionCheck(www.text);
     }
     
     private void Login(string id)
@@ -152,13 +152,13 @@ public class CustomNetwork : MonoBehaviour{
         form.AddField("index", "2");
         form.AddField("data", JsonUtility.ToJson(data));
 
-        var url = new WWW(mServerAddress_cer, form);
-        yield return url;
+        var www = new WWW(mServerAddress_cer, form);
+        yield return www;
 
         if (debug)
             Debug.Log("=================> receive Login Certification");
 
-        Get_Login(url.text);
+        Get_Login(www.text);
     }
 
     private void Check_Login_Account()
@@ -183,13 +183,13 @@ public class CustomNetwork : MonoBehaviour{
         form.AddField("index", "5");
         form.AddField("data", JsonUtility.ToJson(data));
 
-        var url = new WWW(mServerAddress_cer, form);
-        yield return url;
+        var www = new WWW(mServerAddress_cer, form);
+        yield return www;
 
         if (debug)
             Debug.Log("=================> receive Check Login Certification");
 
-        Get_CheckLogin(url.text);
+        Get_CheckLogin(www.text);
     }
 
     private void Is_Account(Callback_None call)
@@ -213,13 +213,13 @@ public class CustomNetwork : MonoBehaviour{
         form.AddField("index", "4");
         form.AddField("data", JsonUtility.ToJson(data));
 
-        var url = new WWW(mServerAddress_cer, form);
-        yield return url;
+        var www = new WWW(mServerAddress_cer, form);
+        yield return www;
 
         if (debug)
             Debug.Log("=================> receive Is Account");
 
-        Get_IsAccount(url.text);
+        Get_IsAccount(www.text);
         call.Invoke();
     }
 
@@ -246,13 +246,13 @@ public class CustomNetwork : MonoBehaviour{
         form.AddField("index", "3");
         form.AddField("data", JsonUtility.ToJson(data));
 
-        var url = new WWW(mServerAddress_cer, form);
-        yield return url;
+        var www = new WWW(mServerAddress_cer, form);
+        yield return www;
 
         if (debug)
             Debug.Log("=================> receive Change Login");
 
-        Get_ChangeLogin(url.text);
+        Get_ChangeLogin(www.text);
     }
 
     private void Change_Player_Data(bool setting)
@@ -291,13 +291,13 @@ public class CustomNetwork : MonoBehaviour{
         form.AddField("index", "17");
         form.AddField("data", JsonUtility.ToJson(data));
 
-        var url = new WWW(mServerAddress_game, form);
-        yield return url;
+        var www = new WWW(mServerAddress_game, form);
+        yield return www;
 
         if (debug)
             Debug.Log("=================> receive Change Player Data");
 
-        Get_ChangePlayerData(url.text);
+        Get_ChangePlayerData(www.text);
     }
 
     //--------------------------------------------
@@ -323,8 +323,8 @@ public class CustomNetwork : MonoBehaviour{
         form.AddField("index", "2");
         form.AddField("data", JsonUtility.ToJson(data));
 
-        var url = new WWW(mServerAddress_game, form);
-        yield return url;
+        var www = new WWW(mServerAddress_game, form);
+        yield return www;
 
         if (debug)
             Debug.Log("=================> receive Login Game");
@@ -348,7 +348,7 @@ public class CustomNetwork : MonoBehaviour{
             call_uuid_pid = null;
         }
 
-        Get_Basic(url.text);
+        Get_Basic(www.text);
     }
 
     //----------------------------------------------------------------------------------------------------
@@ -378,8 +378,8 @@ public class CustomNetwork : MonoBehaviour{
         form.AddField("index", "3");
         form.AddField("data", JsonUtility.ToJson(data));
 
-        var url = new WWW(mServerAddress_game, form);
-        yield return url;
+        var www = new WWW(mServerAddress_game, form);
+        yield return www;
 
         if (debug)
         {
@@ -407,7 +407,7 @@ public class CustomNetwork : MonoBehaviour{
             call_uuid_pid = null;
         }
 
-        Get_Basic(url.text);
+        Get_Basic(www.text);
     }
 
     //----------------------------------------------------------------------------------------------------
@@ -433,15 +433,15 @@ public class CustomNetwork : MonoBehaviour{
         form.AddField("index", "10");
         form.AddField("data", JsonUtility.ToJson(data));
 
-        var url = new WWW(mServerAddress_game, form);
-        yield return url;
+        var www = new WWW(mServerAddress_game, form);
+        yield return www;
 
         if (debug)
         {
             Debug.Log("=================> receive Get User Data");
         }
 
-        Get_GetUserData(url.text);
+        Get_GetUserData(www.text);
     }
 
     //----------------------------------------------------------------------------------------------------
@@ -472,15 +472,15 @@ public class CustomNetwork : MonoBehaviour{
         form.AddField("index", "11");
         form.AddField("data", JsonUtility.ToJson(data));
 
-        var url = new WWW(mServerAddress_game, form);
-        yield return url;
+        var www = new WWW(mServerAddress_game, form);
+        yield return www;
 
         if (debug)
         {
             Debug.Log("=================> Receive Set User Data");
         }
 
-        Get_Basic(url.text);
+        Get_Basic(www.text);
     }
 
     //----------------------------------------------------------------------------------------------------
@@ -502,13 +502,13 @@ public class CustomNetwork : MonoBehaviour{
         form.AddField("index", "12");
         form.AddField("data", "1");
 
-        var url = new WWW(mServerAddress_game, form);
-        yield return url;
+        var www = new WWW(mServerAddress_game, form);
+        yield return www;
 
         if (debug)
             Debug.Log("=================> receive Get Shop Data");
 
-        Get_GetShopData(url.text);
+        Get_GetShopData(www.text);
     }
 
     private void Get_Special_Purchase_Data(int uuid)
@@ -533,13 +533,13 @@ public class CustomNetwork : MonoBehaviour{
         form.AddField("data", JsonUtility.ToJson(data));
 
 
-        var url = new WWW(mServerAddress_game, form);
-        yield return url;
+        var www = new WWW(mServerAddress_game, form);
+        yield return www;
 
         if (debug)
             Debug.Log("=================> receive Get Special Purchase Data");
 
-        Get_GetSpecialPurchaseData(url.text);
+        Get_GetSpecialPurchaseData(www.text);
     }
 
 
@@ -568,15 +568,15 @@ public class CustomNetwork : MonoBehaviour{
         form.AddField("data", JsonUtility.ToJson(data));
 
 
-        var url = new WWW(mServerAddress_game, form);
-        yield return url;
+        var www = new WWW(mServerAddress_game, form);
+        yield return www;
 
         Debug.Log("Test4");
 
         if (debug)
             Debug.Log("=================> receive Set Special Puarchase Data");
 
-        Get_Basic(url.text);
+        Get_Basic(www.text);
     }
 
     //----------------------------------------------------------------------------------------------------
