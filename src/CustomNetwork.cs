@@ -669,8 +669,8 @@ public class CustomNetwork : MonoBehaviour{
         Global.pNetwork.LOGIN();
         Global.pNetwork.GET_SPECIAL_PURCHASE_DATA();
 
-        PopupManager popupper = GameObject.Find("PopupManager").GetComponent<PopupManager>();
-        StartCoroutine(popupper.LoginApply());
+        PopupManager popupManager = GameObject.Find("PopupManager").GetComponent<PopupManager>();
+        StartCoroutine(popupManager.LoginApply());
     }
 
     private void Get_GetUserData(string data)
@@ -1269,8 +1269,8 @@ public class CustomNetwork : MonoBehaviour{
 		Global.pNetwork.LOGIN ();
 		Global.pNetwork.GET_SPECIAL_PURCHASE_DATA ();
 
-		PopupManager popupper = GameObject.Find ("PopupManager").GetComponent<PopupManager> ();
-		StartCoroutine (popupper.LoginApply());
+		PopupManager popupManager = GameObject.Find ("PopupManager").GetComponent<PopupManager> ();
+		StartCoroutine (popupManager.LoginApply());
     }
 
     private void Get_Basic(string data)
