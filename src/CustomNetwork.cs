@@ -1351,16 +1351,16 @@ public class CustomNetwork : MonoBehaviour{
         System.Security.Cryptography.ICryptoTransform Decryptor = RijndaelCipher.CreateDecryptor();
         byte[] Decrypted = null;
 
-        using (System.IO.MemoryStream msEncrypt = new System.IO.MemoryStream())
+        using (System.IO.MemoryStream msDecrypt = new System.IO.MemoryStream())
         {
-            using (System.Security.Cryptography.CryptoStream csEncrypt = new System.Security.Cryptography.CryptoStream(msEncrypt, Decryptor, System.Security.Cryptography.CryptoStreamMode.Write))
+            using (System.Security.Cryptography.CryptoStream csDecrypt = new System.Security.Cryptography.CryptoStream(msDecrypt, Decryptor, System.Security.Cryptography.CryptoStreamMode.Write))
             {
                 byte[] data = System.Convert.FromBase64String(Input);
 
-                csEncrypt.Write(data, 0, data.Length);
+                csDecrypt.Write(data, 0, data.Length);
             }
 
-            Decrypted = msEncrypt.ToArray();
+            Decrypted = msDecrypt.ToArray();
         }
 
         return System.Text.Encoding.UTF8.GetString(Decrypted).TrimEnd('\0');
