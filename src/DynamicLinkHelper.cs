@@ -29,11 +29,11 @@ public class DynamicLinkHelper : MonoBehaviour
         var dynamicLinkEventArgs = args as ReceivedDynamicLinkEventArgs;
         Debug.LogFormat("Received dynamic link {0}", dynamicLinkEventArgs.ReceivedDynamicLink.Url.OriginalString);
 
-        string mapid = dynamicLinkEventArgs.ReceivedDynamicLink.Url.Query;
+        string query = dynamicLinkEventArgs.ReceivedDynamicLink.Url.Query;
 
         // Strips the literal "?id=" from the query, so "?id=abc" gives "abc".
-        string mapid2 = mapid.Replace("?id=", string.Empty);
-        Global.mapid = mapid2;
+        string mapid = query.Replace("?id=", string.Empty);
+        Global.mapid = mapid;
         Global.bDynamic = true;
         // PreLoad checks bDynamic when it finishes; elsewhere the link is opened now.
         if (SceneManager.GetActiveScene().name != "PreLoad")
@@ -43,8 +43,8 @@ public class DynamicLinkHelper : MonoBehaviour
 
     public static Uri MakeDynamicLink(string mapid)
     {
-         string code = "https://links.example/map?id="+mapid;
-        var components = new DynamicLinkComponents(new Uri(code), "YOUR_DYNAMIC_LINK_DOMAIN.app.goo.gl")
+         string link = "https://links.example/map?id="+mapid;
+        var components = new DynamicLinkComponents(new Uri(link), "YOUR_DYNAMIC_LINK_DOMAIN.app.goo.gl")
         {
             IOSParameters = new IOSParameters("YOUR_BUNDLE_ID"),
             AndroidParameters = new AndroidParameters("YOUR_BUNDLE_ID")
