@@ -42,10 +42,10 @@ public class StorageHelper
             
             Debug.Log("Download Start: " + mapid);
 
-            DownloadMap(mapid, (id, successs) =>
+            DownloadMap(mapid, (id, success) =>
             {
                 downcount++;
-                callback(downcount, total, id, successs);
+                callback(downcount, total, id, success);
             });
         }
     }
