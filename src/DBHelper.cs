@@ -124,9 +124,9 @@ public class DBHelper : Singleton<DBHelper>
         DatabaseReference RootReference = FirebaseDatabase.DefaultInstance.RootReference;
         // The star result picks the counter field by index: star 0 updates "zerostar" and star 3
         // updates "threestar"; any value outside 0 to 3 throws before the database is touched.
-        string[] starString = { "zerostar", "onestar", "twostar", "threestar" };
-        string starstring = starString[star];
-        DatabaseReference reference = RootReference.Child("map").Child(mapid).Child(starstring);
+        string[] starFields = { "zerostar", "onestar", "twostar", "threestar" };
+        string starField = starFields[star];
+        DatabaseReference reference = RootReference.Child("map").Child(mapid).Child(starField);
         reference.RunTransaction(data =>
         {
             long counter = 0;
@@ -467,9 +467,9 @@ public class DBHelper : Singleton<DBHelper>
                foreach (DataSnapshot daily in mapsnapshot)
                {
                   
-                   callbackTime((daily.Key).ToString());
-                   IEnumerable<DataSnapshot> mapid = daily.Children;
-                   foreach (DataSnapshot id in mapid)
+                   callbackTime(daily.Key.ToString());
+                   IEnumerable<DataSnapshot> mapids = daily.Children;
+                   foreach (DataSnapshot id in mapids)
                    {
                        string idstring = (string)id.Value;
                        maprank.Add(idstring);
@@ -516,8 +516,8 @@ public class DBHelper : Singleton<DBHelper>
                 foreach (DataSnapshot daily in mapsnapshot)
                 {
                     callbackTime(daily.Key.ToString());
-                    IEnumerable<DataSnapshot> mapid = daily.Children;
-                    foreach (DataSnapshot id in mapid)
+                    IEnumerable<DataSnapshot> mapids = daily.Children;
+                    foreach (DataSnapshot id in mapids)
                     {
                         string idstring = (string)id.Value;
                         // After 15 ids the inner loop breaks; LimitToLast(1) leaves the outer loop
