@@ -467,7 +467,7 @@ public class DBHelper : Singleton<DBHelper>
                foreach (DataSnapshot daily in mapsnapshot)
                {
                   
-                   callbackTime(daily.Key.ToString());
+                   callbackTime(daily.Key);
                    IEnumerable<DataSnapshot> mapids = daily.Children;
                    foreach (DataSnapshot id in mapids)
                    {
@@ -515,7 +515,7 @@ public class DBHelper : Singleton<DBHelper>
 
                 foreach (DataSnapshot daily in mapsnapshot)
                 {
-                    callbackTime(daily.Key.ToString());
+                    callbackTime(daily.Key);
                     IEnumerable<DataSnapshot> mapids = daily.Children;
                     foreach (DataSnapshot id in mapids)
                     {
