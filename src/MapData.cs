@@ -114,7 +114,7 @@ public class MapData
 
         else if (playcount != 0)
         {
-            percent = (float)threestar / (float)playcount;
+            percent = (float)threestar / playcount;
 
         }
 
