@@ -7,8 +7,8 @@ public class ThirdParty_GPS : MonoBehaviour {
     public PlayGamesClientConfiguration config;
     public bool isLogin;
 
-    private string leaderboard_1 = "YOUR_LEADERBOARD_ID_STAGE"; // Stage
-    private string leaderboard_2 = "YOUR_LEADERBOARD_ID_NUMBER"; // Number
+    private string leaderboardStage = "YOUR_LEADERBOARD_ID_STAGE"; // Stage
+    private string leaderboardNumber = "YOUR_LEADERBOARD_ID_NUMBER"; // Number
     private string achievement = string.Empty;
 
     void Awake()
@@ -138,10 +138,10 @@ public class ThirdParty_GPS : MonoBehaviour {
         switch (type)
         {
             case 0:
-                boardID = leaderboard_1; // Stage
+                boardID = leaderboardStage; // Stage
                 break;
             case 1:
-                boardID = leaderboard_2; // Number
+                boardID = leaderboardNumber; // Number
                 break;
         }
 
