@@ -35,13 +35,13 @@ namespace Assets.Scripts{
 		}
 
 		/// <summary>
-		/// The name argument is stored as rewardID.
+		/// The id argument is stored as rewardID.
 		/// </summary>
-		public void setRequirements(int type, int quantity, int requirement, int name){
+		public void setRequirements(int type, int quantity, int requirement, int id){
 			rewardType = type;
 			this.quantity = quantity;
 			this.requirement = requirement;
-			this.rewardID = name;
+			this.rewardID = id;
 		}
 
 		/// <summary>
