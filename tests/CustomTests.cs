@@ -1,4 +1,4 @@
-// Custom maps: browsing the lists (16), playing one (17) and opening a share link (18). Maps are seeded in
+// Custom maps: browsing the lists, playing one and opening a share link. Maps are seeded in
 // the Firebase stand-in as DBHelper and StorageHelper keep them: the record under map/<id> in
 // firebase_db.json, the level file under <data>/storage/map/<id>.
 using System;
